@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses only QuestItem's default behaviour.
+/// </summary>
+public class QuantityQuest : QuestItem
+{
+
+
+	
+}
