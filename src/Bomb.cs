@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening.Plugins;
 using thelab.mvc;
 using UnityEngine;
 

@@ -330,7 +330,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
 
             TypeOfObject itemType = finalObject.GetComponent<TypeOfObject>();
 
-            if (typeInEnum == EnumTypeOfObject.Dot) {
+            if (typeInEnum == EnumTypeOfObject.Knopka) {
                 app.model.dot = finalObject.GetComponent<ControllerKnopka>();
             }
 

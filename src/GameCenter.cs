@@ -1,6 +1,4 @@
 using UnityEngine;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi;
 using UnityEngine.SocialPlatforms;
 using System;
 
@@ -28,32 +26,10 @@ public class GameCenter : MonoBehaviour {
     }
 
     public void OnClick() {
-        // The achievemnts4 counter is submitted as the "totalJumps" score before the achievements
-        // UI opens.
-        Social.ReportScore(PlayerPrefs.GetInt(AchievmentEnum.achievemnts4.ToString()), "totalJumps", null);
+        // The jumps counter that Achievments saves is submitted as the "totalJumps" score before
+        // the achievements UI opens.
+        Social.ReportScore(PlayerPrefs.GetInt(Achievments._jumpsString), "totalJumps", null);
         Social.ShowAchievementsUI();
     }
     
-}
-
-public enum AchievmentEnum {
-    achievemnts1,
-    achievemnts2,
-    achievemnts3,
-    achievemnts4,
-    achievemnts5,
-    achievemnts6,
-    achievemnts7,
-    achievemnts8,
-    achievemnts9,
-    achievemnts10,
-    achievemnts11,
-    achievemnts12,
-    achievemnts13,
-    achievemnts14,
-    achievemnts15,
-    achievemnts16,
-    achievemnts17,
-    achievemnts18,
-    achievemnts19
 }

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using DG.Tweening;
-using AdvancedInputFieldPlugin.SimpleArrayJSON;
 
 /// <summary>
 /// Holds a level number and a test flag; nothing in this class reads them itself.

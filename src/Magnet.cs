@@ -1,6 +1,5 @@
 using UnityEngine;
 using thelab.mvc;
-using SA.Common.Data;
 
 public class Magnet : View<TeldefenApp>
 {

@@ -96,7 +96,7 @@ public class ModelTeldefen : Model<TeldefenApp>
     public CONST_STRING_MANAGER RUS;
     [HeaderAttribute("Localization")]
     public CONST_STRING_MANAGER ENG;
-    public LocalizationManager LOCAL;
+    public CONST_STRING_MANAGER LOCAL;
    
 
 }

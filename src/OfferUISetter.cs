@@ -63,10 +63,10 @@ public class OfferUISetter : MonoBehaviour
 
         // The crossed-out price is the store price divided by 0.2, which is five times the price:
         // 0.99 shows 4.95. A result of 0 keeps the asset value.
-        decimal oldPrice = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[0]) / 0.2m;
-        if (oldPrice != 0)
+        decimal oldPriceValue = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[0]) / 0.2m;
+        if (oldPriceValue != 0)
         {
-            this.oldPrice.text = oldPrice.ToString();
+            this.oldPrice.text = oldPriceValue.ToString();
         }
 
     }
@@ -86,10 +86,10 @@ public class OfferUISetter : MonoBehaviour
         }
 
         // The same five-times rule applies to the energy offer: 1.99 shows 9.95.
-        decimal oldPrice = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[1]) / 0.2m;
-        if (oldPrice != 0)
+        decimal oldPriceValue = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[1]) / 0.2m;
+        if (oldPriceValue != 0)
         {
-            this.oldPrice.text = oldPrice.ToString();
+            this.oldPrice.text = oldPriceValue.ToString();
         }
     }
 

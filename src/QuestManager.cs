@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using OnQuestChoose = OnStatChange;
 
 /// <summary>
 /// Hands out timed quests to citizen buttons plus one travel quest, and keeps a per-window count of

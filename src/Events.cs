@@ -3,7 +3,7 @@
 /// strings, so changing a value here means changing those literals and the editor tags too. MAGNET
 /// is sent by Magnet. TAGBOMB and TAGLASER also serve as the "hitenemy" payload.
 /// </summary>
-public class NotificationConst
+public class Events
 {
     
     /// <summary>
@@ -124,6 +124,7 @@ public class NotificationConst
     /// Use this for slowing TIME, BoostSlow
     /// </summary>
     public const string SLOWSTART = "slowStart";
+    public const string SLOW_START = SLOWSTART;
     
     /// <summary>
     /// Use this for disabling BOOST SLOW
@@ -144,6 +145,11 @@ public class NotificationConst
     /// Use this for turning on Magnetic Force
     /// </summary>
     public const string MAGNET = "magnet";
+
+    /// <summary>
+    /// Use this when a BOMB JUMPS off the magnet's pull; Bomb stops its lightning on it
+    /// </summary>
+    public const string BOMB_JUMP = "bombJump";
     
     
     /// <summary>
@@ -207,4 +213,15 @@ public class NotificationConst
     public const string TAGREFLECTOR = "reflectors";
     
    
+}
+
+/// <summary>
+/// GameObject tags that collision code switches on.
+/// </summary>
+public static class Tags
+{
+    /// <summary>
+    /// The ball's tag, as Magnet and ControllerCircle compare it.
+    /// </summary>
+    public const string BALL = "ball";
 }

@@ -1,0 +1,112 @@
+// Stand-ins for UnityEngine.UI, UnityEngine.Events and UnityEngine.EventSystems: the widgets keep their
+// values; clicks and pointer events are raised by the host's commands.
+using System;
+using System.Collections.Generic;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    public class UnityEvent
+    {
+        readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public void Invoke()
+        {
+            foreach (var call in m_Calls.ToArray()) call();
+        }
+    }
+
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
+        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
+        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
+        public void Invoke(T0 arg)
+        {
+            foreach (var call in m_Calls.ToArray()) call(arg);
+        }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public class UIBehaviour : MonoBehaviour
+    {
+        public virtual bool IsActive() => isActiveAndEnabled;
+    }
+
+    public class PointerEventData
+    {
+        public Vector2 position;
+    }
+
+    public interface IEventSystemHandler { }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+}
+
+namespace UnityEngine
+{
+    public class Canvas : Behaviour { }
+}
+
+namespace UnityEngine.UI
+{
+    public class Graphic : UIBehaviour
+    {
+        public Color color = Color.white;
+        public bool raycastTarget = true;
+        public RectTransform rectTransform => transform as RectTransform;
+        public virtual void SetNativeSize() { }
+    }
+
+    public class MaskableGraphic : Graphic { }
+
+    public class Text : MaskableGraphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public Sprite sprite;
+        public float fillAmount = 1f;
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        public bool interactable = true;
+    }
+
+    public class Button : Selectable
+    {
+        public class ButtonClickedEvent : Events.UnityEvent { }
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+
+    public class Slider : Selectable
+    {
+        public class SliderEvent : Events.UnityEvent<float> { }
+        public float minValue;
+        public float maxValue = 1f;
+        float sliderValue;
+        public SliderEvent onValueChanged = new SliderEvent();
+        public float value
+        {
+            get => sliderValue;
+            set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == sliderValue) return; sliderValue = v; onValueChanged.Invoke(v); }
+        }
+    }
+
+    public class Mask : UIBehaviour { }
+    public class Shadow : UIBehaviour { }
+    public class LayoutGroup : UIBehaviour { }
+    public class GridLayoutGroup : LayoutGroup { }
+}

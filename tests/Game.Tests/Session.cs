@@ -1,0 +1,54 @@
+// A player session for a test: its own PlayerPrefs file, a fresh world, the host's scenes.
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    public sealed class Session : IDisposable
+    {
+        public readonly string PrefsFile;
+        public Player Player { get; private set; }
+
+        public Session(string prefsFile = null)
+        {
+            PrefsFile = prefsFile ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N") + ".txt");
+            Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsFile);
+            Player = new Player(echo: false);
+        }
+
+        public Session Start(string scene = "0")
+        {
+            Player.Start(scene);
+            return this;
+        }
+
+        public Session Run(params string[] commands)
+        {
+            foreach (var c in commands) Player.Run(c);
+            return this;
+        }
+
+        /// <summary>Starts the game again on the same PlayerPrefs file, as after a quit.</summary>
+        public Session Restart(string scene = "0")
+        {
+            Environment.SetEnvironmentVariable("PLAYERPREFS", PrefsFile);
+            Player = new Player(echo: false);
+            return Start(scene);
+        }
+
+        public bool Logged(string text) => Player.Lines.Any(l => l.Contains(text));
+
+        public void NoExceptions() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));
+
+        public void Dispose()
+        {
+            if (File.Exists(PrefsFile)) File.Delete(PrefsFile);
+        }
+    }
+}
