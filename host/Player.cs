@@ -77,6 +77,12 @@ namespace Host
 
         public void Run(string command)
         {
+            try { Command(command); }
+            catch (Exception e) { Engine.LogException(e is TargetInvocationException t ? t.InnerException : e); }
+        }
+
+        void Command(string command)
+        {
             var words = command.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0 || words[0].StartsWith("#")) return;
             string rest = words.Length > 1 ? command.Trim().Substring(words[0].Length).Trim() : "";

@@ -315,13 +315,14 @@ public class Constants : MonoBehaviour
             ChangeEraserBoost(1);
         }
 
-        playedLevels = new bool[totalNumberOfLevels];
-        numberOfStarsOnLevel = new int[totalNumberOfLevels];
+        // Indexed by level number, which runs from 1 to totalNumberOfLevels.
+        playedLevels = new bool[totalNumberOfLevels + 1];
+        numberOfStarsOnLevel = new int[totalNumberOfLevels + 1];
 
         // Stars are read only for levels marked as played and summed into the total.
         if (PlayerPrefs.HasKey("PlayedLevels"))
         {
-            for (int i = 0; i < totalNumberOfLevels; i++)
+            for (int i = 0; i <= totalNumberOfLevels; i++)
             {
                 if (PlayerPrefs.GetInt("PlayedLevel" + i) == 1)
                 {
@@ -340,7 +341,7 @@ public class Constants : MonoBehaviour
         else
         {
             PlayerPrefs.SetInt("PlayedLevels", 1);
-            for (int i = 0; i < totalNumberOfLevels; i++)
+            for (int i = 0; i <= totalNumberOfLevels; i++)
             {
                 PlayerPrefs.SetInt("NumberOfStars" + i, 0);
                 playedLevels[i] = false;
@@ -428,8 +429,7 @@ public class Constants : MonoBehaviour
     }
 
     /// <summary>
-    /// Indexes start at 0 but LastPlayedLevel is stored as index + 1, which matches its default of
-    /// 1.
+    /// Marks the level as passed; LastPlayedLevel, the map's current level, becomes the next one.
     /// </summary>
     public void SetLevelAsPlayed(int number)
     {
@@ -447,7 +447,7 @@ public class Constants : MonoBehaviour
         numberOfStarsOnLevel[number] = stars;
 
         totalNumberOfStars = 0;
-        for (int i = 0; i < totalNumberOfLevels; i++)
+        for (int i = 0; i <= totalNumberOfLevels; i++)
         {
             totalNumberOfStars += numberOfStarsOnLevel[i];
         }

@@ -244,6 +244,8 @@ public class UIController : Controller<TeldefenApp>
                 // value.
                 Star.startEnergyNumber = Constants.Instance.energy;
                 Constants.Instance.ChangeEnergy(+app.model.StarsOnLevel, true);
+                // Marks the level as passed, which makes the next level the current one on the map.
+                Constants.Instance.SetLevelAsPlayed(app.model.currrentNumberOfLevel);
 
                 if (IronSource.Agent.isRewardedVideoAvailable())
                 {

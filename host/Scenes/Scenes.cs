@@ -14,6 +14,7 @@ namespace Host
             SceneManager.AddToBuild("NewMain", "NewMain", NewMain);
             SceneManager.AddToBuild("Army", "!Army/Army", Army);
             SceneManager.AddToBuild("ClickerBoss", "!ClickerBoss/ClickerBoss", ClickerBoss);
+            RegisterItems();
         }
 
         static Camera MainCamera()
@@ -34,17 +35,6 @@ namespace Host
             offers.offerEnergyInfo = Resources.Load<OfferEnergy>("OfferEnergy");
             Add<FacebookManager>("FacebookManager");
             Add<PushNotifications>("PushNotifications");
-        }
-
-        static void Map()
-        {
-            MainCamera();
-            Persistent();
-        }
-
-        static void NewMain()
-        {
-            MainCamera();
         }
 
         static void Army()
