@@ -225,12 +225,16 @@ namespace Host
             foreach (var c in Children(t)) TreeLines(c, depth + 1);
         }
 
+        /// <summary>The finger rests for 0.2 s, drags over 10 frames, then lifts.</summary>
         void Swipe(float dx, float dy)
         {
             var start = new Vector2(Camera.ScreenWidth / 2f, Camera.ScreenHeight / 2f);
-            const int steps = 5;
-            Input.SetPointer(true, start);
-            Frame();
+            for (int i = 0; i < 12; i++)
+            {
+                Input.SetPointer(true, start);
+                Frame();
+            }
+            const int steps = 10;
             for (int i = 1; i <= steps; i++)
             {
                 Input.SetPointer(true, start + new Vector2(dx, dy) * (i / (float)steps));
@@ -245,6 +249,7 @@ namespace Host
             var b = Find(pathB);
             if (a == null || b == null) { Print("no such object: " + (a == null ? pathA : pathB)); return; }
             if (Physics2D.GetIgnoreLayerCollision(a.layer, b.layer)) { Print("hit ignored: layers " + a.layer + " and " + b.layer); return; }
+            if (!a.GetComponents<Collider2D>().Any(c => c.enabled) || !b.GetComponents<Collider2D>().Any(c => c.enabled)) { Print("hit ignored: no enabled collider"); return; }
             var point = (a.transform.position + b.transform.position) / 2f;
             Collide(a, b, point);
             Collide(b, a, point);

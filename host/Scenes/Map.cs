@@ -87,12 +87,13 @@ namespace Host
             mail.getEnergyBut = new[] { Button("GetEnergy0", mail.buttonGetMail[0].transform, () => mail.GetGift(0)), Button("GetEnergy1", mail.buttonGetMail[1].transform, () => mail.GetGift(1)) };
             mail.facebookLoginPopUp = Panel("FacebookLogin", canvas.transform);
             Button("Login", mail.facebookLoginPopUp.transform, mail.LoginClicked);
+            Button("Close", mail.facebookLoginPopUp.transform, ui.HidePanelReplaceWithGame);
             Fill(mail);
 
             var tutorial = canvas.AddComponent<MapTutorial>();
             tutorial.hand = Image("TutorialHand", canvas.transform, false).gameObject;
 
-            for (int i = 0; i < MapSections; i++) Prefab("Map/Map" + i, () => MapSection("Map"));
+            for (int i = 0; i < MapSections; i++) { string name = "Map" + i; Prefab("Map/" + name, () => MapSection(name)); }
             Prefab("Map/Rambo", () => MapSection("Rambo"));
         }
 
@@ -100,7 +101,7 @@ namespace Host
         static GameObject MapSection(string name)
         {
             var go = Ui(name, null);
-            for (int i = 0; i < 4; i++) Image("Layer" + i, go.transform);
+            for (int i = 0; i < 4; i++) Image(name + " layer" + i, go.transform);
             return go;
         }
 

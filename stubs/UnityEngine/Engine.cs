@@ -33,7 +33,11 @@ namespace UnityEngine
         /// <summary>Forgets every object, coroutine and pending destroy, for a new world.</summary>
         public static void Reset()
         {
-            foreach (var go in s_Objects) go.m_Destroyed = true;
+            foreach (var go in s_Objects)
+            {
+                go.m_Destroyed = true;
+                foreach (var c in go.m_Components) c.m_Destroyed = true;
+            }
             s_Objects.Clear(); s_Behaviours.Clear(); s_Coroutines.Clear(); s_DestroyQueue.Clear();
             Exceptions.Clear();
             s_BuildDepth = 0; s_BuildingAsset = false; s_FixedAccum = 0; FrameCount = 0;

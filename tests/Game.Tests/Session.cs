@@ -42,6 +42,11 @@ namespace Game.Tests
             return Start(scene);
         }
 
+        /// <summary>Whether the panel's Animator has "Open" set, as the host's screen command lists it.</summary>
+        public bool IsOpen(string path) => Player.Find(path)?.GetComponent<Animator>()?.GetBool("Open") == true;
+
+        public ModelTeldefen Model() => Player.Find("Model").GetComponent<ModelTeldefen>();
+
         public bool Logged(string text) => Player.Lines.Any(l => l.Contains(text));
 
         public void NoExceptions() => Assert.Empty(Engine.Exceptions.Select(e => e.ToString()));

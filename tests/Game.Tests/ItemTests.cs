@@ -1,0 +1,146 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>The special items, each in a level that holds it.</summary>
+    public class ItemTests
+    {
+        static Vector3 Pos(Session s, string name) => s.Player.Find(name).transform.position;
+
+        static void Land(Session s, string circle) => s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
+
+        [Theory]
+        [InlineData(4, "loop")]
+        [InlineData(5, "pingPong")]
+        [InlineData(6, "yoyo")]
+        [InlineData(7, "none")]
+        public void MoversFollowTheirLoopTypes(int level, string loop)
+        {
+            using var s = new Session().AtLevel(level);
+            float minX = float.MaxValue, maxX = float.MinValue;
+            for (int i = 0; i < 60; i++)
+            {
+                s.Run("wait 0.2");
+                var x = Pos(s, "Mover").x;
+                minX = System.Math.Min(minX, x); maxX = System.Math.Max(maxX, x);
+            }
+            // A 4-unit path at speed 1: each looping type comes back to both ends within 12 s;
+            // "none" stops at the last waypoint.
+            var end = Pos(s, "Mover");
+            s.Run("wait 1");
+            if (loop == "none")
+            {
+                Assert.Equal(new Vector3(2, 3, 0), end);
+                Assert.Equal(end, Pos(s, "Mover"));
+                return;
+            }
+            Assert.InRange(minX, -2.01f, -1.75f);
+            Assert.InRange(maxX, 1.75f, 2.01f);
+            Assert.NotEqual(end, Pos(s, "Mover"));
+        }
+
+        [Fact]
+        public void RotatingCircleTurnsAroundItsCentre()
+        {
+            using var s = new Session().AtLevel(8);
+            var centre = new Vector3(0, 1.5f, 0);
+            var a = Pos(s, "Rotor");
+            s.Run("wait 1");
+            var b = Pos(s, "Rotor");
+            Assert.NotEqual(a, b);
+            Assert.Equal(2f, Vector3.Distance(centre, b), 2);
+        }
+
+        [Fact]
+        public void FreezeStopsMoversUntilTheNextFreeze()
+        {
+            using var s = new Session().AtLevel(4);
+            Land(s, "Freeze");
+            var a = Pos(s, "Mover");
+            s.Run("wait 1");
+            Assert.Equal(a, Pos(s, "Mover"));
+            Assert.True(s.Model().isFreeze);
+        }
+
+        [Fact]
+        public void GravitronFlipsGravityUntilTheNextLevel()
+        {
+            using var s = new Session().AtLevel(14);
+            Land(s, "Gravitron");
+            Assert.True(Physics2D.gravity.y > 0);
+            Land(s, "Circle2");
+            s.Run("wait 6", "click Next", "wait 1");
+            Assert.True(Physics2D.gravity.y < 0);
+        }
+
+        [Fact]
+        public void MagnetDrawsTheBomb()
+        {
+            using var s = new Session().AtLevel(13);
+            var before = Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet"));
+            Land(s, "Magnet");
+            s.Run("wait 0.5");
+            Assert.True(Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet")) < before - 0.5f);
+        }
+
+        [Fact]
+        public void GhostDropsTheBallThatStays()
+        {
+            using var s = new Session().AtLevel(15);
+            Land(s, "Ghost");
+            s.Run("wait 3");
+            Assert.Equal(9, Constants.Instance.energy);
+        }
+
+        [Fact]
+        public void LaserButtonTurnsLasersOff()
+        {
+            using var s = new Session().AtLevel(10);
+            Land(s, "LaserSwitch");
+            s.Run("hit Ball Laser");
+            Assert.Contains("hit ignored: no enabled collider", s.Player.Lines);
+        }
+
+        [Fact]
+        public void SuperCirclePassesThroughLasersForTwoLandings()
+        {
+            using var s = new Session().AtLevel(12);
+            Land(s, "Super");
+            s.Jump();
+            s.Run("wait 0.1", "hit Ball Laser");
+            Assert.Contains("hit ignored: layers 10 and 9", s.Player.Lines);
+            s.Run("hit Ball Circle2", "wait 6");
+            Assert.True(s.IsOpen("WinPanel"));
+        }
+
+        [Fact]
+        public void SpeedCircleDoublesTheOrbit()
+        {
+            using var s = new Session().AtLevel(11);
+            Land(s, "Speed");
+            Assert.Equal(2 * 120 * 0.25f, Turn(s), 1);
+        }
+
+        /// <summary>Degrees the ball turns around its circle in 0.25 s.</summary>
+        static float Turn(Session s)
+        {
+            var ball = s.Player.Find("Ball").transform;
+            var centre = ball.parent.position;
+            var a = ball.position - centre;
+            s.Run("wait 0.25");
+            var b = ball.position - centre;
+            return Mathf.Abs(Mathf.Atan2(a.x * b.y - a.y * b.x, a.x * b.x + a.y * b.y) * Mathf.Rad2Deg);
+        }
+
+        [Fact]
+        public void ReflectorIsTouched()
+        {
+            using var s = new Session().AtLevel(16);
+            Land(s, "Circle1");
+            s.Jump();
+            s.Run("wait 0.1", "hit Ball Reflector");
+            Assert.True(s.Logged("particles: Play reflectorParticle"));
+        }
+    }
+}
