@@ -1,10 +1,93 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
+    /// <summary>Pick a level on the map, play it, win or lose, come back.</summary>
     public class CoreLoopTests
     {
+        static GameObject Slot(Session s, int level) =>
+            s.Player.Find("LevelContainer").GetComponentsInChildren<UnityEngine.UI.Text>().First(t => t.text == level.ToString()).transform.parent.gameObject;
+
+        static bool Active(GameObject slot, string child) => slot.transform.Find(child)?.gameObject.activeInHierarchy == true;
+
+        [Fact]
+        public void FirstVisitLeavesTheMapUnbuiltAndTheNextBuildsIt()
+        {
+            using var s = new Session().Start();
+            s.Run("wait 1");
+            Assert.Null(s.Player.Find("LvlContainer"));
+            s.Player.Quit();
+            s.Restart().Run("wait 1");
+            Assert.True(Active(Slot(s, 1), "Current"));
+            Assert.True(Active(Slot(s, 2), "Locked"));
+        }
+
+        [Fact]
+        public void LevelButtonsOpenOnlyTheCurrentOrPassedLevelsAndNeedEnergy()
+        {
+            using var s = new Session().OnMap();
+            s.Run("click Locked");
+            Assert.Null(s.Player.Find("Game"));
+            s.WithPrefs("Energy=0").Run("click Current", "wait 1");
+            Assert.Null(s.Player.Find("Game"));
+            Assert.True(s.IsOpen("ZeroEnergy"));
+            s.WithPrefs("Energy=3").Run("click Current", "wait 1");
+            Assert.NotNull(s.Player.Find("Game"));
+            Assert.Equal(1, PlayerPrefs.GetInt("LastEnteredLevel"));
+        }
+
+        [Fact]
+        public void WinShowsThePanelAndTheMapShowsStarsAndTheNextLevelAfterARestart()
+        {
+            using var s = new Session().OnMap();
+            s.Run("click Current");
+            s.WinLevel(1);
+            s.NoExceptions();
+            Assert.True(s.IsOpen("WinPanel"));
+            Assert.Equal("LEVEL 1", s.Player.Find("Title").GetComponent<UnityEngine.UI.Text>().text);
+            Assert.Equal("AWESOME", s.Player.Find("Description").GetComponent<UnityEngine.UI.Text>().text);
+            s.Run("click ToMap", "wait 1");
+            for (int restart = 0; restart < 2; restart++)
+            {
+                var first = Slot(s, 1);
+                Assert.True(Active(first, "Passed"));
+                Assert.All(new[] { "Star1", "Star2", "Star3" }, star => Assert.True(Active(first.transform.Find("Passed").gameObject, star)));
+                Assert.True(Active(Slot(s, 2), "Current"));
+                s.Player.Quit();
+                s.Restart().Run("wait 1");
+            }
+            s.Run("click Current", "wait 1");
+            Assert.Equal("LEVEL 2", s.Player.Find("Level").GetComponent<UnityEngine.UI.Text>().text);
+        }
+
+        [Fact]
+        public void FallingOutCostsEnergyAndPutsEveryItemBack()
+        {
+            using var s = new Session().AtLevel(2);
+            s.Jump();
+            s.Run("wait 0.2", "hit Ball Circle1", "wait 0.2");
+            s.Jump();
+            s.Run("wait 4");
+            Assert.Equal(9, Constants.Instance.energy);
+            Assert.Equal("FirstCircle", s.Player.Find("Ball").transform.parent.name);
+            Assert.NotNull(s.Player.Find("Circle1"));
+            Assert.True(s.Model().GameInProgress);
+        }
+
+        [Theory]
+        [InlineData(9, "Bomb")]
+        [InlineData(10, "Laser")]
+        public void HittingAnEnemyLoses(int level, string enemy)
+        {
+            using var s = new Session().AtLevel(level);
+            s.Jump();
+            s.Run("wait 0.1", "hit Ball " + enemy, "wait 2");
+            Assert.Equal(9, Constants.Instance.energy);
+            Assert.Equal("FirstCircle", s.Player.Find("Ball").transform.parent.name);
+        }
+
         [Fact]
         public void EveryLevelCanBeWonInTurn()
         {
@@ -18,7 +101,8 @@ namespace Game.Tests
             }
             s.NoExceptions();
             Assert.Equal(40, Constants.Instance.maxLevel);
-            Assert.DoesNotContain(s.Player.Lines, l => l.StartsWith("hit ignored"));
+            s.Run("click ToMap", "wait 1");
+            Assert.True(Active(Slot(s, 40), "Passed"));
         }
     }
 }

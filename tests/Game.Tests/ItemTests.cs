@@ -110,7 +110,9 @@ namespace Game.Tests
             s.Jump();
             s.Run("wait 0.1", "hit Ball Laser");
             Assert.Contains("hit ignored: layers 10 and 9", s.Player.Lines);
-            s.Run("hit Ball Circle2", "wait 6");
+            s.Run("hit Ball Circle2", "wait 0.2");
+            Land(s, "Circle3");
+            s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
         }
 
