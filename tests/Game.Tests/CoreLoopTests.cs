@@ -62,6 +62,22 @@ namespace Game.Tests
             Assert.Equal("LEVEL 2", s.Player.Find("Level").GetComponent<UnityEngine.UI.Text>().text);
         }
 
+        static string[] Sections(Session s) =>
+            s.Player.Find("Layer1").GetComponentsInChildren<UnityEngine.UI.Image>().Select(i => i.name.Split(' ')[0]).ToArray();
+
+        [Fact]
+        public void SwipingScrollsTheMapAndTheCompassLeadsBack()
+        {
+            using var s = new Session().OnMap();
+            Assert.Equal(new[] { "Map0", "Map1" }, Sections(s));
+            s.Run("swipe -900 0", "wait 4", "swipe -900 0", "wait 4", "swipe -900 0", "wait 4");
+            Assert.Equal(new[] { "Map1", "Map2" }, Sections(s));
+            Assert.NotNull(s.Player.Find("Kompas"));
+            s.Run("click GoToAva", "wait 5");
+            Assert.Equal(new[] { "Map0" }, Sections(s));
+            Assert.Null(s.Player.Find("Kompas"));
+        }
+
         [Fact]
         public void FallingOutCostsEnergyAndPutsEveryItemBack()
         {
