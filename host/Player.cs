@@ -144,26 +144,29 @@ namespace Host
             else act(go);
         }
 
-        /// <summary>An object's name, or names joined by / from a root; the first active match counts.</summary>
+        /// <summary>
+        /// An object's name, or names joined by / from a root (or, failing that, from the first active
+        /// object with the first name); the first active match counts.
+        /// </summary>
         public GameObject Find(string path)
         {
             var names = path.Split('/');
-            if (names.Length > 1)
-            {
-                IEnumerable<Transform> level = Engine.Roots().Select(r => r.transform);
-                Transform found = null;
-                foreach (var n in names)
+            var starts = Engine.Roots().Where(r => r.name == names[0] && r.activeInHierarchy).Select(r => r.transform).ToList();
+            if (starts.Count == 0)
+                foreach (var root in Engine.Roots())
                 {
-                    found = level.FirstOrDefault(t => t.name == n && t.gameObject.activeInHierarchy);
-                    if (found == null) return null;
-                    level = Children(found);
+                    var hit = Search(root.transform, names[0]);
+                    if (hit != null) { starts.Add(hit); break; }
                 }
-                return found.gameObject;
-            }
-            foreach (var root in Engine.Roots())
+            foreach (var start in starts)
             {
-                var hit = Search(root.transform, path);
-                if (hit != null) return hit.gameObject;
+                var found = start;
+                foreach (var n in names.Skip(1))
+                {
+                    found = Children(found).FirstOrDefault(t => t.name == n && t.gameObject.activeInHierarchy);
+                    if (found == null) break;
+                }
+                if (found != null) return found.gameObject;
             }
             return null;
         }

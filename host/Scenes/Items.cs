@@ -99,19 +99,34 @@ namespace Host
             return go;
         }
 
-        /// <summary>Child 0 holds the hit sparks; children 1 and 2 are the two ends.</summary>
+        /// <summary>
+        /// Child 0 is the beam (its collider, line and sparks); children 1 and 2 are the two ends, each
+        /// with a small collider tagged as a laser point.
+        /// </summary>
         static GameObject Laser()
         {
-            var go = new GameObject(TypeOfObject.LASER) { tag = "lasers", layer = 9 };
-            go.AddComponent<LineRenderer>();
-            go.AddComponent<BoxCollider2D>();
-            Go("Sparks", go.transform).AddComponent<ParticleSystem>();
-            var l = go.AddComponent<laser>();
-            l.Pos1 = Go("End1", go.transform).transform;
-            l.Pos2 = Go("End2", go.transform).transform;
-            l.width = 0.1f;
+            var go = new GameObject(TypeOfObject.LASER) { tag = "Laser" };
             Item(go, EnumTypeOfObject.Laser);
+            var beam = Go("Beam", go.transform);
+            beam.tag = "lasers";
+            beam.layer = 9;
+            beam.AddComponent<LineRenderer>();
+            beam.AddComponent<BoxCollider2D>();
+            Go("Sparks", beam.transform).AddComponent<ParticleSystem>();
+            var l = beam.AddComponent<laser>();
+            l.Pos1 = LaserEnd("End1", go.transform);
+            l.Pos2 = LaserEnd("End2", go.transform);
+            l.width = 0.1f;
             return go;
+        }
+
+        static Transform LaserEnd(string name, Transform parent)
+        {
+            var end = Go(name, parent);
+            var point = Go("Point", end.transform);
+            point.tag = "laserPoint";
+            point.AddComponent<CircleCollider2D>().radius = 0.15f;
+            return end.transform;
         }
 
         static GameObject Reflector()

@@ -101,10 +101,64 @@ namespace Host
             Button("DoubleEnergyAd", ui.AdAvailableDownPanel.transform, ui.ShowVideoForDoubleStars);
             ui.AdNotAvailableDownPanel = Ui("AdNotAvailable", win, false);
 
+            // The popups, each closing back to the game, and the shops.
+            var popups = uiGo.transform;
+            ui.SettingsPanelAnimator = Popup("SettingsPanel", popups, ui.HidePanelReplaceWithGame);
+            ui.SettingsPanel = ui.SettingsPanelAnimator.gameObject;
+            Button("Settings", game, () => ui.ShowPanel(ui.SettingsPanelAnimator));
+            Button("Sound", ui.SettingsPanel.transform, music.MuteWithButton);
+            ui.EnergyZeroPanel = Popup("EnergyZeroPanel", popups, ui.HidePanelReplaceWithGame);
+            Button("Ad", ui.EnergyZeroPanel.transform, ui.AdForEnergyClicked);
+            Button("Shop", ui.EnergyZeroPanel.transform, ui.ShowEnergyShopInZeroEnergy);
+            Button("EnergyShop", game, ui.ShopEnergyClicked);
+            ui.EnergyOffer = Popup("EnergyOffer", popups, ui.HidePanelReplaceWithGame);
+            Button("Buy", ui.EnergyOffer.transform, ui.OfferEnergyBuy);
+            ui.ShopEnergyPanelAnimator = Shop("ShopEnergy", popups, ShopInfoPriceData.ShopType.energy, 2, ui.EnergyBuyClicked, ui.HidePanelReplaceWithGame);
+            ui.ShopMoneyAnimator = Shop("ShopMoney", popups, ShopInfoPriceData.ShopType.money, 4, ui.MoneyBuyClicked, ui.HidePanelReplaceWithGame);
+            var adForCoins = ui.ShopMoneyAnimator.gameObject.AddComponent<AdSetActive>();
+            adForCoins.placementName = AdManager.VIDEO_FOR_SHOP;
+            adForCoins.AdIsAvailable = Button("Ad", ui.ShopMoneyAnimator.transform, () => AdManager.Instance.ShowVideo(AdManager.VIDEO_FOR_SHOP)).gameObject;
+            adForCoins.AdIsNOTAvailable = Ui("AdNotAvailable", ui.ShopMoneyAnimator.transform, false);
+            controller.rewindInfo.Shop = Shop("ShopRewind", popups, ShopInfoPriceData.ShopType.rewind, 3, ui.RewindBoostBuyClicked, ui.HidePanelReplaceWithGame);
+            slow.Shop = Shop("ShopSlow", popups, ShopInfoPriceData.ShopType.slow, 3, ui.SlowBoostBuyClicked, ui.HidePanelReplaceWithGame);
+            eraser.Shop = Shop("ShopEraser", popups, ShopInfoPriceData.ShopType.eraser, 3, ui.EraserBoostBuyClicked, ui.HidePanelReplaceWithGame);
+            controller.rewindInfo.Plus = Ui("Plus", ui.RewindBoost.transform, false);
+            slow.Plus = Ui("Plus", ui.SlowBoost.transform, false);
+            eraser.Plus = Ui("Plus", ui.EraserBoost.transform, false);
+            controller.rewindInfo.VHCr = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
+            controller.rewindInfo.VHCt = cam.GetComponent<CameraFilterPack_VHS_Tracking>();
+            ui.EnergyAndMoneyTopPanel = Panel("EnergyAndMoneyTopPanel", uiGo.transform, true);
+
             Fill(ui);
             Fill(controller.rewindInfo);
             Fill(slow);
             Fill(eraser);
+        }
+
+        /// <summary>A popup with a close button; its closing animation ends after 0.3 s.</summary>
+        static Animator Popup(string name, Transform parent, UnityEngine.Events.UnityAction close)
+        {
+            var popup = Panel(name, parent);
+            popup.gameObject.AddComponent<PopUpCloseAnimation>();
+            Button("Close", popup.transform, close);
+            return popup;
+        }
+
+        /// <summary>A shop popup: one buy button a pack, each showing its price and quantity.</summary>
+        static Animator Shop(string name, Transform parent, ShopInfoPriceData.ShopType type, int packs, System.Action<int> buy, UnityEngine.Events.UnityAction close)
+        {
+            var shop = Popup(name, parent, close);
+            for (int n = 0; n < packs; n++)
+            {
+                int pack = n;
+                var button = Button("Buy" + n, shop.transform, () => buy(pack));
+                var info = button.gameObject.AddComponent<ShopInfoPriceData>();
+                info.type = type;
+                info.n = n;
+                info.textPrice = Text("Price", button.transform);
+                info.textQuantity = Text("Quantity", button.transform);
+            }
+            return shop;
         }
 
         static UIMusicManager UiMusic(Transform parent)

@@ -94,7 +94,7 @@ namespace Game.Tests
 
         [Theory]
         [InlineData(9, "Bomb")]
-        [InlineData(10, "Laser")]
+        [InlineData(10, "Beam")]
         public void HittingAnEnemyLoses(int level, string enemy)
         {
             using var s = new Session().AtLevel(level);

@@ -98,7 +98,7 @@ namespace Game.Tests
         {
             using var s = new Session().AtLevel(10);
             Land(s, "LaserSwitch");
-            s.Run("hit Ball Laser");
+            s.Run("hit Ball Beam");
             Assert.Contains("hit ignored: no enabled collider", s.Player.Lines);
         }
 
@@ -108,7 +108,7 @@ namespace Game.Tests
             using var s = new Session().AtLevel(12);
             Land(s, "Super");
             s.Jump();
-            s.Run("wait 0.1", "hit Ball Laser");
+            s.Run("wait 0.1", "hit Ball Beam");
             Assert.Contains("hit ignored: layers 10 and 9", s.Player.Lines);
             s.Run("hit Ball Circle2", "wait 0.2");
             Land(s, "Circle3");
