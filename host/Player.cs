@@ -253,9 +253,29 @@ namespace Host
             if (a == null || b == null) { Print("no such object: " + (a == null ? pathA : pathB)); return; }
             if (Physics2D.GetIgnoreLayerCollision(a.layer, b.layer)) { Print("hit ignored: layers " + a.layer + " and " + b.layer); return; }
             if (!a.GetComponents<Collider2D>().Any(c => c.enabled) || !b.GetComponents<Collider2D>().Any(c => c.enabled)) { Print("hit ignored: no enabled collider"); return; }
-            var point = (a.transform.position + b.transform.position) / 2f;
+            var point = Touch(a, b);
             Collide(a, b, point);
             Collide(b, a, point);
+        }
+
+        /// <summary>
+        /// Where the two touch. A moving body that hits a round collider is put against its edge, on
+        /// the side it came from, as the contact would leave it.
+        /// </summary>
+        static Vector2 Touch(GameObject a, GameObject b)
+        {
+            var round = b.GetComponent<CircleCollider2D>();
+            var body = a.GetComponent<Rigidbody2D>();
+            if (round == null || body == null) return (a.transform.position + b.transform.position) / 2f;
+            Vector2 centre = b.transform.position;
+            var dir = (Vector2)a.transform.position - centre;
+            if (dir == Vector2.zero) dir = Vector2.up;
+            dir.Normalize();
+            float edge = round.radius * Math.Abs(b.transform.lossyScale.x);
+            var own = a.GetComponent<CircleCollider2D>();
+            float reach = edge + (own != null ? own.radius * Math.Abs(a.transform.lossyScale.x) : 0);
+            a.transform.position = new Vector3(centre.x + dir.x * reach, centre.y + dir.y * reach, a.transform.position.z);
+            return centre + dir * edge;
         }
 
         static void Collide(GameObject self, GameObject other, Vector2 point)

@@ -33,7 +33,7 @@ namespace Game.Tests
         /// On the map with the levels before n passed, as the saved progress of a player who got there
         /// (the level's button is then the current one), and into level n.
         /// </summary>
-        public static Session AtLevel(this Session s, int n)
+        public static Session AtLevel(this Session s, int n, params string[] saved)
         {
             s.Start().Run("wait 1");
             s.Player.Quit();
@@ -41,6 +41,7 @@ namespace Game.Tests
             prefs.Add("LastPlayedLevel=" + n);
             prefs.Add("MaxLevel=" + (n - 1));
             for (int i = 1; i < n; i++) prefs.Add("PlayedLevel" + i + "=1");
+            foreach (var kv in saved) { prefs.RemoveAll(l => l.StartsWith(kv.Split('=')[0] + "=")); prefs.Add(kv); }
             File.WriteAllLines(s.PrefsFile, prefs);
             s.Restart().Run("wait 1", "click Current", "wait 3");
             return s;
