@@ -27,17 +27,16 @@ namespace Host
             var model = Add<ModelTeldefen>("Model", app.transform);
             Model(model);
             Add<ViewTeldefen>("View", app.transform);
-            var controller = Add<ControllerTeldefen>("Controller", app.transform);
-            controller.levelHandler = controller.gameObject.AddComponent<LevelHandler>();
-            controller.minPosOfDead = new Vector2(-6, -9);
-            controller.maxPosOfDead = new Vector2(6, 9);
+            // ControllerTeldefen starts the level from its Start, so it is added last (below), after
+            // every script whose Start sets up what the level's first notifications use.
+            var controllerGo = Go("Controller", app.transform);
+            var levelHandler = controllerGo.AddComponent<LevelHandler>();
 
             var uiGo = Ui("UI", app.transform);
             uiGo.AddComponent<Canvas>();
             uiGo.AddComponent<ScreenManager>();
             var ui = uiGo.AddComponent<UIController>();
-            controller.ui = ui;
-            controller.rewindInfo = uiGo.AddComponent<RewindBoostInfo>();
+            var rewindInfo = uiGo.AddComponent<RewindBoostInfo>();
             var slow = uiGo.AddComponent<SlowBoostInfo>();
             var eraser = uiGo.AddComponent<EraserBoostInfo>();
             var faces = uiGo.AddComponent<UIFaceController>();
@@ -58,7 +57,7 @@ namespace Host
             ui.moneyTextBoosts = new[] { ui.Money };
             ui.energyTextBoosts = new[] { ui.Energy };
             Ui("Jump", game).AddComponent<JUMPButton>();
-            ui.RewindBoost = Button("RewindBoost", game, controller.rewindInfo.RewindBoostClicked).gameObject;
+            ui.RewindBoost = Button("RewindBoost", game, rewindInfo.RewindBoostClicked).gameObject;
             ui.RewindText = Text("RewindText", ui.RewindBoost.transform);
             ui.SlowBoost = Button("SlowBoost", game, slow.SlowClicked).gameObject;
             ui.SlowText = Text("SlowText", ui.SlowBoost.transform);
@@ -82,7 +81,6 @@ namespace Host
             win.gameObject.AddComponent<WinPanelStars>().Star = star;
             var recruits = win.gameObject.AddComponent<RecruitsWinPanel>();
             recruits.model = model;
-            recruits.controller = controller;
             recruits.warriors = new Image[6];
             for (int i = 0; i < recruits.warriors.Length; i++)
             {
@@ -119,20 +117,116 @@ namespace Host
             adForCoins.placementName = AdManager.VIDEO_FOR_SHOP;
             adForCoins.AdIsAvailable = Button("Ad", ui.ShopMoneyAnimator.transform, () => AdManager.Instance.ShowVideo(AdManager.VIDEO_FOR_SHOP)).gameObject;
             adForCoins.AdIsNOTAvailable = Ui("AdNotAvailable", ui.ShopMoneyAnimator.transform, false);
-            controller.rewindInfo.Shop = Shop("ShopRewind", popups, ShopInfoPriceData.ShopType.rewind, 3, ui.RewindBoostBuyClicked, ui.HidePanelReplaceWithGame);
+            rewindInfo.Shop = Shop("ShopRewind", popups, ShopInfoPriceData.ShopType.rewind, 3, ui.RewindBoostBuyClicked, ui.HidePanelReplaceWithGame);
             slow.Shop = Shop("ShopSlow", popups, ShopInfoPriceData.ShopType.slow, 3, ui.SlowBoostBuyClicked, ui.HidePanelReplaceWithGame);
             eraser.Shop = Shop("ShopEraser", popups, ShopInfoPriceData.ShopType.eraser, 3, ui.EraserBoostBuyClicked, ui.HidePanelReplaceWithGame);
-            controller.rewindInfo.Plus = Ui("Plus", ui.RewindBoost.transform, false);
+            rewindInfo.Plus = Ui("Plus", ui.RewindBoost.transform, false);
             slow.Plus = Ui("Plus", ui.SlowBoost.transform, false);
             eraser.Plus = Ui("Plus", ui.EraserBoost.transform, false);
-            controller.rewindInfo.VHCr = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
-            controller.rewindInfo.VHCt = cam.GetComponent<CameraFilterPack_VHS_Tracking>();
+            rewindInfo.VHCr = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
+            rewindInfo.VHCt = cam.GetComponent<CameraFilterPack_VHS_Tracking>();
             ui.EnergyAndMoneyTopPanel = Panel("EnergyAndMoneyTopPanel", uiGo.transform, true);
 
             Fill(ui);
-            Fill(controller.rewindInfo);
+            Fill(rewindInfo);
             Fill(slow);
             Fill(eraser);
+
+            // Sound, achievements and stories, analytics, speed, backgrounds, gifts, the tutorial.
+            var sound = Add<MusicManager>("Sound", app.transform);
+            sound.musicSource = Add<AudioSource>("Music", sound.transform);
+            sound.musicLoopSource = Add<AudioSource>("MusicLoop", sound.transform);
+            sound.soundSource = Add<AudioSource>("Sounds", sound.transform);
+            sound.soundIcon = Ui("SoundIcon", ui.SettingsPanel.transform).AddComponent<SwipeSpriteButton>();
+            sound.soundIcon.icon = sound.soundIcon.gameObject.AddComponent<Image>();
+            Fill(sound.soundIcon);
+            Fill(sound);
+            Button("Mute", ui.SettingsPanel.transform, sound.MuteWithButton);
+
+            var achievments = Add<Achievments>("Achievments", app.transform);
+            achievments.storyFreeze = 4; achievments.storyBomb = 9; achievments.storyLaser = 10; achievments.storySpeed = 11;
+            achievments.storySuper = 12; achievments.storyMagnet = 13; achievments.storyGhost = 15; achievments.storyReflector = 16;
+            achievments.storyLaserBuilder = 20; achievments.storyBatman = 25; achievments.storyFirst35 = 35;
+            achievments.storyPanel = Popup("StoryPanel", popups, ui.HidePanelReplaceWithGame);
+            achievments.img = Image("Photo", achievments.storyPanel.transform);
+            achievments.name = Text("StoryName", achievments.storyPanel.transform);
+            achievments.hashtags = Text("HashTags", achievments.storyPanel.transform);
+            Button("Share", achievments.storyPanel.transform, achievments.Share);
+
+            Add<AnalyticsManager>("Analytics", app.transform);
+            Add<SpeedManager>("Speed", app.transform);
+            var background = Add<BackGround>("BackGround", app.transform);
+            background.BGs = new[] { "Forest", "Desert", "Snow", "City", "Sea", "Space", "Cave", "Sky" };
+            foreach (var bg in background.BGs) { string name = bg; Prefab("BackGrounds/" + name, () => Ui(name, null)); }
+
+            var gifts = Add<DailyReward>("Gifts", app.transform);
+            gifts.dailyPanelAnimator = Popup("GiftPanel", popups, ui.HidePanelReplaceWithGame);
+            Button("AnotherGift", gifts.dailyPanelAnimator.transform, gifts.ShowAnotherGift);
+            gifts.icon = Image("Icon", gifts.dailyPanelAnimator.transform);
+            gifts.quantityText = Text("Quantity", gifts.dailyPanelAnimator.transform);
+            gifts.adGiftPanelAnimator = Popup("AdGiftPanel", popups, ui.HidePanelReplaceWithGame);
+            Button("WatchAd", gifts.adGiftPanelAnimator.transform, gifts.OpenGiftShowAd);
+            gifts.iconAd = Image("Icon", gifts.adGiftPanelAnimator.transform);
+            gifts.quantityTextAd = Text("Quantity", gifts.adGiftPanelAnimator.transform);
+            gifts.quantityEnergy = 5; gifts.quantitySlow = 1; gifts.quantityRewind = 1; gifts.quantityEraser = 1;
+            gifts.probabilityDropEnergy = 0.3f; gifts.probabilityDropSlow = 0.3f; gifts.probabilityDropRewind = 0.4f;
+            Fill(gifts);
+
+            var tutorial = Tutorial(app.transform, ui, gifts, win, game);
+
+            var controller = controllerGo.AddComponent<ControllerTeldefen>();
+            controller.levelHandler = levelHandler;
+            controller.minPosOfDead = new Vector2(-6, -9);
+            controller.maxPosOfDead = new Vector2(6, 9);
+            controller.ui = ui;
+            controller.rewindInfo = rewindInfo;
+            recruits.controller = controller;
+            tutorial.controllerTeldefen = controller;
+        }
+
+        static TutorialNorm Tutorial(Transform parent, UIController ui, DailyReward gifts, Transform win, Transform game)
+        {
+            var t = Add<TutorialNorm>("Tutorial", parent);
+            t.uiController = ui;
+            t.rewardController = gifts;
+            t.tutorJump = new[] { "Tap JUMP to jump to the next circle" };
+            t.tutorJumpOnButton = new[] { "Jump when you face the next circle" };
+            t.tutorStars = new[] { "Fewer turns give more stars" };
+            t.tutorBoostRewind = new[] { "REWIND brings you back", "It costs one boost", "Tap REWIND" };
+            t.tutorBoostFrost = new[] { "SLOW slows down time", "Until you land", "Tap SLOW" };
+            t.tutorBoostEraser = new[] { "ERASER removes one thing", "Tap ERASER, then the thing" };
+            t.textTutorial = Text("TutorialText", game);
+            t.bubble = (RectTransform)Ui("Bubble", t.transform, false).transform;
+            t.bubbleText = Text("BubbleText", Ui("Body", t.bubble).transform);
+            t.bubbleBoost = (RectTransform)Ui("BoostBubble", t.transform, false).transform;
+            t.bubbleTextBoost = Text("BoostBubbleText", Ui("Body", t.bubbleBoost).transform);
+            t.bubbleNextButton = Button("BubbleNext", t.bubbleBoost, t.BoostBubbleNextClicked).gameObject;
+            t.BubbleGotItButton = Button("BubbleGotIt", t.bubbleBoost, t.BoostBubbleClicked).gameObject;
+            t.ButtonNext = Button("TutorialNext", game, t.OnClick, false).gameObject;
+            foreach (var arrow in new[] { "arrowLevel1", "arrowLevel2", "arrowLevel3", "arrowLevel11", "arrowLevel12", "arrowLevel13", "arrowLevel14", "arrowLevel15", "arrowLevel19", "arrowLevel25" })
+            {
+                var go = Go(arrow, t.transform, false);
+                for (int i = 0; i < 3; i++) Go("Dot" + i, go.transform).AddComponent<SpriteRenderer>();
+                Set(t, arrow, go);
+            }
+            t.lockRewind = Ui("Lock", ui.RewindBoost.transform, false);
+            t.lockSlow = Ui("Lock", ui.SlowBoost.transform, false);
+            t.lockEraser = Ui("Lock", ui.EraserBoost.transform, false);
+            t.bubbleR = Ui("Bubble", ui.RewindBoost.transform, false);
+            t.bubbleS = Ui("Bubble", ui.SlowBoost.transform, false);
+            t.bubbleE = Ui("Bubble", ui.EraserBoost.transform, false);
+            t.handR = Ui("Hand", ui.RewindBoost.transform, false);
+            t.handS = Ui("Hand", ui.SlowBoost.transform, false);
+            t.handE = Ui("Hand", ui.EraserBoost.transform, false);
+            t.NextButton = win.Find("Next").GetComponent<Button>();
+            t.ArmyButton = win.Find("ToArmy").gameObject;
+            t.ArmyTutorButton = Ui("ArmyTutor", win, false);
+            t.HandArmy = Ui("HandArmy", win, false);
+            t.FadeBgArmy = Ui("FadeBgArmy", win, false);
+            t.recruitsContainer = win.gameObject.AddComponent<GridLayoutGroup>();
+            t.blurForObjects = Camera.main.GetComponent<Blur>();
+            Fill(t);
+            return t;
         }
 
         /// <summary>A popup with a close button; its closing animation ends after 0.3 s.</summary>

@@ -239,7 +239,14 @@ namespace UnityEngine
             if (t == typeof(long)) return e.GetInt64();
             if (t == typeof(bool)) return e.GetBoolean();
             if (t.IsEnum) return e.ValueKind == JsonValueKind.String ? Enum.Parse(t, e.GetString()) : Enum.ToObject(t, e.GetInt32());
-            if (typeof(Object).IsAssignableFrom(t)) return Resources.Load(e.GetString(), t);
+            if (typeof(Object).IsAssignableFrom(t))
+            {
+                // Art that no file or host holds is a blank placeholder under its path.
+                var asset = Resources.Load(e.GetString(), t);
+                if (asset == null && t == typeof(Sprite))
+                    asset = Sprite.Create(new Texture2D(1, 1) { name = e.GetString() }, new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+                return asset;
+            }
             if (t.IsArray)
             {
                 var items = e.EnumerateArray().ToList();

@@ -19,7 +19,7 @@ namespace Game.Tests
         [Fact]
         public void RewindPutsTheBallBackOnTheCircleItLeftAndSpendsOneBoost()
         {
-            using var s = new Session().AtLevel(2);
+            using var s = new Session().AtLevel(30);
             Land(s, "Circle1");
             s.Run("click RewindBoost");
             var tracking = Camera.main.GetComponent<CameraFilterPack_VHS_Tracking>();
@@ -37,7 +37,7 @@ namespace Game.Tests
         [Fact]
         public void SlowBoostSlowsTimeUntilTheLandingAndDrawsTheJump()
         {
-            using var s = new Session().AtLevel(2);
+            using var s = new Session().AtLevel(30);
             s.Run("click SlowBoost");
             Assert.Equal(0.4f, Time.timeScale);
             Assert.Equal(0, PlayerPrefs.GetInt("SlowBoost"));
@@ -51,7 +51,7 @@ namespace Game.Tests
         [Fact]
         public void SlowBoostIsFreeOnLevel11()
         {
-            using var s = new Session().AtLevel(11);
+            using var s = new Session().AtLevel(11, "slowUnlocked=1");
             s.Run("click SlowBoost");
             Assert.Equal(0.4f, Time.timeScale);
             Assert.Equal(1, PlayerPrefs.GetInt("SlowBoost"));
@@ -60,14 +60,15 @@ namespace Game.Tests
         [Fact]
         public void EraserRemovesATappedItemAndTheLastErasedCircleWins()
         {
-            using var s = new Session().AtLevel(2);
+            using var s = new Session().AtLevel(30);
             s.Run("click EraserBoost");
             Assert.True(s.Model().Pause);
             Assert.Equal(0, PlayerPrefs.GetInt("EraserBoost"));
-            s.Run("tap " + ScreenPoint(s, "Circle2"), "wait 1");
-            Assert.Null(s.Player.Find("Circle2"));
+            s.Run("tap " + ScreenPoint(s, "Circle3"), "wait 1");
+            Assert.Null(s.Player.Find("Circle3"));
             Assert.False(s.Model().Pause);
             Land(s, "Circle1");
+            Land(s, "Circle2");
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
         }
@@ -75,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void ARestartBringsTheErasedItemBack()
         {
-            using var s = new Session().AtLevel(2);
+            using var s = new Session().AtLevel(30);
             s.Run("click EraserBoost", "tap " + ScreenPoint(s, "Circle2"), "wait 1");
             s.Jump();
             s.Run("wait 4");

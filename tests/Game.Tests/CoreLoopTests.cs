@@ -113,7 +113,10 @@ namespace Game.Tests
             {
                 s.WinLevel(level);
                 Assert.True(s.IsOpen("WinPanel"), "level " + level + " not won");
-                if (level < 40) s.Run("click Next");
+                if (level == 40) break;
+                // After level 12 the army lesson holds Next; the way on is through the map.
+                if (s.Player.Find("Next").GetComponent<UnityEngine.UI.Button>().interactable) s.Run("click Next");
+                else s.Run("click ToMap", "wait 1", "click Current");
             }
             s.NoExceptions();
             Assert.Equal(40, Constants.Instance.maxLevel);

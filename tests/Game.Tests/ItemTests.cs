@@ -119,9 +119,10 @@ namespace Game.Tests
         [Fact]
         public void SpeedCircleDoublesTheOrbit()
         {
-            using var s = new Session().AtLevel(11);
+            using var s = new Session().AtLevel(11, "slowUnlocked=1");
+            Land(s, "Bubble");
             Land(s, "Speed");
-            Assert.Equal(2 * 120 * 0.25f, Turn(s), 1);
+            Assert.Equal(2 * s.Model().rotateVelocity * 0.25f, Turn(s), 1);
         }
 
         /// <summary>Degrees the ball turns around its circle in 0.25 s.</summary>

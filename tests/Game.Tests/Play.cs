@@ -17,17 +17,58 @@ namespace Game.Tests
 
         public static void Jump(this Session s) => s.Run("press Jump", "release Jump");
 
-        /// <summary>From the level's start: every circle in turn, then the win animation.</summary>
+        /// <summary>
+        /// From the level's start: every circle in turn, then the win animation. The tutorial's boost
+        /// lessons are followed as they come: their bubbles read through, the boost used.
+        /// </summary>
         public static void WinLevel(this Session s, int level)
         {
             s.Run("wait 3");
+            s.ClosePopups();
             foreach (var circle in Circles(level))
             {
+                if (s.Player.Find(circle) == null) continue;
                 s.Jump();
                 s.Run("wait 0.2", "hit Ball " + circle, "wait 0.2");
+                s.FollowBoostLesson();
             }
             s.Run("wait 6");
         }
+
+        /// <summary>Reads a boost lesson's bubbles and presses the boost its hand points at.</summary>
+        public static void FollowBoostLesson(this Session s)
+        {
+            for (int i = 0; i < 5 && s.Player.Find("BubbleNext") != null; i++) s.Run("click BubbleNext");
+            if (s.Player.Find("SlowBoost/Hand") != null) s.Run("click SlowBoost", "wait 0.5");
+            if (s.Player.Find("RewindBoost/Hand") != null) s.Run("click RewindBoost", "wait 1");
+            if (s.Player.Find("EraserBoost/Hand") != null)
+            {
+                s.Run("click EraserBoost", "wait 0.3");
+                var left = s.Player.Find("Controller").GetComponentsInChildren<ControllerCircle>()
+                    .First(c => c.gameObject != s.Model().currentCircle);
+                var p = UnityEngine.Camera.main.WorldToScreenPoint(left.transform.position);
+                s.Run("tap " + (int)p.x + " " + (int)p.y, "wait 1");
+            }
+        }
+
+        /// <summary>Closes what a level start puts up (a new story, a reward), as a player taps "close".</summary>
+        public static void ClosePopups(this Session s)
+        {
+            for (int i = 0; i < 5; i++)
+            {
+                var open = UnityEngine.Object.FindObjectsOfType<UnityEngine.Animator>()
+                    .FirstOrDefault(a => a.GetBool("Open") && a.transform.Find("Close") != null);
+                if (open == null) return;
+                s.Run("click " + Host.Player.PathOf(open.transform) + "/Close", "wait 1");
+            }
+        }
+
+        static readonly (string key, int level)[] Lessons =
+        {
+            ("storyFreeze", 4), ("storyBomb", 9), ("storyLaser", 10), ("storySpeed", 11), ("storySuper", 12), ("storyMagnet", 13),
+            ("storyGhost", 15), ("storyReflector", 16), ("storyLaserBuilder", 20), ("storyBatman", 25), ("storyFirst35", 35),
+            ("rewindUnlocked", 4), ("rewindReward", 4), ("slowUnlocked", 11), ("slowReward", 12), ("eraserUnlocked", 16), ("eraserReward", 17),
+        };
 
         /// <summary>
         /// On the map with the levels before n passed, as the saved progress of a player who got there
@@ -41,9 +82,13 @@ namespace Game.Tests
             prefs.Add("LastPlayedLevel=" + n);
             prefs.Add("MaxLevel=" + (n - 1));
             for (int i = 1; i < n; i++) prefs.Add("PlayedLevel" + i + "=1");
+            // The stories and boost lessons of the levels before n, as playing them left them.
+            foreach (var (key, level) in Lessons)
+                if (level < n) prefs.Add(key + "=1");
             foreach (var kv in saved) { prefs.RemoveAll(l => l.StartsWith(kv.Split('=')[0] + "=")); prefs.Add(kv); }
             File.WriteAllLines(s.PrefsFile, prefs);
             s.Restart().Run("wait 1", "click Current", "wait 3");
+            s.ClosePopups();
             return s;
         }
 
