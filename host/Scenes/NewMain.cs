@@ -81,7 +81,7 @@ namespace Host
             win.gameObject.AddComponent<WinPanelStars>().Star = star;
             var recruits = win.gameObject.AddComponent<RecruitsWinPanel>();
             recruits.model = model;
-            recruits.warriors = new Image[6];
+            recruits.warriors = new Image[8];
             for (int i = 0; i < recruits.warriors.Length; i++)
             {
                 recruits.warriors[i] = Image("Warrior" + i, win);

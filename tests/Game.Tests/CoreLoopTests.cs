@@ -109,19 +109,19 @@ namespace Game.Tests
         {
             using var s = new Session().OnMap();
             s.Run("click Current");
-            for (int level = 1; level <= 40; level++)
+            for (int level = 1; level <= 46; level++)
             {
                 s.WinLevel(level);
                 Assert.True(s.IsOpen("WinPanel"), "level " + level + " not won");
-                if (level == 40) break;
+                if (level == 46) break;
                 // After level 12 the army lesson holds Next; the way on is through the map.
                 if (s.Player.Find("Next").GetComponent<UnityEngine.UI.Button>().interactable) s.Run("click Next");
                 else s.Run("click ToMap", "wait 1", "click Current");
             }
             s.NoExceptions();
-            Assert.Equal(40, Constants.Instance.maxLevel);
+            Assert.Equal(46, Constants.Instance.maxLevel);
             s.Run("click ToMap", "wait 1");
-            Assert.True(Active(Slot(s, 40), "Passed"));
+            Assert.True(Active(Slot(s, 46), "Passed"));
         }
     }
 }

@@ -25,11 +25,15 @@ namespace Game.Tests
         {
             s.Run("wait 3");
             s.ClosePopups();
-            foreach (var circle in Circles(level))
+            for (int step = 0; step < 20 && s.Model().GameInProgress; step++)
             {
-                if (s.Player.Find(circle) == null) continue;
+                // The first circle in the level's order still standing and not the one the ball is on
+                // (the tutorial may have renamed one "Bubble").
+                var next = s.Model().currentLevelItems.FirstOrDefault(c => c != null && c.activeInHierarchy && c != s.Model().currentCircle
+                    && c.GetComponent<ControllerCircle>() != null && c.GetComponent<TypeOfObject>().type != EnumTypeOfObject.FirstCircle)?.name;
+                if (next == null) break;
                 s.Jump();
-                s.Run("wait 0.2", "hit Ball " + circle, "wait 0.2");
+                s.Run("wait 0.2", "hit Ball " + next, "wait 0.2");
                 s.FollowBoostLesson();
             }
             s.Run("wait 6");
