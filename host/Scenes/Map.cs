@@ -75,7 +75,7 @@ namespace Host
             Button("Close", ui.ZeroEnergy.transform, ui.HidePanelReplaceWithGame);
             ui.blackImg = Image("BlackImg", canvas.transform);
             ui.loadingScreen = Ui("LoadingScreen", canvas.transform, false);
-            ui.BEST_OFFER = new Text[0];
+            MapPanels(canvas.transform, ui, music, map);
             Fill(ui);
 
             // The mailbox, with its badge.
@@ -95,6 +95,114 @@ namespace Host
 
             for (int i = 0; i < MapSections; i++) { string name = "Map" + i; Prefab("Map/" + name, () => MapSection(name)); }
             Prefab("Map/Rambo", () => MapSection("Rambo"));
+        }
+
+        /// <summary>
+        /// The map's popups: shops, zero energy, the daily bonus, rate-us, settings with the language
+        /// and sound, the story gallery, and the buttons of the top panel.
+        /// </summary>
+        static void MapPanels(Transform canvas, UIMapScript ui, UIMusicManager music, LoadAsyncMap map)
+        {
+            var game = ui.GamePanelAnimator.transform;
+            Button("AdNotAvailable", ui.ZeroEnergy.transform, ui.ShowMessageAdNotAvailable);
+            var energyShop = MapPopup("ShopEnergy", canvas, ui);
+            ShopPacks(energyShop.transform, ShopInfoPriceData.ShopType.energy, 2, ui.EnergyBuyClicked);
+            Button("Shop", ui.ZeroEnergy.transform, () => ui.ShowPanelWithHideCurrent(energyShop));
+            Button("EnergyShop", game, () => ui.ShowPanel(energyShop));
+            ui.ShopMoneyAnimator = MapPopup("ShopMoney", canvas, ui);
+            ShopPacks(ui.ShopMoneyAnimator.transform, ShopInfoPriceData.ShopType.money, 4, ui.MoneyBuyClicked);
+            Button("Ad", ui.ShopMoneyAnimator.transform, () => AdManager.Instance.ShowVideo(AdManager.VIDEO_FOR_SHOP));
+            Button("CoinShop", game, () => ui.ShowPanel(ui.ShopMoneyAnimator));
+
+            // The daily bonus: five days, the claim and the doubling ad.
+            ui.DailyBonus = MapPopup("DailyBonus", canvas, ui);
+            var daily = Ui("DailyBonusManager", canvas).AddComponent<DailyBonus>();
+            daily.ui = ui;
+            daily.items = new DailyRewardItem[5];
+            for (int i = 0; i < 5; i++)
+            {
+                var item = Ui("Day" + (i + 1), ui.DailyBonus.transform).AddComponent<DailyRewardItem>();
+                item.number = Text("Number", item.transform, (i + 1).ToString()).gameObject;
+                item.check = Ui("Check", item.transform, false);
+                Fill(item);
+                daily.items[i] = item;
+            }
+            daily.PanelWithoutAd = Ui("WithoutAd", ui.DailyBonus.transform, false);
+            Button("Claim", daily.PanelWithoutAd.transform, daily.OnClickButton);
+            daily.PanelWithAd = Ui("WithAd", ui.DailyBonus.transform);
+            Button("Claim", daily.PanelWithAd.transform, daily.OnClickButton);
+            Button("Double", daily.PanelWithAd.transform, daily.OnShowAdButtonClick);
+
+            ui.RateUsPanel = MapPopup("RateUs", canvas, ui);
+
+            // Settings: the language and sound buttons and the labels of the two string tables.
+            var settings = MapPopup("Settings", canvas, ui);
+            Button("Settings", game, () => ui.ShowPanel(settings));
+            Button("ChangeLanguage", settings.transform, ui.ChangeLanguage);
+            Button("Sound", settings.transform, music.MuteWithButton);
+            Button("RestorePurchases", settings.transform, ui.RestorePurchases);
+            var english = ui.ENG;
+            ui.NAME_ENERGY = Text("NAME_ENERGY", settings.transform, english.NAME_ENERGY);
+            ui.FULL_RECOVERY_ENERGY = Text("FULL_RECOVERY_ENERGY", energyShop.transform, english.FULL_RECOVERY_ENERGY);
+            ui.INF_ENERGY = Text("INF_ENERGY", energyShop.transform, english.INF_ENERGY);
+            ui.NAME_BANK = Text("NAME_BANK", ui.ShopMoneyAnimator.transform, english.NAME_BANK);
+            ui.BEST_OFFER = new[] { Text("BEST_OFFER", ui.ShopMoneyAnimator.transform, english.BEST_OFFER) };
+            ui.WRITE_TO_US = Text("WRITE_TO_US", settings.transform, english.WRITE_TO_US);
+            ui.SOUND = Text("SOUND", settings.transform, english.SOUND);
+            ui.MUSIC = Text("MUSIC", settings.transform, english.MUSIC);
+            ui.MENU = Text("MENU", settings.transform, "BACK TO THE GAME");
+            ui.Restore = Text("Restore", settings.transform, "RESTORE PURCHASE");
+            ui.Language = Text("Language", settings.transform, "ENGLISH");
+
+            // The story gallery and the achievements button.
+            var storiesPanel = MapPopup("Stories", canvas, ui);
+            Button("Stories", game, () => ui.ShowPanel(storiesPanel));
+            var stories = Ui("Gallery", storiesPanel.transform).AddComponent<StoryHAndler>();
+            stories.totalTime = Text("TotalTime", storiesPanel.transform);
+            stories.totalJumps = Text("TotalJumps", storiesPanel.transform);
+            stories._rect = (RectTransform)stories.transform;
+            stories.storyPrefab = Engine.BuildAsset(StoryPrefab);
+            stories.deltaToNext = 300;
+            Button("Intro", storiesPanel.transform, stories.ShowVideoIntro);
+            Button("Achievements", game, Ui("GameCenter", game).AddComponent<GameCenter>().OnClick);
+
+            // The tails shop and the spider's camera.
+            ui.TailsShop = Ui("TailsShop", canvas, false);
+            ui.CameraForSpider = Go("CameraForSpider", null, false);
+            Button("Tails", game, ui.ShowTailsShop);
+            Button("Close", ui.TailsShop.transform, ui.HideTailShop);
+        }
+
+        static Animator MapPopup(string name, Transform canvas, UIMapScript ui)
+        {
+            var popup = Panel(name, canvas);
+            Button("Close", popup.transform, ui.HidePanelReplaceWithGame);
+            return popup;
+        }
+
+        static void ShopPacks(Transform shop, ShopInfoPriceData.ShopType type, int packs, System.Action<int> buy)
+        {
+            for (int n = 0; n < packs; n++)
+            {
+                int pack = n;
+                var button = Button("Buy" + n, shop, () => buy(pack));
+                var info = button.gameObject.AddComponent<ShopInfoPriceData>();
+                info.type = type;
+                info.n = n;
+                info.textPrice = Text("Price", button.transform);
+                info.textQuantity = Text("Quantity", button.transform);
+            }
+        }
+
+        /// <summary>One story card of the gallery.</summary>
+        static GameObject StoryPrefab()
+        {
+            var go = Ui("Story", null);
+            var item = go.AddComponent<StoryItem>();
+            item.shareButton = Button("Share", go.transform, null);
+            item.button = item.shareButton.gameObject;
+            Fill(item);
+            return go;
         }
 
         /// <summary>A map section: four layer children, back to front.</summary>

@@ -242,16 +242,7 @@ namespace Host
         static Animator Shop(string name, Transform parent, ShopInfoPriceData.ShopType type, int packs, System.Action<int> buy, UnityEngine.Events.UnityAction close)
         {
             var shop = Popup(name, parent, close);
-            for (int n = 0; n < packs; n++)
-            {
-                int pack = n;
-                var button = Button("Buy" + n, shop.transform, () => buy(pack));
-                var info = button.gameObject.AddComponent<ShopInfoPriceData>();
-                info.type = type;
-                info.n = n;
-                info.textPrice = Text("Price", button.transform);
-                info.textQuantity = Text("Quantity", button.transform);
-            }
+            ShopPacks(shop.transform, type, packs, buy);
             return shop;
         }
 
