@@ -136,7 +136,7 @@ namespace Host
             ui.RateUsPanel = MapPopup("RateUs", canvas, ui);
 
             // Settings: the language and sound buttons and the labels of the two string tables.
-            var settings = MapPopup("Settings", canvas, ui);
+            var settings = MapPopup("SettingsPanel", canvas, ui);
             Button("Settings", game, () => ui.ShowPanel(settings));
             Button("ChangeLanguage", settings.transform, ui.ChangeLanguage);
             Button("Sound", settings.transform, music.MuteWithButton);
@@ -155,7 +155,7 @@ namespace Host
             ui.Language = Text("Language", settings.transform, "ENGLISH");
 
             // The story gallery and the achievements button.
-            var storiesPanel = MapPopup("Stories", canvas, ui);
+            var storiesPanel = MapPopup("StoriesPanel", canvas, ui);
             Button("Stories", game, () => ui.ShowPanel(storiesPanel));
             var stories = Ui("Gallery", storiesPanel.transform).AddComponent<StoryHAndler>();
             stories.totalTime = Text("TotalTime", storiesPanel.transform);
