@@ -78,17 +78,48 @@ namespace Host
             MapPanels(canvas.transform, ui, music, map);
             Fill(ui);
 
-            // The mailbox, with its badge.
+            // The mailbox: its badge, two gift slots (show, then get), the login and the requests.
             var mail = Ui("Mail", canvas.transform).AddComponent<MailManager>();
             mail.notifRanks = mail.gameObject.AddComponent<NotificatorsManager>();
             mail.notifRanks.mailBadge = Image("MailBadge", game, false).gameObject;
-            mail.buttonGetMail = new[] { Ui("Mail0", mail.transform, false), Ui("Mail1", mail.transform, false) };
-            mail.avatars = new[] { Image("Avatar0", mail.buttonGetMail[0].transform), Image("Avatar1", mail.buttonGetMail[1].transform) };
-            mail.getEnergyBut = new[] { Button("GetEnergy0", mail.buttonGetMail[0].transform, () => mail.GetGift(0)), Button("GetEnergy1", mail.buttonGetMail[1].transform, () => mail.GetGift(1)) };
+            mail.LoginPanel = Ui("LoginPanel", mail.transform);
+            Button("Login", mail.LoginPanel.transform, mail.LoginClicked);
+            mail.mailPanel = Ui("MailPanel", mail.transform, false);
+            mail.timerPanel = Ui("TimerPanel", mail.mailPanel.transform, false);
+            mail.timer = Text("Timer", mail.timerPanel.transform);
+            Button("Invite", mail.mailPanel.transform, mail.SendInvite);
+            Button("SendGift", mail.mailPanel.transform, mail.SendGift);
+            mail.buttonGetMail = new GameObject[2];
+            mail.avatars = new Image[2];
+            mail.getEnergyBut = new Button[2];
+            for (int k = 0; k < 2; k++)
+            {
+                int slot = k;
+                mail.buttonGetMail[k] = Ui("Gift" + k, mail.mailPanel.transform, false);
+                mail.avatars[k] = Image("Avatar", mail.buttonGetMail[k].transform);
+                var show = Button("Show", mail.buttonGetMail[k].transform, () => mail.ShowGift(slot)).gameObject;
+                mail.getEnergyBut[k] = Button("Get", mail.buttonGetMail[k].transform, () => mail.GetGift(slot));
+                Set(mail, k == 0 ? "ButtonShowGift1" : "ButtonShowGift2", show);
+                Set(mail, k == 0 ? "ButtonGetGift1" : "ButtonGetGift2", mail.getEnergyBut[k].gameObject);
+            }
+            mail.energyNumber1 = Text("Energy", mail.buttonGetMail[0].transform);
+            mail.energyNumber2 = Text("Energy", mail.buttonGetMail[1].transform);
+            mail.particleSys = Add<ParticleSystem>("MailParticles", mail.transform);
             mail.facebookLoginPopUp = Panel("FacebookLogin", canvas.transform);
             Button("Login", mail.facebookLoginPopUp.transform, mail.LoginClicked);
             Button("Close", mail.facebookLoginPopUp.transform, ui.HidePanelReplaceWithGame);
             Fill(mail);
+
+            // The time-limited offers: their popups, the shop that shows an offer, the timer button.
+            var offers = Ui("OfferOnMap", canvas.transform).AddComponent<OfferOnMap>();
+            offers.ui = ui;
+            offers.offerBig = OfferPopup("OfferBig", canvas.transform, ui, true, ui.OfferBigBuy);
+            offers.offerEn = OfferPopup("OfferEnergy", canvas.transform, ui, false, ui.OfferEnergyBuy);
+            offers.buttonWithTimerContainer = Ui("OfferButton", game, false);
+            offers.timerText = Text("OfferTimer", offers.buttonWithTimerContainer.transform);
+            Button("ShowOffer", offers.buttonWithTimerContainer.transform, offers.ShowOfferOnClick);
+
+            FacebookSamples(canvas.transform);
 
             var tutorial = canvas.AddComponent<MapTutorial>();
             tutorial.hand = Image("TutorialHand", canvas.transform, false).gameObject;
@@ -110,6 +141,10 @@ namespace Host
             Button("Shop", ui.ZeroEnergy.transform, () => ui.ShowPanelWithHideCurrent(energyShop));
             Button("EnergyShop", game, () => ui.ShowPanel(energyShop));
             ui.ShopMoneyAnimator = MapPopup("ShopMoney", canvas, ui);
+            var offerShop = ui.ShopMoneyAnimator.gameObject.AddComponent<OfferShopSetter>();
+            offerShop.Shop = Ui("Packs", ui.ShopMoneyAnimator.transform);
+            offerShop.ShopWithOffer = Ui("PacksWithOffer", ui.ShopMoneyAnimator.transform, false);
+            Button("OfferBig", offerShop.ShopWithOffer.transform, ui.OfferBigBuy);
             ShopPacks(ui.ShopMoneyAnimator.transform, ShopInfoPriceData.ShopType.money, 4, ui.MoneyBuyClicked);
             Button("Ad", ui.ShopMoneyAnimator.transform, () => AdManager.Instance.ShowVideo(AdManager.VIDEO_FOR_SHOP));
             Button("CoinShop", game, () => ui.ShowPanel(ui.ShopMoneyAnimator));
@@ -171,6 +206,27 @@ namespace Host
             ui.CameraForSpider = Go("CameraForSpider", null, false);
             Button("Tails", game, ui.ShowTailsShop);
             Button("Close", ui.TailsShop.transform, ui.HideTailShop);
+        }
+
+        /// <summary>An offer's popup: its texts (OfferUISetter) and the buy button.</summary>
+        static Animator OfferPopup(string name, Transform parent, UIMapScript ui, bool big, UnityEngine.Events.UnityAction buy)
+        {
+            var popup = MapPopup(name, parent, ui);
+            var setter = Ui("Info", popup.transform).AddComponent<OfferUISetter>();
+            setter.isBig = big;
+            Fill(setter);
+            Button("Buy", popup.transform, buy);
+            return popup;
+        }
+
+        /// <summary>The Facebook SDK's two sample menus, each button pressing the menu's own.</summary>
+        static void FacebookSamples(Transform parent)
+        {
+            var go = Ui("FacebookSamples", parent);
+            var token = (Facebook.Unity.Example.MenuBase)go.AddComponent(typeof(Constants).Assembly.GetType("Facebook.Unity.Example.AccessTokenMenu"));
+            var events = (Facebook.Unity.Example.MenuBase)go.AddComponent(typeof(Constants).Assembly.GetType("Facebook.Unity.Example.AppEvents"));
+            Button("RefreshAccessToken", go.transform, () => token.Press("Refresh Access Token"));
+            Button("LogAppEvent", go.transform, () => events.Press("Log FB App Event"));
         }
 
         static Animator MapPopup(string name, Transform canvas, UIMapScript ui)

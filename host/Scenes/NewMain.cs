@@ -110,6 +110,9 @@ namespace Host
             Button("Shop", ui.EnergyZeroPanel.transform, ui.ShowEnergyShopInZeroEnergy);
             Button("EnergyShop", game, ui.ShopEnergyClicked);
             ui.EnergyOffer = Popup("EnergyOffer", popups, ui.HidePanelReplaceWithGame);
+            var offerInfo = Ui("Info", ui.EnergyOffer.transform).AddComponent<OfferUISetter>();
+            offerInfo.isBig = false;
+            Fill(offerInfo);
             Button("Buy", ui.EnergyOffer.transform, ui.OfferEnergyBuy);
             ui.ShopEnergyPanelAnimator = Shop("ShopEnergy", popups, ShopInfoPriceData.ShopType.energy, 2, ui.EnergyBuyClicked, ui.HidePanelReplaceWithGame);
             ui.ShopMoneyAnimator = Shop("ShopMoney", popups, ShopInfoPriceData.ShopType.money, 4, ui.MoneyBuyClicked, ui.HidePanelReplaceWithGame);

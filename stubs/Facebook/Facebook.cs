@@ -50,16 +50,27 @@ namespace Facebook.Unity
         public class User { public string Id, Name, Gender; }
         public class Request { public string Id, From, To, Message, Data; }
 
-        public static User Me = new User { Id = "10000", Name = "Local Player", Gender = "male" };
+        public static User Me;
         public static readonly List<User> Friends = new List<User>();
         public static readonly Dictionary<string, int> Scores = new Dictionary<string, int>();
         public static readonly List<Request> Requests = new List<Request>();
         static int s_NextRequest = 1;
 
+        static LocalGraph() { Reset(); }
+
+        /// <summary>
+        /// A new local account: the player, two friends who play (with their scores), and one gift
+        /// request that a friend sent the player.
+        /// </summary>
         public static void Reset()
         {
             Me = new User { Id = "10000", Name = "Local Player", Gender = "male" };
             Friends.Clear(); Scores.Clear(); Requests.Clear();
+            Friends.Add(new User { Id = "20001", Name = "Ann", Gender = "female" });
+            Friends.Add(new User { Id = "20002", Name = "Bob", Gender = "male" });
+            Scores["20001"] = 7;
+            Scores["20002"] = 12;
+            AddRequest("20001", Me.Id, "Here is a free gift!", "gift");
             FB.IsInitialized = false; FB.IsLoggedIn = false; AccessToken.CurrentAccessToken = null;
         }
 
