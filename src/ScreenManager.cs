@@ -1,15 +1,17 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
 /// Opens one animated panel at a time: the new panel is activated with "Open" set, and the one
-/// open before gets "Open" cleared. The caller sets the sibling order.
+/// open before gets "Open" cleared. The caller sets the sibling order. Closed panels are
+/// deactivated once a close animation has ended.
 /// </summary>
 public class ScreenManager : MonoBehaviour
 {
     const string OpenParameter = "Open";
 
     private Animator _open;
-    private Animator _closed;
+    private readonly List<Animator> _closed = new List<Animator>();
 
     public void OpenPanel(Animator anim)
     {
@@ -28,20 +30,23 @@ public class ScreenManager : MonoBehaviour
             return;
 
         _open.SetBool(OpenParameter, false);
-        _closed = _open;
+        _closed.Add(_open);
         _open = null;
     }
 
     /// <summary>
-    /// Called when a popup's close animation has ended: the panel closed last is deactivated,
+    /// Called when a popup's close animation has ended: every panel closed since is deactivated,
     /// unless it was opened again meanwhile.
     /// </summary>
     public void DisablePopUp()
     {
-        if (_closed != null && _closed != _open)
+        foreach (var panel in _closed)
         {
-            _closed.gameObject.SetActive(false);
+            if (panel != null && !panel.GetBool(OpenParameter))
+            {
+                panel.gameObject.SetActive(false);
+            }
         }
-        _closed = null;
+        _closed.Clear();
     }
 }

@@ -61,12 +61,14 @@ namespace Host
             Fill(kompas);
             map.kompas = kompas;
             Button("GoToAva", kompas.transform, map.GoToAva);
+            map.imagesAvas = new Image[5];
+            for (int i = 0; i < map.imagesAvas.Length; i++) map.imagesAvas[i] = Image("FriendAva" + i, mapGo.transform, false);
             Fill(map);
 
             // The map UI: the top panel with energy and money, and the popups.
             ui.GamePanelAnimator = Panel("GamePanel", canvas.transform, true);
             var game = ui.GamePanelAnimator.transform;
-            ui.EnergyAndMoney = Panel("EnergyAndMoney", game, true);
+            ui.EnergyAndMoney = Panel("EnergyAndMoney", canvas.transform, true);
             ui.Energy = new[] { Text("Energy", ui.EnergyAndMoney.transform) };
             ui.Money = new[] { Text("Money", ui.EnergyAndMoney.transform) };
             ui.ArmyButton = Button("Army", game, ui.LoadArmy).gameObject;
