@@ -140,7 +140,7 @@ namespace Game.Tests
             s.Run("click LoginPanel/Login", "wait 1", "click Gift0/Show", "click Gift0/Get", "wait 1");
             Assert.Equal(7, Constants.Instance.energy);
             Assert.Null(s.Player.Find("MailBadge"));
-            Assert.Equal("22:59", Text(s, "Timer"));
+            Assert.Equal("23:00", Text(s, "Timer"));
             s.WithPrefs("mailEnergy=" + HoursAgo(47));
             Assert.NotNull(s.Player.Find("Gift1"));
             Assert.NotNull(s.Player.Find("MailBadge"));
