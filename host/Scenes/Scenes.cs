@@ -37,14 +37,5 @@ namespace Host
             Add<PushNotifications>("PushNotifications");
         }
 
-        static void Army()
-        {
-            MainCamera();
-        }
-
-        static void ClickerBoss()
-        {
-            MainCamera();
-        }
     }
 }

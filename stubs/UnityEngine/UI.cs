@@ -10,6 +10,8 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    /// <summary>Listeners added at run time are not copied by Instantiate, as in Unity.</summary>
+    [Serializable]
     public class UnityEvent
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
@@ -22,6 +24,7 @@ namespace UnityEngine.Events
         }
     }
 
+    [Serializable]
     public class UnityEvent<T0>
     {
         readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
@@ -87,13 +90,13 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public class ButtonClickedEvent : Events.UnityEvent { }
+        [Serializable] public class ButtonClickedEvent : Events.UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
     public class Slider : Selectable
     {
-        public class SliderEvent : Events.UnityEvent<float> { }
+        [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
         public float minValue;
         public float maxValue = 1f;
         float sliderValue;
