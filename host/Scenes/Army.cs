@@ -257,22 +257,26 @@ namespace Host
             return quest;
         }
 
+        /// <summary>The speed-up panel and shop of the travel quest; its buttons are wired as stored calls, so each clone calls its own.</summary>
         static GameObject TravelQuestUIPrefab()
         {
             var go = Ui("TravelQuestUI", null);
             var ui = go.AddComponent<TravelQuestUI>();
+            void Wire(string name, Transform parent, string method, object argument = null) =>
+                Button(name, parent, null).onClick.AddPersistentListener(ui, method, argument);
             ui.SpeedUpPanel = Ui("SpeedUp", go.transform, false);
             ui.priceForQuest = Text("Price", ui.SpeedUpPanel.transform);
             ui.timeForAd = Text("AdTime", ui.SpeedUpPanel.transform);
-            Button("ByCoins", ui.SpeedUpPanel.transform, ui.SpeedByMoney);
-            ui.AdButton = Button("ByAd", ui.SpeedUpPanel.transform, ui.ShowAdClicked).gameObject;
-            Button("Close", ui.SpeedUpPanel.transform, ui.HideSpeedPanel);
+            Wire("ByCoins", ui.SpeedUpPanel.transform, nameof(TravelQuestUI.SpeedByMoney));
+            Wire("ByAd", ui.SpeedUpPanel.transform, nameof(TravelQuestUI.ShowAdClicked));
+            ui.AdButton = ui.SpeedUpPanel.transform.Find("ByAd").gameObject;
+            Wire("Close", ui.SpeedUpPanel.transform, nameof(TravelQuestUI.HideSpeedPanel));
             ui.moneyInfo = Ui("MoneyInfo", go.transform, false);
             ui.moneyInfoText = Text("Money", ui.moneyInfo.transform);
             ui.Shop = Panel("Shop", go.transform);
-            for (int n = 0; n < 3; n++) { int pack = n; Button("Buy" + n, ui.Shop.transform, () => ui.MoneyBuyClicked(pack)); }
-            Button("OfferBig", ui.Shop.transform, ui.OfferBigBuy);
-            Button("Close", ui.Shop.transform, ui.HideShop);
+            for (int n = 0; n < 3; n++) Wire("Buy" + n, ui.Shop.transform, nameof(TravelQuestUI.MoneyBuyClicked), n);
+            Wire("OfferBig", ui.Shop.transform, nameof(TravelQuestUI.OfferBigBuy));
+            Wire("Close", ui.Shop.transform, nameof(TravelQuestUI.HideShop));
             return go;
         }
 

@@ -10,16 +10,34 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
-    /// <summary>Listeners added at run time are not copied by Instantiate, as in Unity.</summary>
+    /// <summary>
+    /// A call stored with the object, as the inspector stores a button's target: a method of an object
+    /// with its argument. Instantiate points it at the clone's own object.
+    /// </summary>
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+        public object argument;
+    }
+
+    /// <summary>Listeners added at run time are not copied by Instantiate, as in Unity; stored calls are.</summary>
     [Serializable]
     public class UnityEvent
     {
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
+        public List<PersistentCall> persistentCalls = new List<PersistentCall>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
         public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
         public void RemoveAllListeners() => m_Calls.Clear();
+        /// <summary>The scene's wiring: what the inspector would store for this event.</summary>
+        public void AddPersistentListener(Object target, string methodName, object argument = null) =>
+            persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
         public void Invoke()
         {
+            foreach (var call in persistentCalls.ToArray())
+                if (call.target) Engine.FindMethod(call.target.GetType(), call.methodName).Invoke(call.target, call.argument == null ? null : new[] { call.argument });
             foreach (var call in m_Calls.ToArray()) call();
         }
     }
