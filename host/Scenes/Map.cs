@@ -122,6 +122,7 @@ namespace Host
             Button("ShowOffer", offers.buttonWithTimerContainer.transform, offers.ShowOfferOnClick);
 
             FacebookSamples(canvas.transform);
+            Text("WinRateDebug", canvas.transform).gameObject.AddComponent<LevelInfoSetText>();
 
             var tutorial = canvas.AddComponent<MapTutorial>();
             tutorial.hand = Image("TutorialHand", canvas.transform, false).gameObject;

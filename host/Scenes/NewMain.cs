@@ -17,6 +17,9 @@ namespace Host
             blur.enabled = false;
             cam.gameObject.AddComponent<CameraFilterPack_TV_VHS_Rewind>().enabled = false;
             cam.gameObject.AddComponent<CameraFilterPack_VHS_Tracking>().enabled = false;
+            cam.gameObject.AddComponent<CameraFilterPack_AAA_Blood>();
+            cam.gameObject.AddComponent<CameraFilterPack_AAA_SuperComputer>();
+            Resources.Register("CameraFilterPack_AAA_Blood1", () => new Texture2D(256, 256) { name = "CameraFilterPack_AAA_Blood1" });
             var actionCamera = cam.gameObject.AddComponent<ActionCamera>();
             actionCamera.velocityOfZoom = 1; actionCamera.velocityOfTranslate = 2; actionCamera.minZoom = 4;
             actionCamera.minDistanceToTranslate = 1; actionCamera.maxPos = new Vector2(2, 3); actionCamera.minPos = new Vector2(-2, -3);

@@ -1,5 +1,6 @@
 // The build settings: 0 "Map" (the first scene), 1 "NewMain", 2 "Army" (also "!Army/Army"),
-// 3 "!ClickerBoss/ClickerBoss". Each builder creates the objects that scene's scripts use.
+// 3 "!ClickerBoss/ClickerBoss", 4 "Loading" (LoadMenu, on to the map). Each builder creates the objects
+// that scene's scripts use.
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static Host.Build;
@@ -14,6 +15,7 @@ namespace Host
             SceneManager.AddToBuild("NewMain", "NewMain", NewMain);
             SceneManager.AddToBuild("Army", "!Army/Army", Army);
             SceneManager.AddToBuild("ClickerBoss", "!ClickerBoss/ClickerBoss", ClickerBoss);
+            SceneManager.AddToBuild("Loading", "Loading", Loading);
             RegisterItems();
         }
 
@@ -24,6 +26,16 @@ namespace Host
             cam.transform.position = new Vector3(0, 0, -10);
             Add<Lean.LeanTouch>("LeanTouch");
             return cam;
+        }
+
+        /// <summary>The loading screen that goes on to the map.</summary>
+        static void Loading()
+        {
+            MainCamera();
+            var menu = Add<LoadMenu>("LoadMenu");
+            menu.isMap = true;
+            menu.loadingScreen = Ui("LoadingScreen", menu.transform, false);
+            menu.loadingScreenText = Text("LoadingText", menu.loadingScreen.transform, "Loading...");
         }
 
         /// <summary>The objects that live across scenes; a second copy removes itself in Awake.</summary>

@@ -43,6 +43,7 @@ namespace UnityEngine
             s_BuildDepth = 0; s_BuildingAsset = false; s_FixedAccum = 0; FrameCount = 0;
             Time.Reset();
             Physics2D.Reset();
+            Graphics.Reset();
             Input.EndFrame();
             Tick = null;
         }
@@ -459,6 +460,9 @@ namespace UnityEngine
             Tick?.Invoke();
             Broadcast("LateUpdate");
             RunCoroutines(1);
+            // The renderer: each enabled camera passes its frame through its image effects.
+            foreach (Camera cam in Object.FindObjectsOfType(typeof(Camera)))
+                if (cam.enabled) cam.Render();
             var due = s_DestroyQueue.Where(p => p.Value <= Time.time + 1e-5f).ToList();
             foreach (var p in due) { s_DestroyQueue.Remove(p); DoDestroy(p.Key); }
         }

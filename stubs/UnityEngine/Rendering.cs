@@ -41,7 +41,7 @@ namespace UnityEngine
         }
 
         /// <summary>One frame of the renderer: each image effect on the camera gets OnRenderImage, in order.</summary>
-        public void Render()
+        internal void Render()
         {
             var source = new RenderTexture(ScreenWidth, ScreenHeight, 24);
             foreach (var c in gameObject.GetComponents<MonoBehaviour>())
@@ -133,16 +133,20 @@ namespace UnityEngine
 
     public static class Graphics
     {
-        /// <summary>Copies the frame through a material: here only counted and logged, once per frame.</summary>
-        public static int BlitCount;
-        public static void Blit(Texture source, RenderTexture dest)
+        /// <summary>How many frames went through each material's shader ("" for a plain copy).</summary>
+        public static readonly Dictionary<string, int> Blits = new Dictionary<string, int>();
+
+        internal static void Reset() => Blits.Clear();
+
+        public static void Blit(Texture source, RenderTexture dest) => Count("");
+
+        public static void Blit(Texture source, RenderTexture dest, Material mat) => Count(mat?.shader?.name ?? "");
+
+        static void Count(string shader)
         {
-            BlitCount++;
-        }
-        public static void Blit(Texture source, RenderTexture dest, Material mat)
-        {
-            BlitCount++;
-            Debug.Log("Graphics.Blit " + mat?.shader?.name);
+            Blits.TryGetValue(shader, out int n);
+            Blits[shader] = n + 1;
+            if (n == 0) Debug.Log("Graphics.Blit through " + (shader == "" ? "no material" : shader));
         }
     }
 
