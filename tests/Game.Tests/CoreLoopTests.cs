@@ -13,15 +13,19 @@ namespace Game.Tests
         static bool Active(GameObject slot, string child) => slot.transform.Find(child)?.gameObject.activeInHierarchy == true;
 
         [Fact]
-        public void FirstVisitLeavesTheMapUnbuiltAndTheNextBuildsIt()
+        public void ANewInstallGoesThroughTheArmyTutorialBackToTheMapAndIntoLevel1()
         {
             using var s = new Session().Start();
             s.Run("wait 1");
             Assert.Null(s.Player.Find("LvlContainer"));
-            s.Player.Quit();
-            s.Restart().Run("wait 1");
+            s.Run("click Army", "wait 8", "click MotherBubble/Next", "wait 0.5", "click SpiderBubble/Next", "wait 0.5");
+            Assert.NotNull(s.Player.Find("fingerOnMap"));
+            s.Run("click ToMap", "wait 1");
             Assert.True(Active(Slot(s, 1), "Current"));
             Assert.True(Active(Slot(s, 2), "Locked"));
+            Assert.Equal(s.Player.Find("Current").transform.parent.position, s.Player.Find("TutorialHand").transform.position);
+            s.Run("click Current", "wait 1");
+            Assert.Equal("LEVEL 1", s.Player.Find("Level").GetComponent<UnityEngine.UI.Text>().text);
         }
 
         [Fact]
