@@ -22,7 +22,6 @@ public class IronSourceError
 {
     readonly string m_Description;
     public IronSourceError(string description) { m_Description = description; }
-    public string getDescription() => m_Description;
     public override string ToString() => m_Description;
 }
 
@@ -74,7 +73,6 @@ public class IronSource
         m_InterstitialLoaded = true;
         IronSourceEvents.InterstitialReady();
     }
-    public bool isInterstitialReady() => m_InterstitialLoaded;
     public void showInterstitial() => showInterstitial("DefaultInterstitial");
     public void showInterstitial(string placementName)
     {

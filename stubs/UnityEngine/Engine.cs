@@ -222,10 +222,6 @@ namespace UnityEngine
                         float until = Time.time + w.m_Seconds;
                         c.m_Ready = () => FrameCount > frame && Time.time >= until - 1e-5f;
                         break;
-                    case WaitForSecondsRealtime r:
-                        float real = Time.unscaledTime + r.m_Seconds;
-                        c.m_Ready = () => FrameCount > frame && Time.unscaledTime >= real - 1e-5f;
-                        break;
                     case WaitForEndOfFrame _: c.m_Phase = 1; c.m_Ready = () => true; break;
                     case WaitForFixedUpdate _: c.m_Phase = 2; c.m_Ready = () => true; break;
                     case Coroutine other: c.m_Ready = () => other.m_Done; break;

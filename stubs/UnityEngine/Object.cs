@@ -140,7 +140,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_Transform.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_Transform.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => m_Transform.GetComponentInParent<T>();
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Component : Object
@@ -180,7 +179,6 @@ namespace UnityEngine
             }
             return default;
         }
-        public bool CompareTag(string t) => tag == t;
     }
 
     public class Behaviour : Component
@@ -215,8 +213,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_Root == routine);
         public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_MethodName == methodName);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -231,11 +227,6 @@ namespace UnityEngine
     {
         internal float m_Seconds;
         public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-    public sealed class WaitForSecondsRealtime : YieldInstruction
-    {
-        internal float m_Seconds;
-        public WaitForSecondsRealtime(float seconds) { m_Seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
     public sealed class WaitForFixedUpdate : YieldInstruction { }
@@ -254,8 +245,6 @@ namespace UnityEngine
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0f;
-        public bool allowSceneActivation = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -38,7 +38,6 @@ namespace UnityEngine
     public class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
         internal virtual bool Contains(Vector2 p) => false;
         protected Vector2 Center => new Vector2(transform.position.x + offset.x * transform.lossyScale.x, transform.position.y + offset.y * transform.lossyScale.y);
     }

@@ -10,7 +10,6 @@ namespace UnityEngine
         public const int ScreenWidth = 1080, ScreenHeight = 1920;
         public float depth;
         public float orthographicSize = 5f;
-        public bool orthographic = true;
 
         public static Camera main
         {
@@ -64,7 +63,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     public class LineRenderer : Renderer
@@ -116,7 +115,6 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public bool isSupported => true;
         public static Shader Find(string name) => new Shader { name = name };
     }
 
@@ -169,7 +167,6 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void ResetTrigger(string name) => triggers.Remove(name);
         public void Play(string stateName) { }
     }
 
@@ -179,7 +176,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool mute;
         public bool isPlaying;
         public void Play() { isPlaying = true; Debug.Log("audio: Play " + (clip != null ? clip.name : "none") + " on " + name); }

@@ -11,14 +11,10 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         internal int m_Handle;
-        public int handle => m_Handle;
         public int buildIndex => SceneManager.Entry(m_Handle)?.Index ?? -1;
         public string name => SceneManager.Entry(m_Handle)?.Name;
         public string path => SceneManager.Entry(m_Handle)?.Path;
-        public bool IsValid() => m_Handle != 0;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
@@ -47,7 +43,6 @@ namespace UnityEngine.SceneManagement
         internal static BuildScene Entry(int handle) => s_Loaded.TryGetValue(handle, out var e) ? e : null;
         internal static Scene GetSceneByHandle(int handle) => new Scene { m_Handle = handle };
         public static Scene GetActiveScene() => new Scene { m_Handle = s_ActiveHandle };
-        public static int sceneCountInBuildSettings => s_Build.Count;
 
         static BuildScene Find(string nameOrPath) =>
             s_Build.FirstOrDefault(s => s.Name == nameOrPath || s.Path == nameOrPath || s.Path.EndsWith("/" + nameOrPath))

@@ -18,17 +18,14 @@ namespace UnityEngine
         public static float deltaTime => Engine.s_InFixed ? fixedDeltaTime : s_DeltaTime;
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static int frameCount => Engine.FrameCount;
 
         internal static void Advance()
         {
             s_UnscaledDeltaTime = 1f / 60f;
             s_DeltaTime = s_UnscaledDeltaTime * timeScale;
             time += s_DeltaTime;
-            unscaledTime += s_UnscaledDeltaTime;
         }
-        internal static void Reset() { timeScale = 1; fixedDeltaTime = 0.02f; time = unscaledTime = 0; s_DeltaTime = s_UnscaledDeltaTime = 0; }
+        internal static void Reset() { timeScale = 1; fixedDeltaTime = 0.02f; time = 0; s_DeltaTime = s_UnscaledDeltaTime = 0; }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -37,7 +34,6 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
@@ -56,7 +52,6 @@ namespace UnityEngine
         }
         /// <summary>Cleared by the host after the frame, so a press counts as "down" for one frame only.</summary>
         public static void EndFrame() { s_Down = s_Up = s_Key = false; }
-        public static void SetKeyDown() { s_Key = true; }
 
         public static int touchCount => s_Held || s_Up ? 1 : 0;
         public static Touch GetTouch(int index) => new Touch { position = s_Position, phase = s_Down ? TouchPhase.Began : s_Up ? TouchPhase.Ended : TouchPhase.Stationary };
@@ -70,8 +65,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Output("log: " + message);
-        public static void LogWarning(object message) => Engine.Output("log: " + message);
-        public static void LogError(object message) => Engine.Output("log: " + message);
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
     }
@@ -92,7 +85,6 @@ namespace UnityEngine
             }
         }
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
     /// <summary>A plain text file, one key=value a line, at $PLAYERPREFS or PlayerPrefs.txt in persistentDataPath.</summary>

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     /// <summary>
@@ -29,8 +28,6 @@ namespace UnityEngine.Events
         readonly List<UnityAction> m_Calls = new List<UnityAction>();
         public List<PersistentCall> persistentCalls = new List<PersistentCall>();
         public void AddListener(UnityAction call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction call) => m_Calls.Remove(call);
-        public void RemoveAllListeners() => m_Calls.Clear();
         /// <summary>The scene's wiring: what the inspector would store for this event.</summary>
         public void AddPersistentListener(Object target, string methodName, object argument = null) =>
             persistentCalls.Add(new PersistentCall { target = target, methodName = methodName, argument = argument });
@@ -39,18 +36,6 @@ namespace UnityEngine.Events
             foreach (var call in persistentCalls.ToArray())
                 if (call.target) Engine.FindMethod(call.target.GetType(), call.methodName).Invoke(call.target, call.argument == null ? null : new[] { call.argument });
             foreach (var call in m_Calls.ToArray()) call();
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0>
-    {
-        readonly List<UnityAction<T0>> m_Calls = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => m_Calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => m_Calls.Remove(call);
-        public void Invoke(T0 arg)
-        {
-            foreach (var call in m_Calls.ToArray()) call(arg);
         }
     }
 }
@@ -83,7 +68,6 @@ namespace UnityEngine.UI
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform;
         public virtual void SetNativeSize() { }
     }
 
@@ -92,13 +76,11 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
     }
 
     public class Selectable : UIBehaviour
@@ -114,15 +96,13 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : Events.UnityEvent<float> { }
         public float minValue;
         public float maxValue = 1f;
         float sliderValue;
-        public SliderEvent onValueChanged = new SliderEvent();
         public float value
         {
             get => sliderValue;
-            set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == sliderValue) return; sliderValue = v; onValueChanged.Invoke(v); }
+            set { float v = Mathf.Clamp(value, minValue, maxValue); if (v == sliderValue) return; sliderValue = v; }
         }
     }
 
