@@ -9,8 +9,6 @@ namespace Game.Tests
     /// <summary>The Army scene's citizens, tutorials, quests, travel, experience and buildings; the Clicker boss.</summary>
     public class ArmyTests
     {
-        static string Text(Session s, string path) => s.Player.Find(path).GetComponent<Text>().text;
-
         /// <summary>Taps a button as the host's click does (active and interactable), for one of many same-named citizens.</summary>
         static void Tap(Session s, Button b)
         {
@@ -35,8 +33,8 @@ namespace Game.Tests
         {
             using var s = InArmy();
             Assert.Equal(17, s.Player.Find("Citizens").transform.childCount);
-            Assert.Equal("x 14", Text(s, "ArmyStats/Circle"));
-            Assert.Equal("x 2", Text(s, "ArmyStats/Freeze"));
+            Assert.Equal("x 14", s.Text("ArmyStats/Circle"));
+            Assert.Equal("x 2", s.Text("ArmyStats/Freeze"));
             float x = Camera.main.transform.position.x;
             s.Run("swipe -300 0", "wait 2");
             Assert.NotEqual(x, Camera.main.transform.position.x);
@@ -50,7 +48,7 @@ namespace Game.Tests
             Assert.Null(s.Player.Find("ToMap"));
             s.Run("click MotherBubble/Next", "wait 0.5", "click SpiderBubble/Next", "wait 0.5");
             Assert.Equal(1, PlayerPrefs.GetInt("ppFirstTutorial"));
-            Assert.Equal("Go back to the map.", Text(s, "SpiderText"));
+            Assert.Equal("Go back to the map.", s.Text("SpiderText"));
             s.Run("click ToMap", "wait 1", "click Army", "wait 1");
             Assert.Null(s.Player.Find("MotherBubble"));
             Assert.NotNull(s.Player.Find("ToMap"));
@@ -104,7 +102,7 @@ namespace Game.Tests
             Tap(s, feed.ButtonInArmy.GetComponent<ButtonInArmy>().buttonB);
             Dialogue(s);
             foreach (var hungry in feed.buttons.ToList()) Tap(s, hungry.buttonB);
-            Assert.Equal("3/3", Text(s, "QuestValue"));
+            Assert.Equal("3/3", s.Text("QuestValue"));
         }
 
         [Fact]
@@ -115,11 +113,11 @@ namespace Game.Tests
             Tap(s, travel.ButtonInArmy.GetComponent<ButtonInArmy>().buttonB);
             s.Run("click " + (travel.dialogueWindowLookUp.gameObject.activeSelf ? "TravelDialogueUp" : "TravelDialogueDown") + "/Ok", "wait 1");
             Assert.Equal(1, PlayerPrefs.GetInt("travelStarted"));
-            Assert.StartsWith("59:5", Text(s, "TravelTime"));
+            Assert.StartsWith("59:5", s.Text("TravelTime"));
             s.Run("click TravelHelper/Helper", "wait 0.5");
-            Assert.Equal("15", Text(s, "SpeedUp/Price"));
+            Assert.Equal("15", s.Text("SpeedUp/Price"));
             s.Run("click SpeedUp/ByAd", "wait 1");
-            Assert.StartsWith("39:5", Text(s, "TravelTime"));
+            Assert.StartsWith("39:5", s.Text("TravelTime"));
             s.Run("click TravelHelper/Helper", "click SpeedUp/ByCoins", "wait 0.5");
             Assert.Equal(100 - 9, Constants.Instance.money);
             s.Run("click " + (travel.dialogueWindowLookUp.gameObject.activeSelf ? "TravelDialogueUp" : "TravelDialogueDown") + "/Ok", "wait 1");
@@ -131,7 +129,7 @@ namespace Game.Tests
         public void ATravelStartedEarlierGoesOnFromItsSavedTimeAndIsRemindedOf()
         {
             using var s = InArmy("travelStarted=1", "travelCurrentQuest=0", "travelTimeSinceLastEnter=" + DateTime.Now.AddMinutes(-30).ToBinary());
-            Assert.StartsWith("29:5", Text(s, "TravelTime"));
+            Assert.StartsWith("29:5", s.Text("TravelTime"));
             s.Run("click ToMap", "wait 1");
             Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.Pending, n => n.Id == 3 && n.Delay.TotalMinutes > 28 && n.Delay.TotalMinutes < 31);
         }

@@ -7,8 +7,6 @@ namespace Game.Tests
     /// <summary>The three boosts in a level.</summary>
     public class BoostTests
     {
-        static void Land(Session s, string circle) => s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
-
         /// <summary>The screen point of an item, with the level's camera at rest.</summary>
         static string ScreenPoint(Session s, string item)
         {
@@ -20,7 +18,7 @@ namespace Game.Tests
         public void RewindPutsTheBallBackOnTheCircleItLeftAndSpendsOneBoost()
         {
             using var s = new Session().AtLevel(30);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             s.Run("click RewindBoost");
             var tracking = Camera.main.GetComponent<CameraFilterPack_VHS_Tracking>();
             Assert.True(tracking.enabled);
@@ -29,7 +27,7 @@ namespace Game.Tests
             Assert.Equal("FirstCircle", s.Player.Find("Ball").transform.parent.name);
             Assert.Equal(0, PlayerPrefs.GetInt("RewindBoost"));
             Assert.Equal("0", s.Player.Find("UI").GetComponent<UIController>().RewindText.text);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             s.Run("click RewindBoost", "wait 1");
             Assert.True(s.IsOpen("ShopRewind"));
         }
@@ -42,7 +40,7 @@ namespace Game.Tests
             Assert.Equal(0.4f, Time.timeScale);
             Assert.Equal(0, PlayerPrefs.GetInt("SlowBoost"));
             Assert.Equal(15, s.Player.Find("Ball/JumpHelper").GetComponent<LineRenderer>().positionCount);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             Assert.Equal(1f, Time.timeScale);
             s.Run("click SlowBoost", "wait 1");
             Assert.True(s.IsOpen("ShopSlow"));
@@ -67,8 +65,8 @@ namespace Game.Tests
             s.Run("tap " + ScreenPoint(s, "Circle3"), "wait 1");
             Assert.Null(s.Player.Find("Circle3"));
             Assert.False(s.Model().Pause);
-            Land(s, "Circle1");
-            Land(s, "Circle2");
+            s.Land("Circle1");
+            s.Land("Circle2");
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
         }

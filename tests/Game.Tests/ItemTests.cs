@@ -8,8 +8,6 @@ namespace Game.Tests
     {
         static Vector3 Pos(Session s, string name) => s.Player.Find(name).transform.position;
 
-        static void Land(Session s, string circle) => s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
-
         [Theory]
         [InlineData(4, "loop")]
         [InlineData(5, "pingPong")]
@@ -56,7 +54,7 @@ namespace Game.Tests
         public void FreezeStopsMoversUntilTheNextFreeze()
         {
             using var s = new Session().AtLevel(4);
-            Land(s, "Freeze");
+            s.Land("Freeze");
             var a = Pos(s, "Mover");
             s.Run("wait 1");
             Assert.Equal(a, Pos(s, "Mover"));
@@ -67,9 +65,9 @@ namespace Game.Tests
         public void GravitronFlipsGravityUntilTheNextLevel()
         {
             using var s = new Session().AtLevel(14);
-            Land(s, "Gravitron");
+            s.Land("Gravitron");
             Assert.True(Physics2D.gravity.y > 0);
-            Land(s, "Circle2");
+            s.Land("Circle2");
             s.Run("wait 6", "click Next", "wait 1");
             Assert.True(Physics2D.gravity.y < 0);
         }
@@ -79,7 +77,7 @@ namespace Game.Tests
         {
             using var s = new Session().AtLevel(13);
             var before = Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet"));
-            Land(s, "Magnet");
+            s.Land("Magnet");
             s.Run("wait 0.5");
             Assert.True(Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet")) < before - 0.5f);
         }
@@ -88,7 +86,7 @@ namespace Game.Tests
         public void GhostDropsTheBallThatStays()
         {
             using var s = new Session().AtLevel(15);
-            Land(s, "Ghost");
+            s.Land("Ghost");
             s.Run("wait 3");
             Assert.Equal(9, Constants.Instance.energy);
         }
@@ -97,7 +95,7 @@ namespace Game.Tests
         public void LaserButtonTurnsLasersOff()
         {
             using var s = new Session().AtLevel(10);
-            Land(s, "LaserSwitch");
+            s.Land("LaserSwitch");
             s.Run("hit Ball Beam");
             Assert.Contains("hit ignored: no enabled collider", s.Player.Lines);
         }
@@ -106,12 +104,12 @@ namespace Game.Tests
         public void SuperCirclePassesThroughLasersForTwoLandings()
         {
             using var s = new Session().AtLevel(12);
-            Land(s, "Super");
+            s.Land("Super");
             s.Jump();
             s.Run("wait 0.1", "hit Ball Beam");
             Assert.Contains("hit ignored: layers 10 and 9", s.Player.Lines);
             s.Run("hit Ball Circle2", "wait 0.2");
-            Land(s, "Circle3");
+            s.Land("Circle3");
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
         }
@@ -120,8 +118,8 @@ namespace Game.Tests
         public void SpeedCircleDoublesTheOrbit()
         {
             using var s = new Session().AtLevel(11, "slowUnlocked=1");
-            Land(s, "Bubble");
-            Land(s, "Speed");
+            s.Land("Bubble");
+            s.Land("Speed");
             Assert.Equal(2 * s.Model().rotateVelocity * 0.25f, Turn(s), 1);
         }
 
@@ -140,7 +138,7 @@ namespace Game.Tests
         public void ReflectorIsTouched()
         {
             using var s = new Session().AtLevel(16);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             s.Jump();
             s.Run("wait 0.1", "hit Ball Reflector");
             Assert.True(s.Logged("particles: Play reflectorParticle"));

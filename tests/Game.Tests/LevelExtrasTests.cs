@@ -8,8 +8,6 @@ namespace Game.Tests
     /// <summary>Recruits, the win panel's stars, gifts, the tutorial, achievements, sound, speed, backgrounds, analytics.</summary>
     public class LevelExtrasTests
     {
-        static void Land(Session s, string circle) => s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
-
         [Fact]
         public void AWinRecruitsTheLevelsCirclesAndSpecialItems()
         {
@@ -66,7 +64,7 @@ namespace Game.Tests
         public void SlowIsTaughtOnLevel11OnTheBubbleCircle()
         {
             using var s = new Session().AtLevel(11);
-            Land(s, "Bubble");
+            s.Land("Bubble");
             Assert.True(s.Model().Pause);
             Assert.Equal(1, PlayerPrefs.GetInt("slowUnlocked"));
             s.Run("click BubbleNext", "click BubbleNext");
@@ -82,8 +80,8 @@ namespace Game.Tests
         public void RewindIsTaughtAfterALossWithTwoLandingsOnLevel5()
         {
             using var s = new Session().AtLevel(5, "rewindUnlocked=0", "rewindReward=0");
-            Land(s, "Circle1");
-            Land(s, "Mover");
+            s.Land("Circle1");
+            s.Land("Mover");
             s.Jump();
             s.Run("wait 4");
             Assert.Equal(1, PlayerPrefs.GetInt("rewindUnlocked"));
@@ -94,7 +92,7 @@ namespace Game.Tests
         public void EraserIsTaughtOnLevel16WithOneCircleLeft()
         {
             using var s = new Session().AtLevel(16);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             Assert.Equal(1, PlayerPrefs.GetInt("eraserUnlocked"));
             s.FollowBoostLesson();
             s.Run("wait 6");
@@ -145,7 +143,7 @@ namespace Game.Tests
         public void EventsPlayTheirSoundsAndMuteHoldsAcrossAdsAndRestarts()
         {
             using var s = new Session().AtLevel(30);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             Assert.True(s.Logged("audio: Play jumpHold"));
             s.Run("click Settings", "wait 1", "click SettingsPanel/Mute");
             Assert.True(AudioListener.pause);

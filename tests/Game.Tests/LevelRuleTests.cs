@@ -6,9 +6,6 @@ namespace Game.Tests
     /// <summary>The rules the core loop rests on: stars, circle counting, bounds, immunity, level files.</summary>
     public class LevelRuleTests
     {
-        static void Land(Session s, string circle, float waitBefore = 0) =>
-            s.Run("wait " + waitBefore, "press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
-
         [Theory]
         [InlineData(9, 0, 3)]
         [InlineData(9, 7, 2)]
@@ -17,8 +14,9 @@ namespace Game.Tests
         public void StarsFollowTheTurnsPerCircle(int level, float secondsOnFirstCircle, int stars)
         {
             using var s = new Session().AtLevel(level);
-            Land(s, "Circle1", secondsOnFirstCircle);
-            Land(s, "Circle2");
+            s.Run("wait " + secondsOnFirstCircle);
+            s.Land("Circle1");
+            s.Land("Circle2");
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
             Assert.Equal(stars, Constants.Instance.GetStarsOnLevel(level));
@@ -29,10 +27,10 @@ namespace Game.Tests
         {
             using var s = new Session().AtLevel(9);
             Assert.Equal(2, s.Model().numberOfCirclesInLevel);
-            Land(s, "Circle1");
+            s.Land("Circle1");
             s.Run("wait 6");
             Assert.False(s.IsOpen("WinPanel"));
-            Land(s, "Circle2");
+            s.Land("Circle2");
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
         }
@@ -41,7 +39,7 @@ namespace Game.Tests
         public void WithGravityFlippedRisingPastTheTopLoses()
         {
             using var s = new Session().AtLevel(14);
-            Land(s, "Gravitron");
+            s.Land("Gravitron");
             s.Jump();
             s.Run("wait 4");
             Assert.Equal(9, Constants.Instance.energy);
@@ -52,11 +50,11 @@ namespace Game.Tests
         public void SuperCircleImmunityLastsUntilTheSecondLandingAfterIt()
         {
             using var s = new Session().AtLevel(12);
-            Land(s, "Super");
+            s.Land("Super");
             Assert.True(Physics2D.GetIgnoreLayerCollision(9, 10));
-            Land(s, "Circle2");
+            s.Land("Circle2");
             Assert.True(Physics2D.GetIgnoreLayerCollision(9, 10));
-            Land(s, "Circle3");
+            s.Land("Circle3");
             Assert.False(Physics2D.GetIgnoreLayerCollision(9, 10));
         }
 

@@ -9,8 +9,6 @@ namespace Game.Tests
     /// <summary>The map's own jobs: daily bonus, shops, rate-us, settings, stories, achievements, tutorial, army.</summary>
     public class MapTests
     {
-        static string Text(Session s, string path) => s.Player.Find(path).GetComponent<Text>().text;
-
         static string Yesterday() => DateTime.Today.AddDays(-1).AddHours(12).ToBinary().ToString();
 
         [Fact]
@@ -20,7 +18,7 @@ namespace Game.Tests
             Assert.True(s.IsOpen("DailyBonus"));
             s.Run("click DailyBonus/WithAd/Claim", "wait 1");
             Assert.Equal(5, PlayerPrefs.GetInt("Money"));
-            Assert.Equal("5", Text(s, "Money"));
+            Assert.Equal("5", s.Text("Money"));
             Assert.Null(s.Player.Find("DailyBonus"));
             s.WithPrefs("dateTimeDailyBonus=" + Yesterday()).Run("wait 1");
             Assert.Equal(2, PlayerPrefs.GetInt("dailyNumber"));
@@ -49,7 +47,7 @@ namespace Game.Tests
             Assert.True(s.IsOpen("ZeroEnergy"));
             s.Run("click ZeroEnergy/Ad", "wait 1");
             Assert.Equal(5, Constants.Instance.energy);
-            Assert.Equal("5", Text(s, "Energy"));
+            Assert.Equal("5", s.Text("Energy"));
             Assert.False(s.IsOpen("ZeroEnergy"));
         }
 
@@ -64,7 +62,7 @@ namespace Game.Tests
             Assert.Equal(10, Constants.Instance.MaxEnergy);
             Assert.True(s.IsOpen("ShopMoney"));
             Assert.True(s.Logged("audio: PlayOneShot noMoney"));
-            Assert.Equal("90", Text(s, "Money"));
+            Assert.Equal("90", s.Text("Money"));
         }
 
         [Fact]
@@ -87,14 +85,14 @@ namespace Game.Tests
             using var s = new Session().OnMap();
             s.Run("click Settings", "wait 1", "click ChangeLanguage");
             Assert.Equal(1, PlayerPrefs.GetInt("Language"));
-            Assert.Equal("ENERGY", Text(s, "NAME_ENERGY"));
+            Assert.Equal("ENERGY", s.Text("NAME_ENERGY"));
             s.Run("click ChangeLanguage");
             Assert.Equal(0, PlayerPrefs.GetInt("Language"));
-            Assert.Equal("ЭНЕРГИЯ", Text(s, "NAME_ENERGY"));
-            Assert.Equal("РУССКИЙ", Text(s, "Language"));
+            Assert.Equal("ЭНЕРГИЯ", s.Text("NAME_ENERGY"));
+            Assert.Equal("РУССКИЙ", s.Text("Language"));
             s.Player.Quit();
             s.Restart().Run("wait 1", "click Settings", "wait 1", "click ChangeLanguage");
-            Assert.Equal("ENGLISH", Text(s, "Language"));
+            Assert.Equal("ENGLISH", s.Text("Language"));
         }
 
         [Fact]
@@ -113,7 +111,7 @@ namespace Game.Tests
         {
             using var s = new Session().OnMap().WithPrefs("storyGhost=1", "achievemnts4=42");
             s.Run("click Stories", "wait 1");
-            Assert.Equal("42", Text(s, "TotalJumps"));
+            Assert.Equal("42", s.Text("TotalJumps"));
             var first = s.Player.Find("Gallery").GetComponentsInChildren<StoryItem>()[0];
             Assert.Equal("Ghost Story", first.NameOfStory.text);
             Assert.True(first.CommentPanel.activeSelf);

@@ -17,6 +17,9 @@ namespace Game.Tests
 
         public static void Jump(this Session s) => s.Run("press Jump", "release Jump");
 
+        /// <summary>A jump from the circle the ball is on, landing on the named one.</summary>
+        public static void Land(this Session s, string circle) => s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball " + circle, "wait 0.2");
+
         /// <summary>
         /// From the level's start: every circle in turn, then the win animation. The tutorial's boost
         /// lessons are followed as they come: their bubbles read through, the boost used.

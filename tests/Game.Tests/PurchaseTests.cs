@@ -11,8 +11,6 @@ namespace Game.Tests
     /// <summary>Purchases on the unpaid store, the time-limited offers, and the Facebook jobs.</summary>
     public class PurchaseTests
     {
-        static string Text(Session s, string path) => s.Player.Find(path).GetComponent<Text>().text;
-
         static string HoursAgo(double hours) => DateTime.Now.AddHours(-hours).ToBinary().ToString();
 
         [Fact]
@@ -20,7 +18,7 @@ namespace Game.Tests
         {
             using var s = new Session().OnMap();
             s.Run("click CoinShop", "wait 1");
-            Assert.Equal("$0.99", Text(s, "ShopMoney/Buy0/Price"));
+            Assert.Equal("$0.99", s.Text("ShopMoney/Buy0/Price"));
             s.Run("click ShopMoney/Buy0");
             Assert.True(s.Logged("Purchase failed: coins_pack_0, PaymentDeclined"));
             Assert.Equal(0, Constants.Instance.money);
@@ -53,11 +51,11 @@ namespace Game.Tests
         {
             using var s = new Session().OnMap().WithPrefs("MaxLevel=15").Run("wait 1", "click DailyBonus/Close", "wait 1");
             Assert.True(s.IsOpen("OfferBig"));
-            Assert.Equal("-70%", Text(s, "OfferBig/Info/percentage"));
-            Assert.Equal("5$", Text(s, "OfferBig/Info/price"));
-            Assert.Equal("17$", Text(s, "OfferBig/Info/oldPrice"));
-            Assert.Equal("500", Text(s, "OfferBig/Info/money"));
-            Assert.StartsWith("11:59", Text(s, "OfferButton/OfferTimer"));
+            Assert.Equal("-70%", s.Text("OfferBig/Info/percentage"));
+            Assert.Equal("5$", s.Text("OfferBig/Info/price"));
+            Assert.Equal("17$", s.Text("OfferBig/Info/oldPrice"));
+            Assert.Equal("500", s.Text("OfferBig/Info/money"));
+            Assert.StartsWith("11:59", s.Text("OfferButton/OfferTimer"));
             s.Player.Quit();
             Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.Pending, n => n.Id == 8 && n.Title.StartsWith("Super Sale"));
         }
@@ -101,7 +99,7 @@ namespace Game.Tests
                 s.Run("wait 4");
             }
             Assert.True(s.IsOpen("EnergyOffer"));
-            Assert.Equal("+5", Text(s, "EnergyOffer/Info/energyCapacity"));
+            Assert.Equal("+5", s.Text("EnergyOffer/Info/energyCapacity"));
             Store.PayNextPurchases(1);
             s.Run("click EnergyOffer/Buy");
             Assert.Equal(15, Constants.Instance.MaxEnergy);
@@ -140,7 +138,7 @@ namespace Game.Tests
             s.Run("click LoginPanel/Login", "wait 1", "click Gift0/Show", "click Gift0/Get", "wait 1");
             Assert.Equal(7, Constants.Instance.energy);
             Assert.Null(s.Player.Find("MailBadge"));
-            Assert.Equal("23:00", Text(s, "Timer"));
+            Assert.Equal("23:00", s.Text("Timer"));
             s.WithPrefs("mailEnergy=" + HoursAgo(47));
             Assert.NotNull(s.Player.Find("Gift1"));
             Assert.NotNull(s.Player.Find("MailBadge"));

@@ -45,6 +45,8 @@ namespace Game.Tests
         /// <summary>Whether the panel's Animator has "Open" set, as the host's screen command lists it.</summary>
         public bool IsOpen(string path) => Player.Find(path)?.GetComponent<Animator>()?.GetBool("Open") == true;
 
+        public string Text(string path) => Player.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
         public ModelTeldefen Model() => Player.Find("Model").GetComponent<ModelTeldefen>();
 
         public bool Logged(string text) => Player.Lines.Any(l => l.Contains(text));

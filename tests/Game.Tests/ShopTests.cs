@@ -8,24 +8,22 @@ namespace Game.Tests
     /// <summary>The level's shops, zero energy, the rewarded and between-level ads, popups and pause.</summary>
     public class ShopTests
     {
-        static string Text(Session s, string path) => s.Player.Find(path).GetComponent<Text>().text;
-
         [Fact]
         public void CoinsBuyEnergyPacksAtTheirPrices()
         {
             using var s = new Session().AtLevel(2, "Money=150", "Energy=4");
             s.Run("click EnergyShop", "wait 1");
             Assert.True(s.IsOpen("ShopEnergy"));
-            Assert.Equal("30", Text(s, "ShopEnergy/Buy0/Price"));
-            Assert.Equal("FULL", Text(s, "ShopEnergy/Buy0/Quantity"));
-            Assert.Equal("+5", Text(s, "ShopEnergy/Buy1/Quantity"));
+            Assert.Equal("30", s.Text("ShopEnergy/Buy0/Price"));
+            Assert.Equal("FULL", s.Text("ShopEnergy/Buy0/Quantity"));
+            Assert.Equal("+5", s.Text("ShopEnergy/Buy1/Quantity"));
             s.Run("click ShopEnergy/Buy0");
             Assert.Equal(10, Constants.Instance.energy);
             s.Run("click ShopEnergy/Buy1");
             Assert.Equal(15, Constants.Instance.MaxEnergy);
             Assert.Equal(15, Constants.Instance.energy);
             Assert.Equal(20, PlayerPrefs.GetInt("Money"));
-            Assert.Equal("20", Text(s, "GamePanel/Money"));
+            Assert.Equal("20", s.Text("GamePanel/Money"));
             Assert.True(s.Logged("audio: PlayOneShot buyItem"));
         }
 
@@ -39,7 +37,7 @@ namespace Game.Tests
             if (boost == "RewindBoost") s.Run("press Jump", "release Jump", "wait 0.2", "hit Ball Circle1", "wait 0.2");
             s.Run("click " + boost, "wait 1");
             Assert.True(s.IsOpen(shop));
-            Assert.Equal(price.ToString(), Text(s, shop + "/Buy" + pack + "/Price"));
+            Assert.Equal(price.ToString(), s.Text(shop + "/Buy" + pack + "/Price"));
             s.Run("click " + shop + "/Buy" + pack);
             Assert.Equal(quantity, PlayerPrefs.GetInt(boost));
             Assert.Equal(100 - price, PlayerPrefs.GetInt("Money"));
