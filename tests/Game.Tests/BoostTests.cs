@@ -83,5 +83,18 @@ namespace Game.Tests
             s.Run("click EraserBoost", "wait 1");
             Assert.True(s.IsOpen("ShopEraser"));
         }
+    
+        [Fact]
+        public void RewindPutsBackTheFreezeAndTheCircleCount()
+        {
+            using var s = new Session().AtLevel(4);
+            var controller = s.Player.Find("Controller").GetComponent<ControllerTeldefen>();
+            s.Land("Freeze");
+            Assert.True(s.Model().isFreeze);
+            s.Run("click RewindBoost", "wait 1");
+            Assert.False(s.Model().isFreeze);
+            Assert.Equal("FirstCircle", s.Player.Find("Ball").transform.parent.name);
+            Assert.Equal(3, controller._numberOfCirclesInLevel);
+        }
     }
 }
