@@ -17,7 +17,6 @@ namespace DG.Tweening
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum PathType { Linear, CatmullRom }
     public enum PathMode { Ignore, Full3D, TopDown2D, Sidescroller2D }
-    public enum LoopType { Restart, Yoyo, Incremental }
 
     public abstract class Tween
     {
@@ -95,7 +94,6 @@ namespace DG.Tweening
         internal Sequence() { ease = Ease.Linear; DOTween.Add(this); }
 
         public Sequence Append(Tween t) => Insert(duration, t);
-        public Sequence Join(Tween t) => Insert(m_Tweens.Count > 0 ? m_Tweens[m_Tweens.Count - 1].Key : 0, t);
         public Sequence Insert(float atPosition, Tween t)
         {
             t.nested = true;

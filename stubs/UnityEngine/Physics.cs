@@ -54,7 +54,7 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override bool Contains(Vector2 p)
         {
             var s = transform.lossyScale;

@@ -163,11 +163,9 @@ namespace UnityEngine
     {
         public Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public List<string> triggers = new List<string>();
-        public float speed = 1f;
         public void SetBool(string name, bool value) => bools[name] = value;
         public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
         public void SetTrigger(string name) => triggers.Add(name);
-        public void Play(string stateName) { }
     }
 
     public class AudioClip : Object { }
@@ -176,7 +174,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop;
-        public bool mute;
         public bool isPlaying;
         public void Play() { isPlaying = true; Debug.Log("audio: Play " + (clip != null ? clip.name : "none") + " on " + name); }
         public void Stop() { isPlaying = false; }
