@@ -202,9 +202,10 @@ namespace Host
             t.tutorBoostFrost = new[] { "SLOW slows down time", "Until you land", "Tap SLOW" };
             t.tutorBoostEraser = new[] { "ERASER removes one thing", "Tap ERASER, then the thing" };
             t.textTutorial = Text("TutorialText", game);
-            t.bubble = (RectTransform)Ui("Bubble", t.transform, false).transform;
+            t.bubble = (RectTransform)Ui("HintBubble", t.transform, false).transform;
             t.bubbleText = Text("BubbleText", Ui("Body", t.bubble).transform);
             t.bubbleBoost = (RectTransform)Ui("BoostBubble", t.transform, false).transform;
+            Ui("Tail", t.bubbleBoost);
             t.bubbleTextBoost = Text("BoostBubbleText", Ui("Body", t.bubbleBoost).transform);
             t.bubbleNextButton = Button("BubbleNext", t.bubbleBoost, t.BoostBubbleNextClicked).gameObject;
             t.BubbleGotItButton = Button("BubbleGotIt", t.bubbleBoost, t.BoostBubbleClicked).gameObject;

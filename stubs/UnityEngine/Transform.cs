@@ -62,6 +62,8 @@ namespace UnityEngine
         public void SetParent(Transform p, bool worldPositionStays)
         {
             if (p == m_Parent) return;
+            for (var a = p; a != null; a = a.m_Parent)
+                if (a == this) { Engine.Output("error: can't make " + name + " a child of itself or of its own child"); return; }
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
             bool wasActive = gameObject.activeInHierarchy;
             m_Parent?.m_Children.Remove(this);

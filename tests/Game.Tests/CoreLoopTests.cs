@@ -96,6 +96,17 @@ namespace Game.Tests
             Assert.True(s.Model().GameInProgress);
         }
 
+        [Fact]
+        public void ALossOnLevel1ShowsTheJumpHintAgain()
+        {
+            using var s = new Session().AtLevel(1);
+            s.Jump();
+            s.Run("wait 4");
+            s.NoExceptions();
+            Assert.Equal(9, Constants.Instance.energy);
+            Assert.Equal("Jump when you face the next circle", s.Text("HintBubble/Body/BubbleText"));
+        }
+
         [Theory]
         [InlineData(9, "Bomb")]
         [InlineData(10, "Beam")]
