@@ -270,7 +270,7 @@ public class Constants : MonoBehaviour
 
         if (PlayerPrefs.HasKey("LastPlayedLevel"))
         {
-            lastPlayedLevel = PlayerPrefs.GetInt("LastPlayedLevel");
+            lastPlayedLevel = Mathf.Min(PlayerPrefs.GetInt("LastPlayedLevel"), totalNumberOfLevels);
         }
         else
         {
@@ -435,7 +435,8 @@ public class Constants : MonoBehaviour
     {
         PlayerPrefs.SetInt("PlayedLevel" + number, 1);
         playedLevels[number] = true;
-        SetLevelAsLastPlayed(number + 1);
+        // The map always has a current level: after the last one it stays the current one.
+        SetLevelAsLastPlayed(Mathf.Min(number + 1, totalNumberOfLevels));
     }
 
     /// <summary>

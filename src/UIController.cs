@@ -561,6 +561,8 @@ public class UIController : Controller<TeldefenApp>
 
     public void NextLevel()
     {
+        // After the last level there is no next one: back to the map.
+        if (Constants.Instance.currentLevel >= Constants.Instance.totalNumberOfLevels) { GoToMenu(); return; }
         Constants.Instance.currentLevel++;
         Notify("start_new_level");
     }

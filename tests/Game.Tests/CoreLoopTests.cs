@@ -135,8 +135,19 @@ namespace Game.Tests
             }
             s.NoExceptions();
             Assert.Equal(46, Constants.Instance.maxLevel);
-            s.Run("click ToMap", "wait 1");
-            Assert.True(Active(Slot(s, 46), "Passed"));
+        }
+
+        [Fact]
+        public void AfterTheLastLevelNextLeadsToTheMapWhereItStaysTheCurrentOne()
+        {
+            using var s = new Session().AtLevel(46);
+            s.WinLevel(46);
+            s.Run("click Next", "wait 2");
+            Assert.True(Active(Slot(s, 46), "Current"));
+            // A save of the earlier build, with the level after the last one as the current.
+            s.WithPrefs("LastPlayedLevel=47").Run("wait 1");
+            s.NoExceptions();
+            Assert.True(Active(Slot(s, 46), "Current"));
         }
     }
 }
