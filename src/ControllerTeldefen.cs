@@ -223,8 +223,8 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
             Destroy(item);
         }
         // Gravity is restored to normal before a new level, because it stays flipped across levels
-        // otherwise.
-        if (app.model.isGravityUpsideDown) {
+        // otherwise, also across scenes, where the model's flag is lost and only the gravity tells.
+        if (app.model.isGravityUpsideDown || Physics2D.gravity.y > 0) {
             Physics2D.gravity = new Vector2(Physics2D.gravity.x, Physics2D.gravity.y * -1);
             Physics.gravity = new Vector2(Physics.gravity.x, Physics.gravity.y * -1);
             app.model.isGravityUpsideDown = false;

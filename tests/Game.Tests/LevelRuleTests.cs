@@ -47,6 +47,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void GravityFlippedInALevelIsNormalInTheNextEnteredThroughTheMap()
+        {
+            using var s = new Session().AtLevel(14);
+            s.Land("Gravitron");
+            s.Land("Circle2");
+            s.Run("wait 6", "click ToMap", "wait 2", "click Current", "wait 3");
+            s.ClosePopups();
+            Assert.True(Physics2D.gravity.y < 0);
+            s.Jump();
+            s.Run("wait 2");
+            Assert.Equal(9, Constants.Instance.energy);
+        }
+
+        [Fact]
         public void SuperCircleImmunityLastsUntilTheSecondLandingAfterIt()
         {
             using var s = new Session().AtLevel(12);
