@@ -14,10 +14,13 @@ public class StarAppearence : View<TeldefenApp>
     public float timeOfCounting = 1f;
 
     /// <summary>
-    /// Set by UIController before the win's energy is added.
+    /// Set by UIController before a first win's energy is added. A replay adds none and leaves it
+    /// unset (-1): the count then stands at the player's energy.
     /// </summary>
     [HideInInspector]
-    public int startEnergyNumber;
+    public int startEnergyNumber = -1;
+
+    int StartEnergy => startEnergyNumber < 0 ? Constants.Instance.energy : startEnergyNumber;
 
     private int _shownEnergy;
 
@@ -27,7 +30,7 @@ public class StarAppearence : View<TeldefenApp>
         {
             star.SetActive(false);
         }
-        _shownEnergy = startEnergyNumber;
+        _shownEnergy = StartEnergy;
         energyText.text = _shownEnergy.ToString();
     }
 
@@ -45,7 +48,8 @@ public class StarAppearence : View<TeldefenApp>
             }
         }
 
-        _shownEnergy = startEnergyNumber;
+        _shownEnergy = StartEnergy;
+        startEnergyNumber = -1;
         energyText.text = _shownEnergy.ToString();
         seq.Append(DOTween.To(() => _shownEnergy, x =>
         {

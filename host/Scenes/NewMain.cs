@@ -73,6 +73,8 @@ namespace Host
             ui.WinPanelAnimator = Panel("WinPanel", uiGo.transform, true);
             var win = ui.WinPanelAnimator.transform;
             ui.WinPanel = win.gameObject;
+            win.gameObject.AddComponent<WinPanelAnimation>();
+            win.gameObject.AddComponent<PopUpCloseAnimation>();
             ui.levelTitle = Text("Title", win);
             ui.TimeText = Text("Time", win);
             ui.Description = Text("Description", win);

@@ -20,16 +20,28 @@ namespace Game.Tests
             Assert.Equal(4, s.Player.Find("WinPanel").GetComponentsInChildren<ParticleSystem>().Count(p => p.isPlaying));
         }
 
+        static string StarEnergy(Session s) => s.Player.Find("StarEnergy").GetComponent<Text>().text;
+
         [Fact]
-        public void WinPanelStarsShowTheLevelsStarsAndCountTheEnergyUp()
+        public void TheWinPanelShowsTheStarsAndCountsTheEnergyUpOnEachWinAndStandsStillOnAReplay()
         {
             using var s = new Session().AtLevel(30, "Energy=4");
             s.WinLevel(30);
-            s.Run("event WinPanel InitStars");
-            Assert.Equal("4", s.Player.Find("StarEnergy").GetComponent<Text>().text);
-            s.Run("event WinPanel AnimateStars", "wait 2");
             Assert.Equal(s.Model().StarsOnLevel, new[] { "Star1", "Star2", "Star3" }.Count(n => s.Player.Find(n) != null));
-            Assert.Equal((4 + s.Model().StarsOnLevel).ToString(), s.Player.Find("StarEnergy").GetComponent<Text>().text);
+            Assert.Equal((4 + s.Model().StarsOnLevel).ToString(), StarEnergy(s));
+            s.Run("click Next", "wait 1");
+            s.WinLevel(31);
+            Assert.Equal(1, PlayerPrefs.GetInt("31played"));
+            Assert.Equal(Constants.Instance.energy.ToString(), StarEnergy(s));
+            s.Run("click ToMap", "wait 1", "click Passed", "wait 3");
+            s.Land("Circle1");
+            var shown = new System.Collections.Generic.HashSet<string>();
+            for (int i = 0; i < 60; i++)
+            {
+                s.Run("wait 0.1");
+                if (s.Player.Find("StarEnergy") != null) shown.Add(StarEnergy(s));
+            }
+            Assert.Equal(new[] { Constants.Instance.energy.ToString() }, shown);
         }
 
         [Fact]
