@@ -147,9 +147,9 @@ public class Events
     public const string MAGNET = "magnet";
 
     /// <summary>
-    /// Use this when a BOMB JUMPS off the magnet's pull; Bomb stops its lightning on it
+    /// The ball's jump off the magnet (the jump up); Bomb stops the magnet's pull and its lightning on it
     /// </summary>
-    public const string BOMB_JUMP = "bombJump";
+    public const string BOMB_JUMP = JUMPUP;
     
     
     /// <summary>

@@ -73,13 +73,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MagnetDrawsTheBomb()
+        public void MagnetDrawsTheBombUntilTheBallJumpsOff()
         {
             using var s = new Session().AtLevel(13);
             var before = Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet"));
             s.Land("Magnet");
             s.Run("wait 0.5");
             Assert.True(Vector3.Distance(Pos(s, "Bomb"), Pos(s, "Magnet")) < before - 0.5f);
+            s.Jump();
+            var left = Pos(s, "Bomb");
+            s.Run("wait 0.5");
+            Assert.Equal(left, Pos(s, "Bomb"));
         }
 
         [Fact]
