@@ -105,6 +105,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
                 app.model.isLaserOff = false;
                 // Unlock progress is recorded only on a win.
                 Constants.Instance.ChangeMaxLevel(app.model.currrentNumberOfLevel);
+                WinRateLogger.SetLevelInfo(app.model.currrentNumberOfLevel, 1, 1);
                 break;
             }
             case "hitenemy": {

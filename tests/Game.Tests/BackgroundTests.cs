@@ -64,14 +64,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheDebugTextShowsEachLevelsPlays()
+        public void TheDebugTextShowsEachLevelsPlaysAndWins()
         {
             using var s = new Session().AtLevel(2);
             s.Jump();
-            s.Run("wait 4", "click GamePanel/Settings", "wait 1");
-            s.Player.Quit();
-            s.Restart().Run("wait 1");
-            Assert.Contains("Level: 2Total played: 1 win: 0", s.Player.Find("WinRateDebug").GetComponent<Text>().text);
+            s.Run("wait 4");
+            s.WinLevel(2);
+            s.Run("click ToMap", "wait 1");
+            Assert.Contains("Level: 2Total played: 2 win: 1", s.Player.Find("WinRateDebug").GetComponent<Text>().text);
         }
 
         [Fact]
