@@ -60,8 +60,11 @@ namespace Host
             ui.moneyTextBoosts = new[] { ui.Money };
             ui.energyTextBoosts = new[] { ui.Energy };
             Ui("Jump", game).AddComponent<JUMPButton>();
-            ui.RewindBoost = Button("RewindBoost", game, rewindInfo.RewindBoostClicked).gameObject;
-            ui.RewindText = Text("RewindText", ui.RewindBoost.transform);
+            // The rewind button stays, with its lock and hand; what the code shows and hides is its
+            // mark that a rewind is ready.
+            var rewindButton = Button("RewindBoost", game, rewindInfo.RewindBoostClicked).transform;
+            ui.RewindBoost = Ui("Ready", rewindButton, false);
+            ui.RewindText = Text("RewindText", rewindButton);
             ui.SlowBoost = Button("SlowBoost", game, slow.SlowClicked).gameObject;
             ui.SlowText = Text("SlowText", ui.SlowBoost.transform);
             ui.EraserBoost = Button("EraserBoost", game, eraser.EraserClicked).gameObject;
@@ -128,7 +131,7 @@ namespace Host
             rewindInfo.Shop = Shop("ShopRewind", popups, ShopInfoPriceData.ShopType.rewind, 3, ui.RewindBoostBuyClicked, ui.HidePanelReplaceWithGame);
             slow.Shop = Shop("ShopSlow", popups, ShopInfoPriceData.ShopType.slow, 3, ui.SlowBoostBuyClicked, ui.HidePanelReplaceWithGame);
             eraser.Shop = Shop("ShopEraser", popups, ShopInfoPriceData.ShopType.eraser, 3, ui.EraserBoostBuyClicked, ui.HidePanelReplaceWithGame);
-            rewindInfo.Plus = Ui("Plus", ui.RewindBoost.transform, false);
+            rewindInfo.Plus = Ui("Plus", rewindButton, false);
             slow.Plus = Ui("Plus", ui.SlowBoost.transform, false);
             eraser.Plus = Ui("Plus", ui.EraserBoost.transform, false);
             rewindInfo.VHCr = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
@@ -218,13 +221,13 @@ namespace Host
                 for (int i = 0; i < 3; i++) Go("Dot" + i, go.transform).AddComponent<SpriteRenderer>();
                 Set(t, arrow, go);
             }
-            t.lockRewind = Ui("Lock", ui.RewindBoost.transform, false);
+            t.lockRewind = Ui("Lock", ui.RewindText.transform.parent, false);
             t.lockSlow = Ui("Lock", ui.SlowBoost.transform, false);
             t.lockEraser = Ui("Lock", ui.EraserBoost.transform, false);
-            t.bubbleR = Ui("Bubble", ui.RewindBoost.transform, false);
+            t.bubbleR = Ui("Bubble", ui.RewindText.transform.parent, false);
             t.bubbleS = Ui("Bubble", ui.SlowBoost.transform, false);
             t.bubbleE = Ui("Bubble", ui.EraserBoost.transform, false);
-            t.handR = Ui("Hand", ui.RewindBoost.transform, false);
+            t.handR = Ui("Hand", ui.RewindText.transform.parent, false);
             t.handS = Ui("Hand", ui.SlowBoost.transform, false);
             t.handE = Ui("Hand", ui.EraserBoost.transform, false);
             t.NextButton = win.Find("Next").GetComponent<Button>();

@@ -97,7 +97,12 @@ namespace Game.Tests
             s.Jump();
             s.Run("wait 4");
             Assert.Equal(1, PlayerPrefs.GetInt("rewindUnlocked"));
-            Assert.NotNull(s.Player.Find("BubbleNext"));
+            Assert.True(s.Model().Pause);
+            s.FollowBoostLesson();
+            Assert.False(s.Model().Pause);
+            Assert.Null(s.Player.Find("RewindBoost/Hand"));
+            Assert.Equal("Mover", s.Player.Find("Ball").transform.parent.name);
+            Assert.Equal(2, Constants.Instance.rewindBoost);
         }
 
         [Fact]
@@ -106,6 +111,7 @@ namespace Game.Tests
             using var s = new Session().AtLevel(16);
             s.Land("Circle1");
             Assert.Equal(1, PlayerPrefs.GetInt("eraserUnlocked"));
+            Assert.Equal("ERASER removes one thing", s.Text("BoostBubbleText"));
             s.FollowBoostLesson();
             s.Run("wait 6");
             Assert.True(s.IsOpen("WinPanel"));
