@@ -68,10 +68,10 @@ namespace Host
             Input.EndFrame();
         }
 
-        /// <summary>The end of input: OnApplicationQuit to every script, then PlayerPrefs saved.</summary>
+        /// <summary>The end of input: OnApplicationQuit to every script, every object disabled and destroyed, then PlayerPrefs saved.</summary>
         public void Quit()
         {
-            Engine.SendToAll("OnApplicationQuit");
+            Engine.Quit();
             PlayerPrefs.Save();
         }
 

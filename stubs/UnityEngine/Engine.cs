@@ -300,6 +300,13 @@ namespace UnityEngine
             s_Objects.Remove(go);
         }
 
+        /// <summary>The player quitting: OnApplicationQuit to every script, then every object disabled and destroyed.</summary>
+        public static void Quit()
+        {
+            SendToAll("OnApplicationQuit");
+            foreach (var root in Roots()) DoDestroy(root);
+        }
+
         /// <summary>Destroys every root that is not kept across loads (a scene change).</summary>
         internal static void DestroyScene()
         {

@@ -94,6 +94,15 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void QuittingInTheArmySavesTheQuestWindowAndItsReminder()
+        {
+            using var s = InArmy();
+            s.Player.Quit();
+            Assert.Contains(System.IO.File.ReadAllLines(s.PrefsFile), l => l.StartsWith("questManagerPP="));
+            Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.Pending, n => n.Id == 4);
+        }
+
+        [Fact]
         public void HungryCitizensAreFedOneByOne()
         {
             using var s = InArmy();

@@ -121,7 +121,6 @@ namespace Game.Tests
         public void Level12GivesTheSlowRewardAndItsWinPointsToTheArmy()
         {
             using var s = new Session().AtLevel(12, "slowReward=0", "SlowBoost=7");
-            s.Player.Quit();
             Assert.Equal(3, PlayerPrefs.GetInt("SlowBoost"));
             Assert.Equal(1, PlayerPrefs.GetInt("slowReward"));
             s.WinLevel(12);
