@@ -124,9 +124,11 @@ namespace Host
                 case "event":
                     WithObject(words[1], go =>
                     {
+                        // Animation events reach only the components of an object that an Animator plays.
                         bool sent = false;
-                        foreach (var c in go.GetComponents<MonoBehaviour>()) sent |= Engine.Send(c, words[2]);
-                        if (!sent) Print("no method " + words[2] + " on " + words[1]);
+                        if (go.GetComponent<Animator>() != null)
+                            foreach (var c in go.GetComponents<MonoBehaviour>()) sent |= Engine.Send(c, words[2]);
+                        if (!sent) Print("no animation event " + words[2] + " on " + words[1]);
                     });
                     break;
                 case "pause": Engine.SendToAll("OnApplicationPause", words[1] == "on"); break;

@@ -23,6 +23,9 @@ namespace Game.Tests
             Assert.True(s.Logged("Purchase failed: coins_pack_0, PaymentDeclined"));
             Assert.Equal(0, Constants.Instance.money);
             Assert.False(PlayerPrefs.HasKey("purchaser_timeoflastbought"));
+            // Nor through a typed animation event on an object that no Animator plays.
+            s.Run("event Offers BigOfferBought");
+            Assert.Equal(0, Constants.Instance.money);
         }
 
         [Fact]
