@@ -1,6 +1,7 @@
 // Stand-in for the Facebook SDK: a plain local sign-in service. Login gives a local user; the Graph calls
 // the game makes (the user's fields, scores, app requests, deletes) are answered from local state kept
-// here, not from fixed replies. Nothing leaves the machine; each call is logged.
+// here, not from fixed replies. Nothing leaves the machine; each call is logged. As the SDK keeps its access
+// token, the sign-in is kept across starts, in a file beside the PlayerPrefs file.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +40,21 @@ namespace Facebook.Unity
         public IEnumerable<string> Permissions => m_Permissions;
         internal readonly List<string> m_Permissions = new List<string>();
         public DateTime ExpirationTime { get; internal set; }
+
+        static string FilePath => PlayerPrefs.FilePath + ".fbtoken";
+
+        /// <summary>The token kept by the last sign-in, if it has not expired.</summary>
+        internal static AccessToken Load()
+        {
+            if (!System.IO.File.Exists(FilePath)) return null;
+            var lines = System.IO.File.ReadAllLines(FilePath);
+            var token = new AccessToken { UserId = lines[0], ExpirationTime = new DateTime(long.Parse(lines[1])) };
+            token.m_Permissions.AddRange(lines.Skip(2));
+            return token.ExpirationTime > DateTime.Now ? token : null;
+        }
+
+        internal void Save() =>
+            System.IO.File.WriteAllLines(FilePath, new[] { UserId, ExpirationTime.Ticks.ToString() }.Concat(m_Permissions));
     }
 
     public static class AppEventName { public const string UnlockedAchievement = "fb_mobile_achievement_unlocked"; }
@@ -94,6 +110,8 @@ namespace Facebook.Unity
         {
             Debug.Log("FB.Init");
             IsInitialized = true;
+            AccessToken.CurrentAccessToken = AccessToken.Load();
+            IsLoggedIn = AccessToken.CurrentAccessToken != null;
             onInitComplete?.Invoke();
         }
 
@@ -108,6 +126,7 @@ namespace Facebook.Unity
             foreach (var p in permissions ?? Enumerable.Empty<string>())
                 if (!token.m_Permissions.Contains(p)) token.m_Permissions.Add(p);
             AccessToken.CurrentAccessToken = token;
+            token.Save();
             IsLoggedIn = true;
             Debug.Log("FB login as " + token.UserId + " with " + string.Join(",", token.Permissions));
             callback?.Invoke(new Result { RawResult = Facebook.MiniJSON.Json.Serialize(new Dictionary<string, object> { { "user_id", token.UserId } }), AccessToken = token });
@@ -115,7 +134,7 @@ namespace Facebook.Unity
 
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
         {
-            Debug.Log("FB.API " + method + " " + query);
+            Debug.Log("FB.API " + method + " " + query + (formData == null ? "" : " " + string.Join(",", formData.Select(p => p.Key + "=" + p.Value))));
             var result = new Result();
             if (!IsLoggedIn) result.Error = "not logged in";
             else result.RawResult = Facebook.MiniJSON.Json.Serialize(Answer(query, method, formData));
@@ -177,6 +196,7 @@ namespace Facebook.Unity
                 else
                 {
                     token.ExpirationTime = DateTime.Now.AddDays(60);
+                    token.Save();
                     result.AccessToken = token;
                     result.RawResult = Facebook.MiniJSON.Json.Serialize(new Dictionary<string, object> { { "user_id", token.UserId }, { "expiration_timestamp", token.ExpirationTime.ToString("o") } });
                 }

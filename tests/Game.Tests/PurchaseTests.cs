@@ -157,8 +157,13 @@ namespace Game.Tests
             Assert.DoesNotContain(LocalGraph.Requests, r => r.To == LocalGraph.Me.Id);
             s.Run("click Invite", "click SendGift");
             Assert.Equal(2, LocalGraph.Requests.Count(r => r.From == LocalGraph.Me.Id && r.Data == "gift"));
-            var avatars = s.Player.Find("LevelContainer").GetComponentsInChildren<LevelLine>().Where(l => l.avaFBContainer.Any(a => a.activeSelf)).ToList();
-            Assert.Equal(2, avatars.Count);
+            int Avatars() => s.Player.Find("LevelContainer").GetComponentsInChildren<LevelLine>().Count(l => l.avaFBContainer.Any(a => a.activeSelf));
+            Assert.Equal(2, Avatars());
+            // The sign-in is kept across starts.
+            s.Player.Quit();
+            s.Restart().Run("wait 1");
+            Assert.Equal(2, Avatars());
+            Assert.True(s.Logged("FB.API POST /me/scores score=" + Constants.Instance.maxLevel));
         }
 
         [Fact]

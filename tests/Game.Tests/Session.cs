@@ -55,7 +55,8 @@ namespace Game.Tests
 
         public void Dispose()
         {
-            if (File.Exists(PrefsFile)) File.Delete(PrefsFile);
+            File.Delete(PrefsFile);
+            File.Delete(PrefsFile + ".fbtoken");
         }
     }
 }
