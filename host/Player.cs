@@ -218,6 +218,7 @@ namespace Host
             foreach (var root in roots)
             {
                 if (root == null) { Print("no such object: " + path); return; }
+                if (!string.IsNullOrEmpty(path)) Print(root.name + " at " + root.position);
                 TreeLines(root, 0);
             }
         }

@@ -1,5 +1,6 @@
 // Stand-in for Simple Waypoint System: a splineMove moves its object along its PathManager's waypoints at
-// its speed (units a second, scaled time), with its loop type; Pause, Resume, Stop and ResetToStart.
+// its speed (units a second, scaled time), with its loop type; Pause, Resume, Stop and ResetToStart. A
+// Linear path goes straight from waypoint to waypoint; a CatmullRom one on a smooth curve through them.
 using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
@@ -39,6 +40,7 @@ namespace SWS
         public bool moving, paused;
         float pauseLeft;
         int direction = 1;
+        float segmentDone;
 
         public void StartMove()
         {
@@ -46,6 +48,7 @@ namespace SWS
             currentPoint = System.Math.Max(0, System.Math.Min(startPoint, pathContainer.waypoints.Length - 1));
             transform.position = pathContainer.waypoints[currentPoint].position;
             direction = reverse ? -1 : 1;
+            segmentDone = 0;
             moving = true;
             paused = false;
         }
@@ -56,6 +59,7 @@ namespace SWS
         {
             Stop();
             currentPoint = 0;
+            segmentDone = 0;
             if (pathContainer != null && pathContainer.waypoints.Length > startPoint)
                 transform.position = pathContainer.waypoints[startPoint].position;
         }
@@ -84,6 +88,21 @@ namespace SWS
                     continue;
                 }
                 var target = points[next].position;
+                if (pathType == PathType.CatmullRom)
+                {
+                    float length = Vector3.Distance(points[currentPoint].position, target);
+                    if ((1 - segmentDone) * length > step)
+                    {
+                        segmentDone += step / length;
+                        transform.position = Curve(points, next, segmentDone);
+                        return;
+                    }
+                    step -= (1 - segmentDone) * length;
+                    segmentDone = 0;
+                    transform.position = target;
+                    currentPoint = next;
+                    continue;
+                }
                 float dist = Vector3.Distance(transform.position, target);
                 if (dist > step)
                 {
@@ -94,6 +113,14 @@ namespace SWS
                 step -= dist;
                 currentPoint = next;
             }
+        }
+
+        /// <summary>The Catmull-Rom curve from the current waypoint to the next at t, shaped by the waypoints on either side.</summary>
+        Vector3 Curve(Transform[] points, int next, float t)
+        {
+            Vector3 P(int i) => points[System.Math.Max(0, System.Math.Min(i, points.Length - 1))].position;
+            Vector3 p0 = P(currentPoint - direction), p1 = P(currentPoint), p2 = P(next), p3 = P(next + direction);
+            return 0.5f * (2 * p1 + (p2 - p0) * t + (2 * p0 - 5 * p1 + 4 * p2 - p3) * (t * t) + (3 * p1 - p0 - 3 * p2 + p3) * (t * t * t));
         }
 
         /// <summary>At the end of the path: stop, start again from the first point, or turn back.</summary>

@@ -39,6 +39,20 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ACurvedPathLeavesTheStraightLineBetweenTwoWaypoints()
+        {
+            // Level 7's mover: (-2, 1.5) to (2, 1.5), then up to (2, 3), on a curve.
+            using var s = new Session().AtLevel(7);
+            float off = 0;
+            for (int i = 0; i < 10; i++)
+            {
+                s.Run("wait 0.1");
+                if (Pos(s, "Mover").x < 1.9f) off = System.Math.Max(off, System.Math.Abs(Pos(s, "Mover").y - 1.5f));
+            }
+            Assert.True(off > 0.05f);
+        }
+
+        [Fact]
         public void RotatingCircleTurnsAroundItsCentre()
         {
             using var s = new Session().AtLevel(8);
