@@ -263,12 +263,14 @@ namespace Host
 
         /// <summary>
         /// Where the two touch. A moving body that hits a round collider is put against its edge, on
-        /// the side it came from, as the contact would leave it.
+        /// the side it came from, as the contact would leave it; one that hits a box bounces off it.
         /// </summary>
         static Vector2 Touch(GameObject a, GameObject b)
         {
             var round = b.GetComponent<CircleCollider2D>();
             var body = a.GetComponent<Rigidbody2D>();
+            var box = b.GetComponent<BoxCollider2D>();
+            if (box != null && body != null && !body.isKinematic) return Bounce(a, body, b, box);
             if (round == null || body == null) return (a.transform.position + b.transform.position) / 2f;
             Vector2 centre = b.transform.position;
             var dir = (Vector2)a.transform.position - centre;
@@ -279,6 +281,29 @@ namespace Host
             float reach = edge + (own != null ? own.radius * Math.Abs(a.transform.lossyScale.x) : 0);
             a.transform.position = new Vector3(centre.x + dir.x * reach, centre.y + dir.y * reach, a.transform.position.z);
             return centre + dir * edge;
+        }
+
+        /// <summary>
+        /// The body is put against the face of the box on its side (in the box's turned frame), and its
+        /// velocity, if it goes into that face, is reflected off it.
+        /// </summary>
+        static Vector2 Bounce(GameObject a, Rigidbody2D body, GameObject b, BoxCollider2D box)
+        {
+            var rot = b.transform.rotation;
+            var scale = b.transform.lossyScale;
+            float halfX = box.size.x * Math.Abs(scale.x) / 2, halfY = box.size.y * Math.Abs(scale.y) / 2;
+            Vector2 local = Quaternion.Inverse(rot) * (a.transform.position - b.transform.position);
+            var own = a.GetComponent<CircleCollider2D>();
+            float reach = own != null ? own.radius * Math.Abs(a.transform.lossyScale.x) : 0;
+            bool side = Math.Abs(local.x) / halfX > Math.Abs(local.y) / halfY;
+            Vector2 normal = side ? new Vector2(local.x < 0 ? -1 : 1, 0) : new Vector2(0, local.y < 0 ? -1 : 1);
+            Vector2 face = side ? new Vector2(normal.x * halfX, Math.Clamp(local.y, -halfY, halfY)) : new Vector2(Math.Clamp(local.x, -halfX, halfX), normal.y * halfY);
+            Vector2 n = rot * (Vector3)normal;
+            Vector2 point = b.transform.position + rot * (Vector3)face;
+            a.transform.position = new Vector3(point.x + n.x * reach, point.y + n.y * reach, a.transform.position.z);
+            float into = body.velocity.x * n.x + body.velocity.y * n.y;
+            if (into < 0) body.velocity -= n * (2 * into);
+            return point;
         }
 
         static void Collide(GameObject self, GameObject other, Vector2 point)

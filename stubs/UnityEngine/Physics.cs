@@ -1,5 +1,6 @@
 // Stand-in for 2D physics: bodies keep their values and move by velocity and gravity each fixed step;
-// a collision is delivered by the host's "hit"; Raycast and Linecast test the enabled colliders' shapes.
+// a collision is delivered by the host's "hit", which also gives the contact's response; Raycast and
+// Linecast test the enabled colliders' shapes, turned with their objects.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -57,9 +58,10 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
         internal override bool Contains(Vector2 p)
         {
+            // Tested in the box's own frame, so that a turned box is where it is turned to.
             var s = transform.lossyScale;
-            var c = Center;
-            return System.Math.Abs(p.x - c.x) <= size.x * System.Math.Abs(s.x) / 2 && System.Math.Abs(p.y - c.y) <= size.y * System.Math.Abs(s.y) / 2;
+            Vector2 local = Quaternion.Inverse(transform.rotation) * (Vector3)(p - Center);
+            return System.Math.Abs(local.x) <= size.x * System.Math.Abs(s.x) / 2 && System.Math.Abs(local.y) <= size.y * System.Math.Abs(s.y) / 2;
         }
     }
 

@@ -53,6 +53,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBallBouncesOffTheReflectorAndCanThenLand()
+        {
+            using var s = new Session().AtLevel(16, "eraserUnlocked=1");
+            s.Land("Circle1");
+            // Jumps when it faces the reflector, as a player aims.
+            Vector2 Toward() => (Pos(s, "Reflector") - Pos(s, "Ball")).normalized;
+            float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+            for (int i = 0; i < 200 && Dot((Pos(s, "Ball") - Pos(s, "Circle1")).normalized, Toward()) < 0.95f; i++) s.Run("wait 0.02");
+            s.Jump();
+            s.Run("wait 0.1");
+            // The side of the reflector's face the ball is on, which it stays on after the bounce.
+            float Side() => Dot(Pos(s, "Ball") - Pos(s, "Reflector"), s.Player.Find("Reflector").transform.up);
+            float side = Side();
+            s.Run("hit Ball Reflector", "wait 0.3");
+            Assert.True(Side() * side > 0);
+            s.Run("hit Ball Circle2", "wait 6");
+            Assert.True(s.IsOpen("WinPanel"));
+        }
+
+        [Fact]
         public void RotatingCircleTurnsAroundItsCentre()
         {
             using var s = new Session().AtLevel(8);
