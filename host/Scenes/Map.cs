@@ -199,6 +199,9 @@ namespace Host
             stories.totalTime = Text("TotalTime", storiesPanel.transform);
             stories.totalJumps = Text("TotalJumps", storiesPanel.transform);
             stories._rect = (RectTransform)stories.transform;
+            var scroll = storiesPanel.gameObject.AddComponent<ScrollRect>();
+            scroll.content = stories._rect;
+            scroll.vertical = false;
             stories.storyPrefab = Engine.BuildAsset(StoryPrefab);
             stories.deltaToNext = 300;
             Button("Intro", storiesPanel.transform, stories.ShowVideoIntro);

@@ -106,6 +106,26 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>
+    /// Moves its content with a finger's drag, along the axes it scrolls, unrestricted; the drag is read
+    /// from the host's pointer while the scroll view is active.
+    /// </summary>
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+        public bool horizontal = true;
+        public bool vertical = true;
+        Vector2 m_Last;
+
+        void Update()
+        {
+            Vector2 now = Input.mousePosition;
+            if (Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0) && content != null)
+                content.anchoredPosition += new Vector2(horizontal ? now.x - m_Last.x : 0, vertical ? now.y - m_Last.y : 0);
+            m_Last = now;
+        }
+    }
+
     public class Mask : UIBehaviour { }
     public class Shadow : UIBehaviour { }
     public class LayoutGroup : UIBehaviour { }

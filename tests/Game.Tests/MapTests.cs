@@ -122,6 +122,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void SwipingTheGalleryMovesACardToTheOtherEndWithTheNextStory()
+        {
+            using var s = new Session().OnMap();
+            s.Run("click Stories", "wait 1");
+            var first = s.Player.Find("Gallery").GetComponentsInChildren<StoryItem>()[0];
+            var name = first.NameOfStory.text;
+            for (int i = 0; i < 4; i++) s.Run("swipe -900 0", "wait 1");
+            Assert.Equal(first.transform, first.transform.parent.GetChild(3));
+            Assert.NotEqual(name, first.NameOfStory.text);
+        }
+
+        [Fact]
         public void AchievementsButtonReportsTheJumpsAndOpensTheList()
         {
             using var s = new Session().OnMap().WithPrefs("achievemnts4=17");
