@@ -98,6 +98,8 @@ public class UIMapScript : MonoBehaviour
             Constants.Instance.Init();
         }
         UpdateStats();
+        // The saved language (a missing key is the first table, RUS) labels the map from the start.
+        ChangeLocalText();
 
         HidePanelReplaceWithGame();
 
@@ -478,8 +480,8 @@ public class UIMapScript : MonoBehaviour
 
     public void HideTailShop()
     {
-		TailsShop.SetActive(true);
-		CameraForSpider.SetActive(true);
+		TailsShop.SetActive(false);
+		CameraForSpider.SetActive(false);
 
 	}
 }

@@ -179,18 +179,17 @@ namespace Host
             Button("ChangeLanguage", settings.transform, ui.ChangeLanguage);
             Button("Sound", settings.transform, music.MuteWithButton);
             Button("RestorePurchases", settings.transform, ui.RestorePurchases);
-            var english = ui.ENG;
-            ui.NAME_ENERGY = Text("NAME_ENERGY", settings.transform, english.NAME_ENERGY);
-            ui.FULL_RECOVERY_ENERGY = Text("FULL_RECOVERY_ENERGY", energyShop.transform, english.FULL_RECOVERY_ENERGY);
-            ui.INF_ENERGY = Text("INF_ENERGY", energyShop.transform, english.INF_ENERGY);
-            ui.NAME_BANK = Text("NAME_BANK", ui.ShopMoneyAnimator.transform, english.NAME_BANK);
-            ui.BEST_OFFER = new[] { Text("BEST_OFFER", ui.ShopMoneyAnimator.transform, english.BEST_OFFER) };
-            ui.WRITE_TO_US = Text("WRITE_TO_US", settings.transform, english.WRITE_TO_US);
-            ui.SOUND = Text("SOUND", settings.transform, english.SOUND);
-            ui.MUSIC = Text("MUSIC", settings.transform, english.MUSIC);
-            ui.MENU = Text("MENU", settings.transform, "BACK TO THE GAME");
-            ui.Restore = Text("Restore", settings.transform, "RESTORE PURCHASE");
-            ui.Language = Text("Language", settings.transform, "ENGLISH");
+            ui.NAME_ENERGY = Text("NAME_ENERGY", settings.transform);
+            ui.FULL_RECOVERY_ENERGY = Text("FULL_RECOVERY_ENERGY", energyShop.transform);
+            ui.INF_ENERGY = Text("INF_ENERGY", energyShop.transform);
+            ui.NAME_BANK = Text("NAME_BANK", ui.ShopMoneyAnimator.transform);
+            ui.BEST_OFFER = new[] { Text("BEST_OFFER", ui.ShopMoneyAnimator.transform) };
+            ui.WRITE_TO_US = Text("WRITE_TO_US", settings.transform);
+            ui.SOUND = Text("SOUND", settings.transform);
+            ui.MUSIC = Text("MUSIC", settings.transform);
+            ui.MENU = Text("MENU", settings.transform);
+            ui.Restore = Text("Restore", settings.transform);
+            ui.Language = Text("Language", settings.transform);
 
             // The story gallery and the achievements button.
             var storiesPanel = MapPopup("StoriesPanel", canvas, ui);

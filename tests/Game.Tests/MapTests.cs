@@ -80,19 +80,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheLanguageSwitchesTablesAndIsSaved()
+        public void TheLanguageSwitchesTablesAndIsAppliedOnTheNextStart()
         {
             using var s = new Session().OnMap();
-            s.Run("click Settings", "wait 1", "click ChangeLanguage");
+            s.Run("click Settings", "wait 1");
+            Assert.Equal("ЭНЕРГИЯ", s.Text("NAME_ENERGY"));
+            s.Run("click ChangeLanguage");
             Assert.Equal(1, PlayerPrefs.GetInt("Language"));
             Assert.Equal("ENERGY", s.Text("NAME_ENERGY"));
             s.Run("click ChangeLanguage");
             Assert.Equal(0, PlayerPrefs.GetInt("Language"));
             Assert.Equal("ЭНЕРГИЯ", s.Text("NAME_ENERGY"));
-            Assert.Equal("РУССКИЙ", s.Text("Language"));
-            s.Player.Quit();
-            s.Restart().Run("wait 1", "click Settings", "wait 1", "click ChangeLanguage");
+            s.WithPrefs("Language=1").Run("click Settings", "wait 1");
             Assert.Equal("ENGLISH", s.Text("Language"));
+            Assert.Equal("ENERGY", s.Text("NAME_ENERGY"));
         }
 
         [Fact]
@@ -152,11 +153,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ArmyAndTailsOpenFromTheMap()
+        public void ArmyAndTailsOpenFromTheMapAndTheTailsShopCloses()
         {
             using var s = new Session().OnMap();
             s.Run("click Tails");
             Assert.NotNull(s.Player.Find("TailsShop"));
+            s.Run("click TailsShop/Close");
+            Assert.Null(s.Player.Find("TailsShop"));
+            Assert.Null(s.Player.Find("CameraForSpider"));
             s.Run("click Army", "wait 1");
             Assert.Equal("Army", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         }
