@@ -42,6 +42,8 @@ namespace Host
             army.armyStat = stats;
             Fill(army);
             var mapButton = Button("ToMap", canvas.transform, army.GoToMenu).gameObject;
+            // The way to the boss: the button starts the army's coroutine by name, as the inspector offers.
+            Button("Boss", canvas.transform, null).onClick.AddPersistentListener(army, "StartCoroutine", "BossLoad");
 
             // The collect-the-buttons quest.
             var collect = Ui("CollectButtons", canvas.transform).AddComponent<QuestCollectButtons>();

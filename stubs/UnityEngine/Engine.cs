@@ -152,6 +152,19 @@ namespace UnityEngine
             return m;
         }
 
+        /// <summary>The method that a stored call names: of those with its name, the one that takes its argument (or none).</summary>
+        internal static MethodInfo FindMethod(Type type, string name, object argument)
+        {
+            for (var t = type; t != null; t = t.BaseType)
+            {
+                var m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                    .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == (argument == null ? 0 : 1)
+                        && (argument == null || x.GetParameters()[0].ParameterType.IsInstanceOfType(argument)));
+                if (m != null) return m;
+            }
+            return null;
+        }
+
         /// <summary>Calls a message such as "Start" or "OnCollisionEnter2D" by name, private ones too.</summary>
         public static bool Send(Component c, string message, params object[] args)
         {

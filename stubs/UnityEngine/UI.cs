@@ -34,7 +34,7 @@ namespace UnityEngine.Events
         public void Invoke()
         {
             foreach (var call in persistentCalls.ToArray())
-                if (call.target) Engine.FindMethod(call.target.GetType(), call.methodName).Invoke(call.target, call.argument == null ? null : new[] { call.argument });
+                if (call.target) Engine.FindMethod(call.target.GetType(), call.methodName, call.argument).Invoke(call.target, call.argument == null ? null : new[] { call.argument });
             foreach (var call in m_Calls.ToArray()) call();
         }
     }

@@ -183,10 +183,11 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheClickerBossFallsToTapsAndGoesBackToTheMap()
+        public void TheArmysBossButtonLeadsToTheClickerBossWhoFallsToTapsAndGoesBackToTheMap()
         {
-            using var s = new Session().OnMap();
-            s.Run("load !ClickerBoss/ClickerBoss", "wait 1");
+            using var s = InArmy();
+            s.Run("click Boss", "wait 1");
+            Assert.Equal("ClickerBoss", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
             var hp = s.Player.Find("BossHP").GetComponent<Slider>();
             s.Run("tap 500 500");
             Assert.Equal(37, hp.value);
