@@ -205,10 +205,6 @@ namespace Host
                 t.container = Go("Swarm", t.transform).transform;
                 t.maxPosForRandom = new Vector2(1, 1);
             }));
-            var count = Go("CountQuest").AddComponent<QuantityQuest>();
-            count.qs = new List<QuestObject> { Resources.Load<QuestObject>("Quests/Count") };
-            Fill(count);
-            list.Add(count);
             quests.quests = list;
 
             // The travel quest, with the speed-up panel from its prefab.
