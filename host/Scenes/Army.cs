@@ -74,7 +74,7 @@ namespace Host
             experience.sliderExp = Ui("ExpSlider", experience.transform).AddComponent<Slider>();
             experience.sliderValueExp = Text("ExpValue", experience.transform);
             experience.sliderLevelNumber = Text("ExpLevel", experience.transform);
-            experience.velocityOfText = 100;
+            experience.velocityOfText = 25;
             experience.GiftPanel = Ui("GiftPanel", canvas.transform, false);
             experience.boostContainer1 = Ui("Boosts", experience.GiftPanel.transform);
             experience.boostImage = new[] { Image("Boost0", experience.boostContainer1.transform), Image("Boost1", experience.GiftPanel.transform) };

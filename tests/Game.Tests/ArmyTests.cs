@@ -103,15 +103,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void HungryCitizensAreFedOneByOne()
+        public void HungryCitizensAreFedOneByOneAndTheExperienceTextEndsOnTheGain()
         {
-            using var s = InArmy();
-            var feed = QuestManager.Instance.quests.OfType<HungryQuest>().First();
-            if (!feed.available || feed.ButtonInArmy == null) return;
+            using var s = InArmy("currentLevelOfExp=3");
+            // The quests on offer are drawn anew at each visit.
+            HungryQuest Feed() => QuestManager.Instance.quests.OfType<HungryQuest>().First();
+            for (int i = 0; i < 20 && !(Feed().available && Feed().ButtonInArmy != null); i++) s.Run("click ToMap", "wait 1", "click Army", "wait 3");
+            var feed = Feed();
             Tap(s, feed.ButtonInArmy.GetComponent<ButtonInArmy>().buttonB);
             Dialogue(s);
             foreach (var hungry in feed.buttons.ToList()) Tap(s, hungry.buttonB);
             Assert.Equal("3/3", s.Text("QuestValue"));
+            Dialogue(s);
+            s.Run("wait 2");
+            Assert.Equal("20/130", s.Text("ExpValue"));
         }
 
         [Fact]
