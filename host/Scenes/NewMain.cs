@@ -76,8 +76,9 @@ namespace Host
             ui.WinPanelAnimator = Panel("WinPanel", uiGo.transform, true);
             var win = ui.WinPanelAnimator.transform;
             ui.WinPanel = win.gameObject;
-            win.gameObject.AddComponent<WinPanelAnimation>();
-            win.gameObject.AddComponent<PopUpCloseAnimation>();
+            var winAnimation = win.gameObject.AddComponent<PopUpCloseAnimation>();
+            winAnimation.OpenEvent = "InitStars";
+            winAnimation.ShownEvent = "AnimateStars";
             ui.levelTitle = Text("Title", win);
             ui.TimeText = Text("Time", win);
             ui.Description = Text("Description", win);
