@@ -179,7 +179,7 @@ namespace Host
             quests.dialogueWindowLookUp = Dialogue("DialogueUp", canvas, quests.OnDialogueClick, out quests.dialogueTitleUp, out quests.dialogueDescrUp);
             Fill(quests);
 
-            // The citizens' quests: feeding, the finding quests with their targets, and a count.
+            // The citizens' quests: feeding, and the finding quests with their targets.
             var list = new List<QuestItem>();
             var feed = Go("FeedQuest").AddComponent<HungryQuest>();
             feed.qs = new List<QuestObject> { Resources.Load<QuestObject>("Quests/Feed") };
