@@ -195,6 +195,8 @@ namespace Host
             var storiesPanel = MapPopup("StoriesPanel", canvas, ui);
             Button("Stories", game, () => ui.ShowPanel(storiesPanel));
             var stories = Ui("Gallery", storiesPanel.transform).AddComponent<StoryHAndler>();
+            // The gallery's two children ahead of the cards: a card swiped back goes to index 2.
+            for (int i = 0; i < 2; i++) Ui("Space" + i, stories.transform);
             stories.totalTime = Text("TotalTime", storiesPanel.transform);
             stories.totalJumps = Text("TotalJumps", storiesPanel.transform);
             stories._rect = (RectTransform)stories.transform;

@@ -123,15 +123,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SwipingTheGalleryMovesACardToTheOtherEndWithTheNextStory()
+        public void SwipingTheGalleryMovesACardToTheOtherEndWithTheNextStoryAndBack()
         {
-            using var s = new Session().OnMap();
+            using var s = new Session().OnMap().WithPrefs("storyBomb=1", "storyLaser=1", "storyFreeze=1",
+                "storySuper=1", "storySpeed=1", "storyMagnet=1", "storyGhost=1");
             s.Run("click Stories", "wait 1");
-            var first = s.Player.Find("Gallery").GetComponentsInChildren<StoryItem>()[0];
-            var name = first.NameOfStory.text;
+            var gallery = s.Player.Find("Gallery").transform;
+            var first = gallery.GetComponentsInChildren<StoryItem>()[0];
+            Assert.Equal("The Bomb Squad", first.NameOfStory.text);
             for (int i = 0; i < 4; i++) s.Run("swipe -900 0", "wait 1");
-            Assert.Equal(first.transform, first.transform.parent.GetChild(3));
-            Assert.NotEqual(name, first.NameOfStory.text);
+            Assert.Equal(first.transform, gallery.GetChild(gallery.childCount - 1));
+            Assert.Equal("Speed Runner", first.NameOfStory.text);
+            for (int i = 0; i < 4; i++) s.Run("swipe 900 0", "wait 1");
+            Assert.Equal(new[] { "The Bomb Squad", "Lasers Everywhere", "Cold Feet", "Super Jumper" },
+                gallery.GetComponentsInChildren<StoryItem>().Select(c => c.NameOfStory.text));
         }
 
         [Fact]
