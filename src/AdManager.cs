@@ -36,8 +36,7 @@ public class AdManager : MonoBehaviour
     bool _waitingForPrizeAfterVideo;
     bool _interstitialLoaded;
     /// <summary>
-    /// Stays set after a prize is paid, so a later close without a new reward event can hand out
-    /// the same prize again.
+    /// Cleared once its prize is paid, so a later close without a new reward event pays nothing.
     /// </summary>
     IronSourcePlacement _curPlacement;
 
@@ -73,8 +72,7 @@ public class AdManager : MonoBehaviour
 
     void Awake()
     {
-        // This keeps only the component across scenes; a duplicate is removed with Destroy(this),
-        // leaving its GameObject in place.
+        // Keeps the object across scenes; a duplicate is removed with its GameObject.
         DontDestroyOnLoad(this);
 
         if(_instance == null)
@@ -83,7 +81,7 @@ public class AdManager : MonoBehaviour
         }
         else if(_instance != this)
         {
-            Destroy(this);
+            Destroy(gameObject);
         }
     }
 
@@ -241,6 +239,8 @@ public class AdManager : MonoBehaviour
             _waitingForPrizeAfterVideo = false;
             _interstitialLoaded = false;
         }
+        // A failed load leaves nothing to show: loads again, so the next level break has one.
+        IronSource.Agent.loadInterstitial();
     }
 
     void InterstitialAdClickedEvent()
@@ -273,6 +273,7 @@ public class AdManager : MonoBehaviour
     {
         // Null means no reward event came in, e.g. the video was skipped before it finished.
         if (placement == null) return;
+        _curPlacement = null;
 
         switch (placement.getPlacementName())
         {

@@ -180,9 +180,9 @@ public class Constants : MonoBehaviour
 
     void OnApplicationQuit()
     {
-        // Integer division first: 7 missing energy gives 7/5 = 1 refill, 1800 s, too little for
-        // the 3600 s cutoff; only 10 or more missing gets a notice.
-        float energyToGain = (MaxEnergy - energy) / Constants.NumberOfEnergiesPerTime * Constants.NumberOfTimePerEnergy * 60f;
+        // A part refill counts whole: 12 missing energy gives 3 refills, 5400 s; 5 or fewer missing
+        // is one refill, 1800 s, too little for the 3600 s cutoff.
+        float energyToGain = (MaxEnergy - energy + Constants.NumberOfEnergiesPerTime - 1) / Constants.NumberOfEnergiesPerTime * Constants.NumberOfTimePerEnergy * 60f;
         if (PlayerPrefs.HasKey(PP_PUSHNOTIF) && energyToGain >= 3600)
         {
             // Id 2 is cancelled before sending, so there is only ever one energy notice.

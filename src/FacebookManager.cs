@@ -35,6 +35,7 @@ public class FacebookManager : MonoBehaviour
         else if (Instance != this)
         {
             Destroy(gameObject);
+            return;
         }
         idGiftRequests = new List<string>();
         mapManager = FindObjectOfType<LoadAsyncMap>();
@@ -127,6 +128,7 @@ public class FacebookManager : MonoBehaviour
     private void UserDatacallback(IResult result)
     {
         var dict = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
+        if (dict == null || !dict.ContainsKey("gender")) return;
         IronSource.Agent.setGender(dict["gender"].ToString());
         if (dict["gender"].ToString() == "male")
             GameAnalytics.SetGender(GAGender.male);
@@ -150,7 +152,6 @@ public class FacebookManager : MonoBehaviour
             if (perm == "publish_actions")
             {
                 AuthCallbackPublish(null);
-                PublishScoreWithoutLogin();
                 return;
             }
         FB.LogInWithPublishPermissions(permissions, AuthCallbackPublish);
@@ -183,6 +184,7 @@ public class FacebookManager : MonoBehaviour
 
     private void GetScoreCallback(IResult result)
     {
+        if (result.Error != null) return;
         var dict = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
         List<object> scoreList = new List<object>();
         scoreList = (List<object>)(dict["data"]);
@@ -226,7 +228,8 @@ public class FacebookManager : MonoBehaviour
             for (int i = 0; i < count; i++)
             {
                 var dict2 = (Dictionary<string, object>)giftList[i];
-                var message = (string)dict2["data"];
+                // An invite carries no data at all.
+                var message = dict2.ContainsKey("data") ? (string)dict2["data"] : null;
                 // Only requests carrying the "gift" payload set by SendGift count. Their ids are
                 // kept so DeleteRequests can remove them once a reward is claimed.
                 if (message == "gift")
@@ -251,6 +254,7 @@ public class FacebookManager : MonoBehaviour
         Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.RGBA32, false);
         yield return url;
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
         Debug.Log(textFb2 + "textureFB");
 
         if (textFb2 != null)
@@ -266,6 +270,7 @@ public class FacebookManager : MonoBehaviour
         Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.RGBA32, false);
         yield return url;
         url.LoadImageIntoTexture(textFb2);
+        url.Dispose();
         Debug.Log(textFb2 + "textureFB");
 
         if (textFb2 != null)

@@ -104,12 +104,12 @@ public class OfferOnMap : MonoBehaviour
         }
         TimeSpan t = TimeSpan.FromSeconds(timeForText);
 
-        int timerHours = t.Hours;
+        int timerHours = (int)t.TotalHours;
         int timerMinutes = t.Minutes;
         int timerSeconds = t.Seconds;
 
         // Under an hour the label reads M:SS, so 125 s gives "2:05". From one hour up it shows
-        // only hours and minutes. TimeSpan.Hours excludes whole days.
+        // only hours and minutes, H:MM, whole days counted in the hours.
         if (timerHours == 0)
         {
             if (timerMinutes == 0)
@@ -139,7 +139,7 @@ public class OfferOnMap : MonoBehaviour
         else
         {
 
-            timerText.text = timerHours.ToString() + ":" + timerMinutes.ToString();
+            timerText.text = timerHours.ToString() + ":" + timerMinutes.ToString("00");
         }
     }
 }

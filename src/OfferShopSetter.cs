@@ -14,7 +14,7 @@ public class OfferShopSetter : MonoBehaviour
     }
 
     /// <summary>
-    /// This only switches toward the offer version. Nothing here switches back when the offer ends.
+    /// Switches to the offer version while the offer runs, and back to the plain shop once it ends.
     /// </summary>
     void Set()
     {
@@ -28,6 +28,12 @@ public class OfferShopSetter : MonoBehaviour
         {
             Shop.SetActive(false);
             ShopWithOffer.SetActive(true);
+        }
+
+        if (isBig ? !Offers.Instance.offerBigAvailable : !Offers.Instance.offerEnergyAvailable)
+        {
+            Shop.SetActive(true);
+            ShopWithOffer.SetActive(false);
         }
     }
 

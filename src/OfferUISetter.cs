@@ -112,12 +112,12 @@ public class OfferUISetter : MonoBehaviour
         }
         TimeSpan t = TimeSpan.FromSeconds(timeForText);
 
-        int timerHours = t.Hours;
+        int timerHours = (int)t.TotalHours;
         int timerMinutes = t.Minutes;
         int timerSeconds = t.Seconds;
 
         // Under a minute this label reads "00 :S" with no zero padding. From one minute up it uses
-        // M:SS. From one hour up it shows only hours and minutes.
+        // M:SS. From one hour up it shows only hours and minutes, H:MM, whole days counted in the hours.
         if (timerHours == 0)
         {
             if (timerMinutes == 0)
@@ -138,7 +138,7 @@ public class OfferUISetter : MonoBehaviour
         }
         else
         {
-            timerText.text = timerHours.ToString() + ":" + timerMinutes.ToString();
+            timerText.text = timerHours.ToString() + ":" + timerMinutes.ToString("00");
         }
     }
 }

@@ -233,7 +233,9 @@ public class Offers : MonoBehaviour
             PlayerPrefs.SetInt(OFFER_EN_SHOWN, 1);
         }
 
-        StartCoroutine(CountTime());
+        // One count at a time: a second would add to the same elapsed time.
+        StopCoroutine("CountTime");
+        StartCoroutine("CountTime");
     }
     /// <summary>
     /// Returns true when the energy offer starts. It also needs at least 3600 on the big-offer
@@ -272,7 +274,9 @@ public class Offers : MonoBehaviour
             PlayerPrefs.SetString("timeOfLastOfferBig", DateTime.Now.ToBinary().ToString());
             PlayerPrefs.SetInt(OFFER_BIG_SHOWN, 1);
         }
-        StartCoroutine(CountTime());
+        // One count at a time: a second would add to the same elapsed time.
+        StopCoroutine("CountTime");
+        StartCoroutine("CountTime");
     }
 
     /// <summary>

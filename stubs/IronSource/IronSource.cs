@@ -1,5 +1,6 @@
 // Stand-in for the IronSource ads SDK: a rewarded video is always available; showing one sends opened,
-// started, ended, rewarded (with the placement's name) and closed. An interstitial loads when asked and,
+// started, ended, rewarded (with the placement's name) and closed; a test may have the next one closed early
+// (opened, started, closed) or the next interstitial load fail. An interstitial loads when asked and,
 // shown, opens, succeeds and closes. Each call is logged.
 using System;
 using UnityEngine;
@@ -33,12 +34,15 @@ public static class IronSourceEvents
     public static event Action<IronSourceError> onRewardedVideoAdShowFailedEvent, onInterstitialAdLoadFailedEvent, onInterstitialAdShowFailedEvent;
     public static event Action onInterstitialAdReadyEvent, onInterstitialAdShowSucceededEvent, onInterstitialAdClickedEvent, onInterstitialAdOpenedEvent, onInterstitialAdClosedEvent;
 
-    internal static void RewardedShown(string placement)
+    internal static void RewardedShown(string placement, bool closedEarly)
     {
         onRewardedVideoAdOpenedEvent?.Invoke();
         onRewardedVideoAdStartedEvent?.Invoke();
-        onRewardedVideoAdEndedEvent?.Invoke();
-        onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement(placement));
+        if (!closedEarly)
+        {
+            onRewardedVideoAdEndedEvent?.Invoke();
+            onRewardedVideoAdRewardedEvent?.Invoke(new IronSourcePlacement(placement));
+        }
         onRewardedVideoAdClosedEvent?.Invoke();
     }
     internal static void InterstitialReady() => onInterstitialAdReadyEvent?.Invoke();
@@ -56,7 +60,13 @@ public class IronSource
 {
     static IronSource s_Agent;
     public static IronSource Agent => s_Agent ?? (s_Agent = new IronSource());
-    bool m_InterstitialLoaded;
+    bool m_InterstitialLoaded, m_FailNextLoad, m_CloseNextVideoEarly;
+
+    /// <summary>For a test only: the next interstitial load fails, as with the network down.</summary>
+    public static void FailNextInterstitialLoad() { Agent.m_FailNextLoad = true; }
+
+    /// <summary>For a test only: the player closes the next rewarded video before its end, so no reward comes.</summary>
+    public static void CloseNextVideoEarly() { Agent.m_CloseNextVideoEarly = true; }
 
     /// <summary>Forgets the loaded interstitial, for a new world.</summary>
     public static void Reset() { s_Agent = null; }
@@ -70,8 +80,10 @@ public class IronSource
     public void loadInterstitial()
     {
         Debug.Log("IronSource.loadInterstitial");
-        m_InterstitialLoaded = true;
-        IronSourceEvents.InterstitialReady();
+        m_InterstitialLoaded = !m_FailNextLoad;
+        m_FailNextLoad = false;
+        if (m_InterstitialLoaded) IronSourceEvents.InterstitialReady();
+        else IronSourceEvents.InterstitialLoadFailed();
     }
     public void showInterstitial() => showInterstitial("DefaultInterstitial");
     public void showInterstitial(string placementName)
@@ -86,7 +98,9 @@ public class IronSource
     public bool isRewardedVideoPlacementCapped(string placementName) => false;
     public void showRewardedVideo(string placementName)
     {
-        Debug.Log("IronSource.showRewardedVideo " + placementName);
-        IronSourceEvents.RewardedShown(placementName);
+        Debug.Log("IronSource.showRewardedVideo " + placementName + (m_CloseNextVideoEarly ? " (closed early)" : ""));
+        bool closedEarly = m_CloseNextVideoEarly;
+        m_CloseNextVideoEarly = false;
+        IronSourceEvents.RewardedShown(placementName, closedEarly);
     }
 }

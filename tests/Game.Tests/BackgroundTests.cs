@@ -44,14 +44,16 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(0, true)]
-        [InlineData(3, false)]
-        public void TheEnergyReminderIsSetOnlyWhenTenOrMoreAreMissing(int energy, bool reminded)
+        [InlineData(0, 3600)]
+        [InlineData(3, 3600)]
+        [InlineData(5, 0)]
+        public void TheEnergyReminderIsSetForTheWholeRefillsWhenAnHourOrMoreIsMissing(int energy, int seconds)
         {
             using var s = new Session().OnMap().WithPrefs("Energy=" + energy);
             s.Player.Quit();
             s.Player.Quit();
-            Assert.Equal(reminded ? 1 : 0, NotificationManager.Pending.Count(n => n.Id == 2));
+            Assert.Equal(seconds == 0 ? 0 : 1, NotificationManager.Pending.Count(n => n.Id == 2));
+            if (seconds > 0) Assert.Equal(seconds, NotificationManager.Pending.Single(n => n.Id == 2).Delay.TotalSeconds);
         }
 
         [Fact]

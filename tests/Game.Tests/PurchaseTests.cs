@@ -73,6 +73,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheBigAndEnergyOffersTogetherCountOneSecondEachSecond()
+        {
+            using var s = new Session().OnMap().WithPrefs("MaxLevel=15", "offerenshownid=1", "timeOfLastOfferEnergy=" + HoursAgo(1), "dateTimeDailyBonus=" + HoursAgo(0));
+            Assert.True(Offers.Instance.offerBigAvailable && Offers.Instance.offerEnergyAvailable);
+            float before = Offers.Instance.curTimeOffer;
+            s.Run("wait 10");
+            Assert.InRange(Offers.Instance.curTimeOffer - before, 9, 11);
+        }
+
+        [Fact]
         public void BuyingTheBigOfferIsUnpaidUnlessTheStorePays()
         {
             using var s = new Session().OnMap().WithPrefs("MaxLevel=15", "dateTimeDailyBonus=" + HoursAgo(0)).Run("wait 1");
@@ -151,10 +161,12 @@ namespace Game.Tests
         public void FriendsRequestsGiftsAndScoresComeFromTheLocalAccount()
         {
             using var s = new Session().OnMap();
+            // An invite, with no data, ahead of the gift in the inbox.
+            LocalGraph.Requests.Insert(0, new LocalGraph.Request { Id = "9_10000", From = "20002", To = LocalGraph.Me.Id, Message = "Come and play" });
             s.Run("click LoginPanel/Login", "wait 1");
             Assert.NotNull(s.Player.Find("Gift0"));
             s.Run("click Gift0/Show", "click Gift0/Get", "wait 1");
-            Assert.DoesNotContain(LocalGraph.Requests, r => r.To == LocalGraph.Me.Id);
+            Assert.DoesNotContain(LocalGraph.Requests, r => r.To == LocalGraph.Me.Id && r.Data == "gift");
             s.Run("click Invite", "click SendGift");
             Assert.Equal(2, LocalGraph.Requests.Count(r => r.From == LocalGraph.Me.Id && r.Data == "gift"));
             int Avatars() => s.Player.Find("LevelContainer").GetComponentsInChildren<LevelLine>().Count(l => l.avaFBContainer.Any(a => a.activeSelf));

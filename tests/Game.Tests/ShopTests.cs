@@ -91,6 +91,19 @@ namespace Game.Tests
             s.Run("click SlowBoost", "wait 1", "click ShopSlow/Buy0", "wait 1", "click ShopMoney/Ad", "wait 1");
             Assert.True(s.Logged("IronSource.showRewardedVideo Item_Store"));
             Assert.True(s.Logged("particles: Play particleForMoneyShopAd"));
+            // A later video closed before its end pays nothing, not the last prize again.
+            IronSource.CloseNextVideoEarly();
+            s.Run("click ShopMoney/Ad", "wait 1");
+            Assert.Single(s.Player.Lines, l => l.Contains("particles: Play particleForMoneyShopAd"));
+        }
+
+        [Fact]
+        public void AnInterstitialThatFailedToLoadIsLoadedAgainForTheNextVideo()
+        {
+            using var s = new Session().AtLevel(2, "Money=0", "SlowBoost=0");
+            IronSource.FailNextInterstitialLoad();
+            s.Run("click SlowBoost", "wait 1", "click ShopSlow/Buy0", "wait 1", "click ShopMoney/Ad", "wait 1", "click ShopMoney/Ad", "wait 1");
+            Assert.Equal(2, s.Player.Lines.Count(l => l.Contains("IronSource.showInterstitial AfterVideo")));
         }
 
         [Theory]
