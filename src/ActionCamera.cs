@@ -70,9 +70,10 @@ public class ActionCamera : MonoBehaviour
             .Insert(0, transform.DOMove(pos, time, false));
         if (resetAfter)
             sequence.OnComplete(() => { ResetCamera(); });
-        // This completion callback runs Flip only when GravityChange was called before this zoom.
+        // This completion callback runs Flip only when GravityChange was called before this zoom,
+        // after the reset when one is asked for.
         if (flip)
-            sequence.OnComplete(() => { Flip(); });
+            sequence.OnComplete(() => { if (resetAfter) ResetCamera(); Flip(); });
         sequence.id = "cam";
     }
 

@@ -46,11 +46,11 @@ public class Bomb : Controller<TeldefenApp>
                 }
                 break;
 
-            // On a win the flag is cleared but the lightning effect is left running.
             case Events.WIN:
                 if (magnetOn)
                 {
                     magnetOn = false;
+                    _light.StopZap();
                 }
                 break;
 

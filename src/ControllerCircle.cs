@@ -171,6 +171,7 @@ public class ControllerCircle : Controller<TeldefenApp>
 	private void OnDisable()
 	{
 		StopCoroutine("AnimateEye");
+		animateEye = false;
 	}
 
 	IEnumerator AnimateEye()
@@ -241,8 +242,8 @@ public class ControllerCircle : Controller<TeldefenApp>
 						sprite.sprite = activeSprite;
 					}
 						
-					
-					SetSpriteMood(1);
+					if (_isCircle)
+						SetSpriteMood(1);
 					isCurrent = true;
 				}
 				else

@@ -233,7 +233,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
         if (app.model.isFreeze) {
             app.model.isFreeze = false;
         }
-        app.model.currrentNumberOfLevel = Constants.Instance.currentLevel;
+        app.model.currrentNumberOfLevel = levelHandler.TestMode ? levelHandler.LevelNumber : Constants.Instance.currentLevel;
 
         app.model.currentLevelItems = ParseLevelAndInstantiniate(app.model.currrentNumberOfLevel);
         
@@ -365,7 +365,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
             if (item.SelectNodes("CenterOfRotating").Count > 0) {
                 Rotate addComponent = finalObject.AddComponent<Rotate>();
                 addComponent.centerOfRotating = getVector3(item.SelectSingleNode("CenterOfRotating").InnerText);
-                addComponent.rotateVelocity = float.Parse(item.SelectSingleNode("RotateVelocity").InnerText);
+                addComponent.rotateVelocity = float.Parse(item.SelectSingleNode("RotateVelocity").InnerText, System.Globalization.CultureInfo.InvariantCulture);
                 addComponent.rotateDir = int.Parse(item.SelectSingleNode("RotateDir").InnerText);
             }
 
@@ -397,7 +397,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
                 
                 sws.pathContainer = pathManager;
                 sws.pathMode = DG.Tweening.PathMode.Ignore;
-                sws.speed = float.Parse(item.SelectSingleNode("Speed").InnerText);
+                sws.speed = float.Parse(item.SelectSingleNode("Speed").InnerText, System.Globalization.CultureInfo.InvariantCulture);
 
                 // An unrecognised loop value leaves splineMove's default loop type in place.
                 string loop = item.SelectSingleNode("Loop").InnerText;
@@ -457,13 +457,13 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
 
     /// <summary>
     /// Parses text like "(1.5,2,0)": the first and last characters are dropped, then the rest is
-    /// split on commas. float.Parse follows the current culture.
+    /// split on commas. The numbers are read with a decimal point, whatever the device's culture.
     /// </summary>
     public Vector3 getVector3(string rString) {
         string[] temp = rString.Substring(1, rString.Length - 2).Split(',');
-        float x = float.Parse(temp[0]);
-        float y = float.Parse(temp[1]);
-        float z = float.Parse(temp[2]);
+        float x = float.Parse(temp[0], System.Globalization.CultureInfo.InvariantCulture);
+        float y = float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture);
+        float z = float.Parse(temp[2], System.Globalization.CultureInfo.InvariantCulture);
         Vector3 rValue = new Vector3(x, y, z);
         return rValue;
     }

@@ -34,6 +34,11 @@ public class DailyReward : Controller<TeldefenApp>
         showGiftEveryLevel = defaultShowGiftEveryLevel;
         RemoteSettings.Updated += HandleRemoteUpdate;
     }
+
+    void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
 	
     void OnEnable()
     {
@@ -108,8 +113,7 @@ public class DailyReward : Controller<TeldefenApp>
         switch (_type)
         {
             case 0:
-                // Energy uses quantityEnergy, not the quantity argument.
-                Constants.Instance.ChangeEnergy(quantityEnergy,false);
+                Constants.Instance.ChangeEnergy(quantity,false);
                 break;
             case 1:
                 Constants.Instance.ChangeSlowBoost(quantity);

@@ -17,6 +17,8 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
     public override void OnNotification(string p_event, Object p_target, params object[] p_data) {
         switch (p_event) {
             case "start_new_level": {
+                // The last level's erase sequences are kept only for its restarts.
+                DOTween.Kill("eraser");
                 break;
             }
             case "start": {
@@ -91,7 +93,7 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
     }
 
     /// <summary>
-    /// Runs each physics step while erasing, and touch input takes precedence over the mouse. The
+    /// Runs each frame while erasing, and touch input takes precedence over the mouse. The
     /// ball and the current circle cannot be erased. A laser beam maps to its parent and a laser
     /// end point to its grandparent, so the whole laser goes.
     /// </summary>
@@ -112,8 +114,8 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
                     // Grows to 1.2x over 0.3 s, shrinks to 0.3x over 0.2 s, then deactivates. The
                     // "eraser" id lets restart rewind it.
                     Sequence seq = DOTween.Sequence().SetId("eraser").SetAutoKill(false);
-                    seq.Append(toDelete.transform.DOScale(hit.collider.transform.localScale * 1.2f, 0.3f))
-                        .Append(toDelete.transform.DOScale(hit.collider.transform.localScale * 0.3f, 0.2f))
+                    seq.Append(toDelete.transform.DOScale(toDelete.transform.localScale * 1.2f, 0.3f))
+                        .Append(toDelete.transform.DOScale(toDelete.transform.localScale * 0.3f, 0.2f))
                         .AppendCallback(delegate { toDelete.SetActive(false); });
 
                     // Only these tags count toward the win, matching the erase handler's 1/0 flag.
@@ -141,8 +143,8 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
                         toDelete = hit.collider.transform.parent.parent.gameObject;
                     }
                     Sequence seq = DOTween.Sequence().SetId("eraser").SetAutoKill(false);
-                    seq.Append(toDelete.transform.DOScale(hit.collider.transform.localScale * 1.2f, 0.3f))
-                        .Append(toDelete.transform.DOScale(hit.collider.transform.localScale * 0.3f, 0.2f))
+                    seq.Append(toDelete.transform.DOScale(toDelete.transform.localScale * 1.2f, 0.3f))
+                        .Append(toDelete.transform.DOScale(toDelete.transform.localScale * 0.3f, 0.2f))
                         .AppendCallback(delegate { toDelete.SetActive(false); });
 
                     if (hit.collider.tag == "circles" || hit.collider.tag == "speedCircles" || hit.collider.tag == "superCircles" || hit.collider.tag == "freezeCircles" || hit.collider.tag == "magnetCircles") {
@@ -158,7 +160,7 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
         }
     }
 
-    private void FixedUpdate() {
+    private void Update() {
         if (erasing) {
             Erase(); 
         }

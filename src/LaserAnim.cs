@@ -27,7 +27,7 @@ public class LaserAnim : MonoBehaviour {
         if(this._scale == Vector3.zero) {
                 this.Init();
         }
-        this.gameObject.transform.localScale = Vector3.one * 0.1f;
+        this.gameObject.transform.localScale = this._scale * 0.1f;
         Color color = this._sprite.color;
         color.a = 0f;
         this._sprite.color = color;

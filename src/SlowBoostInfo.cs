@@ -84,6 +84,9 @@ public class SlowBoostInfo : Controller<TeldefenApp>
     {
         if (app.model.GameInProgress == false)
             return;
+        // A slow already running spends no second boost.
+        if (slowing)
+            return;
         // Level 11 slows without spending a boost.
         if (app.model.currrentNumberOfLevel == 11)
         {

@@ -47,6 +47,11 @@ public class SpeedManager : Controller<TeldefenApp>
         // GET REMOTE CONFIG:
         RemoteSettings.Updated += HandleRemoteUpdate;
     }
+
+    private void OnDestroy()
+    {
+        RemoteSettings.Updated -= HandleRemoteUpdate;
+    }
 	
     public override void OnNotification(string p_event, Object p_target, params object[] p_data)
     {

@@ -243,7 +243,7 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
 
             // On each new attempt, the arrow for the current tutorial is replayed. The keys are
             // showArrow codes set by ShowTutorText, not level numbers. For example, 15 means
-            // arrowLevel11, and 7 means arrowLevel19 or arrowLevel25.
+            // arrowLevel11, 7 means arrowLevel19 and 24 means arrowLevel25.
             case "start":
                 if (showArrow == 1)
                 {
@@ -842,6 +842,10 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
             bubbleBoost.GetChild(0).gameObject.SetActive(false);
             bubbleBoost.anchoredPosition = new Vector2(1f, 5f);
         }
+        else
+        {
+            bubbleBoost.GetChild(0).gameObject.SetActive(true);
+        }
     }
 
     private void SetBubble()
@@ -952,7 +956,7 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
                 bubble.gameObject.SetActive(false);
                 arrowLevel25.SetActive(true);
                 StartCoroutine("AnimateArrow", arrowLevel25);
-                showArrow = 7;
+                showArrow = 24;
                 break;
 
         }

@@ -194,6 +194,7 @@ public class TypeOfObject : Controller<TeldefenApp>
 
             spline.Stop();
         path.waypoints = oldPoints;
+        Destroy(newPoints[0].gameObject);
         spline.StartMove();
         spline.startPoint = nextPoint % path.waypoints.Length;
         spline.ResetToStart();

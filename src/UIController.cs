@@ -280,7 +280,8 @@ public class UIController : Controller<TeldefenApp>
         {
             _adClicked = true;
             // The handler removes itself after one reward so a later video of that type gives
-            // nothing here.
+            // nothing here; one left by a video closed early is taken off first.
+            AdManager.onVideoForDoubleEnergyShown -= GiveDoubleEnergyForWin;
             AdManager.onVideoForDoubleEnergyShown += GiveDoubleEnergyForWin;
             AdManager.Instance.ShowVideo("DoubleEnergyWinPanel");
             AdAvailableDownPanel.SetActive(false);
@@ -350,7 +351,11 @@ public class UIController : Controller<TeldefenApp>
 
             if (animForNextOpening != GamePanelAnimator)
             {
+                // The next popup opens at the queue's head, ahead of those still waiting.
+                var waiting = _animatorQue.ToArray();
+                _animatorQue.Clear();
                 ShowPanel(animForNextOpening);
+                foreach (var next in waiting) _animatorQue.Enqueue(next);
                 return;
             }
         }
@@ -381,9 +386,13 @@ public class UIController : Controller<TeldefenApp>
         screenManager.OpenPanel(GamePanelAnimator);
         blackImg.DOFade(0, 1.5f);
         yield return new WaitForSeconds(0.7f);
-        FadeBlur(false, null);
-        blackImg.enabled = false;
-        Notify("slowEn");
+        // A popup opened from the queue meanwhile keeps the blur, the darkening and the slow held.
+        if (_animatorQue.Count == 0)
+        {
+            FadeBlur(false, null);
+            blackImg.enabled = false;
+            Notify("slowEn");
+        }
         hided = false;
         yield return null;
     }

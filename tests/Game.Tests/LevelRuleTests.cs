@@ -81,9 +81,16 @@ namespace Game.Tests
             Assert.Equal(DG.Tweening.PathType.Linear, mover.pathType);
             Assert.Equal(2, mover.pathContainer.waypoints.Length);
 
-            using var laser = new Session().AtLevel(10);
-            Assert.Equal(new Vector2(0, 0.3f), (Vector2)laser.Player.Find("Laser").transform.position);
-            Assert.Equal(new Vector2(-2, 0.3f), (Vector2)laser.Player.Find("End1").transform.position);
+            // On a device whose culture writes a decimal comma too.
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                using var laser = new Session().AtLevel(10);
+                Assert.Equal(new Vector2(0, 0.3f), (Vector2)laser.Player.Find("Laser").transform.position);
+                Assert.Equal(new Vector2(-2, 0.3f), (Vector2)laser.Player.Find("End1").transform.position);
+            }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
             using var reflector = new Session().AtLevel(16);
             Assert.Equal(45f, reflector.Player.Find("Reflector").transform.eulerAngles.z, 1);

@@ -82,6 +82,18 @@ namespace Game.Tests
             s.Run("click DoubleEnergyAd", "wait 1");
             Assert.Equal(11, Constants.Instance.energy);
             Assert.Null(s.Player.Find("DoubleEnergyAd"));
+            // A video closed early gives nothing, and leaves nothing to pay twice on the next level.
+            s.Run("click Next", "wait 3");
+            s.WinLevel(3);
+            int won = Constants.Instance.energy;
+            IronSource.CloseNextVideoEarly();
+            s.Run("click DoubleEnergyAd", "wait 1");
+            Assert.Equal(won, Constants.Instance.energy);
+            s.Run("click Next", "wait 3");
+            s.WinLevel(4);
+            won = Constants.Instance.energy;
+            s.Run("click DoubleEnergyAd", "wait 1");
+            Assert.Equal(won + s.Model().StarsOnLevel, Constants.Instance.energy);
         }
 
         [Fact]
@@ -136,12 +148,16 @@ namespace Game.Tests
             var ui = s.Player.Find("UI").GetComponent<UIController>();
             ui.ShowPanel(ui.SettingsPanelAnimator);
             ui.ShowPanel(ui.EnergyZeroPanel);
+            ui.ShowPanel(ui.EnergyOffer);
             s.Run("wait 1");
             Assert.True(s.IsOpen("SettingsPanel"));
             Assert.False(s.IsOpen("EnergyZeroPanel"));
             s.Run("click SettingsPanel/Close", "wait 1");
             Assert.True(s.IsOpen("EnergyZeroPanel"));
+            Assert.False(s.IsOpen("EnergyOffer"));
             s.Run("click EnergyZeroPanel/Close", "wait 1");
+            Assert.True(s.IsOpen("EnergyOffer"));
+            s.Run("click EnergyOffer/Close", "wait 1");
             Assert.True(s.IsOpen("GamePanel"));
             Assert.False(s.Model().Pause);
         }
