@@ -56,9 +56,9 @@ public class DailyBonus : MonoBehaviour {
         {
             long temp = Convert.ToInt64(PlayerPrefs.GetString(DAILYPLAYERPREFS));
             DateTime lastDailyDate = DateTime.FromBinary(temp);
-            // Only a last claim made yesterday qualifies; a claim today, or two or more days ago,
+            // A last claim made yesterday, or two or more days ago, qualifies; a claim today
             // returns false.
-            return IsYesterday(lastDailyDate);
+            return IsYesterday(lastDailyDate) || lastDailyDate < DateTime.Today;
         }
         else
         {
@@ -122,9 +122,9 @@ public class DailyBonus : MonoBehaviour {
         if (PlayerPrefs.HasKey(DAILYPLAYERPREFS))
         {
             DateTime nowTime = DateTime.Now;
-            DateTime yesterday = DateTime.Today.AddDays(-1);
-            // Delay is the time elapsed since yesterday 00:00; at 18:00 that is 42 hours, so the
-            // reminder fires at 12:00 the day after tomorrow.
+            DateTime yesterday = nowTime.AddDays(-1);
+            // Delay is the time elapsed since this time yesterday, a day, so the reminder fires
+            // tomorrow, when the next bonus can be claimed.
             var time = nowTime.Subtract(yesterday).TotalSeconds;
             // Cancelling id 1 first leaves only one pending reminder.
             NotificationManager.Cancel(1);
@@ -146,7 +146,7 @@ public class DailyBonus : MonoBehaviour {
     {
         // The same reminder is scheduled on quit, without the HasKey check.
         DateTime nowTime = DateTime.Now;
-        DateTime yesterday = DateTime.Today.AddDays(-1);
+        DateTime yesterday = nowTime.AddDays(-1);
         var time = nowTime.Subtract(yesterday).TotalSeconds;
         NotificationManager.Cancel(1);
         NotificationManager.SendCustom(new NotificationParams

@@ -115,13 +115,14 @@ public class LoadAsyncMap : MonoBehaviour {
 
 	/// <summary>
 	/// Each call uses one avatar slot; once imagesAvas is exhausted further pictures are ignored.
-	/// Two levels share a line, so level 7 lands on line 3, which is odd and gets offset 1.
+	/// Two levels share a line, levels 1 and 2 on line 0, so level 7 or 8 lands on line 3, which
+	/// is odd and gets offset 1.
 	/// </summary>
 	public void SetAva(Texture2D pic, int maxlvl){
 		if (imagesAvas.Length > _curIndexOfAva) {
 			Sprite sp = Sprite.Create (pic, new Rect (0f, 0f, pic.width, pic.height), new Vector2());
 			_curIndexOfAva++;
-			int n = maxlvl / 2;
+			int n = (maxlvl - 1) / 2;
 			int offsetnyn = 0;
 			if(n % 2 == 1){
 				offsetnyn = 1;
@@ -309,12 +310,13 @@ public class LoadAsyncMap : MonoBehaviour {
 				} else {
 					StartCoroutine (InstantLayers ("Map/Map" + _currentMap, _currentPosOfMap * -1f, true, true));
 					// Preloads the neighbour toward whichever half of the section the view is in.
-					if (helperRect.anchoredPosition.x > _currentPosOfMap + width [_currentMap] / 2 && _currentMap > 0) {
+					if (helperRect.anchoredPosition.x > _currentPosOfMap - width [_currentMap] / 2 && _currentMap > 0) {
 						_lastMap = _currentMap - 1;
 						StartCoroutine (InstantLayers ("Map/Map" + (_currentMap - 1), _currentPosOfMap * -1f + width [_currentMap], false));
 					} else if (helperRect.anchoredPosition.x < _currentPosOfMap + width [_currentMap] / 2) {
 						_lastMap = _currentMap + 1;
-						StartCoroutine (InstantLayers ("Map/Map" + (_currentMap + 1), _currentPosOfMap * -1f + width [_currentMap], false));
+						// The final section, next to this one, has its own name.
+						StartCoroutine (InstantLayers (_currentMap + 1 == width.Length - 1 ? "Map/Rambo" : "Map/Map" + (_currentMap + 1), _currentPosOfMap * -1f + width [_currentMap], false));
 					} 
 				}
 			if (lastlvl != null && currentlvl != null) {
@@ -536,7 +538,7 @@ public class LoadAsyncMap : MonoBehaviour {
 			if (_currentMap == numberOfMaps - 1) {
 				// On the last section the scroll stops 1500 units before its far edge.
 				if (helperRect.anchoredPosition.x + delta * layer4M <= _currentPosOfMap + width[_currentMap] * -1 * 1f + 1500) {
-					delta = -helperRect.anchoredPosition.x + (_currentPosOfMap + width[_currentMap] * -1 * 1f) + 1500;
+					delta = (-helperRect.anchoredPosition.x + (_currentPosOfMap + width[_currentMap] * -1 * 1f) + 1500) / layer4M / Instance.SwipingSpeed;
 					endOfMap = true;
                 }else if(delta > 0 && endOfMap){
 					endOfMap = false;
@@ -566,16 +568,13 @@ public class LoadAsyncMap : MonoBehaviour {
 	private bool endOfMap = false;
 
 	private void FingerUp(){
-		// Tweens are killed only for positive flings; negative flings start new tweens on top of
-		// running ones.
-		if (blendDelta > 0) {
-			DOTween.Kill (helperRect.transform, false);
-			DOTween.Kill (camera1, false);
-			DOTween.Kill (camera2, false);
-			DOTween.Kill (camera3, false);
-			DOTween.Kill (camera4, false);
-			DOTween.Kill (cameraLevel, false);
-		}
+		// Running tweens are killed before the fling starts new ones, whichever way it goes.
+		DOTween.Kill (helperRect.transform, false);
+		DOTween.Kill (camera1, false);
+		DOTween.Kill (camera2, false);
+		DOTween.Kill (camera3, false);
+		DOTween.Kill (camera4, false);
+		DOTween.Kill (cameraLevel, false);
 
 		float time = 3;
 		float clamped = 0;

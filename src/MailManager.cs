@@ -126,7 +126,9 @@ public class MailManager : MonoBehaviour
             SetGift(n - 1);
         }
         _secsSinceLastQuit = totalTime - n * 23f * 3600f;
-        StartCoroutine(EnergyTimer());
+        // One timer at a time: a second would add to the same elapsed time.
+        StopCoroutine("EnergyTimer");
+        StartCoroutine("EnergyTimer");
     }
 
     IEnumerator EnergyTimer()
@@ -183,6 +185,9 @@ public class MailManager : MonoBehaviour
         for (int i = 0; i <= n; i++)
         {
             buttonGetMail[i].SetActive(true);
+            // A slot claimed before was shrunk to nothing and its button turned off.
+            buttonGetMail[i].transform.localScale = Vector3.one;
+            getEnergyBut[i].enabled = true;
         }
         mailPanel.SetActive(true);
         timerPanel.SetActive(false);
@@ -200,6 +205,8 @@ public class MailManager : MonoBehaviour
         for (int i = 0; i <= n; i++)
         {
             buttonGetMail[i].SetActive(true);
+            buttonGetMail[i].transform.localScale = Vector3.one;
+            getEnergyBut[i].enabled = true;
             avatars[i].sprite = fbPic;
         }
         mailPanel.SetActive(true);

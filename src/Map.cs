@@ -132,14 +132,14 @@ public class Map : MonoBehaviour {
 
         // When the current level sits on another circle than the last entered one, the map slides
         // from the old row to the new one.
-        if (Constants.Instance.MapCurrentLvlPos != Constants.Instance.MapLastLvlPos)
+        if (Constants.Instance.MapLastLvlPos != null && Constants.Instance.MapCurrentLvlPos != Constants.Instance.MapLastLvlPos)
         {           
             Debug.Log("aniamtion");
             float xc = -2048 * (Constants.Instance.MapCurrentLvlPos.GetComponent<LvlCircle>().numberOfLine - 1);
             float xl = -2048 * (Constants.Instance.MapLastLvlPos.GetComponent<LvlCircle>().numberOfLine - 1);
             // Row 3 to row 4 gives xd = -6144 - (-4096) = -2048, one row width.
             float xd = xc - xl;
-            currentGlobalPos = xd;
+            currentGlobalPos += xd;
 
             StartCoroutine(AnimateLevelOnStart(xd));
         }
@@ -241,11 +241,11 @@ public class Map : MonoBehaviour {
             layer3.Add(g.transform.GetChild(1).GetComponent<RectTransform>());
             layer4.Add(g.transform.GetChild(0).GetComponent<RectTransform>());
 
-            // This shifts every layer in each list, including the ones already placed.
-            MoveRectWithX(layer1, currentGlobalPos * layer1M);
-            MoveRectWithX(layer2, currentGlobalPos * layer2M);
-            MoveRectWithX(layer3, currentGlobalPos * layer3M);
-            MoveRectWithX(layer4, currentGlobalPos * layer4M);
+            // Only the new part is shifted; the ones already placed have moved with the scroll.
+            MoveRectWithX(layer1.GetRange(layer1.Count - 1, 1), currentGlobalPos * layer1M);
+            MoveRectWithX(layer2.GetRange(layer2.Count - 1, 1), currentGlobalPos * layer2M);
+            MoveRectWithX(layer3.GetRange(layer3.Count - 1, 1), currentGlobalPos * layer3M);
+            MoveRectWithX(layer4.GetRange(layer4.Count - 1, 1), currentGlobalPos * layer4M);
         }
 
         Vector3 pos = Levels.anchoredPosition;
@@ -287,7 +287,7 @@ public class Map : MonoBehaviour {
 
             float dx = blendDelta;
 
-            currentGlobalPos = dx;
+            currentGlobalPos += dx;
 
             DoAnchPos(layer1, dx * layer1M, time);
             DoAnchPos(layer2, dx * layer2M, time);

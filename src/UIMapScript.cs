@@ -198,22 +198,30 @@ public class UIMapScript : MonoBehaviour
         {
             _animatorQue.Dequeue();
         }
+        // The panel takes the head's place, ahead of those still waiting.
+        var waiting = _animatorQue.ToArray();
+        _animatorQue.Clear();
         _animatorQue.Enqueue(animator);
+        foreach (var next in waiting) _animatorQue.Enqueue(next);
         StartCoroutine(ShowPanelTime(animator));
     }
 
 	public void HidePanelReplaceWithGame()
     {
 
-        // Drops the panel being closed. A waiting panel is then dequeued and passed back through
-        // ShowPanel, which queues it again.
+        // Drops the panel being closed. The next waiting panel is then passed back through
+        // ShowPanel at the queue's head, ahead of those still waiting.
         if (_animatorQue.Count > 0)
         {
             _animatorQue.Dequeue();
         }
 	    if (_animatorQue.Count > 0)
 	    {
-	        ShowPanel(_animatorQue.Dequeue());
+	        var nextPanel = _animatorQue.Dequeue();
+	        var waiting = _animatorQue.ToArray();
+	        _animatorQue.Clear();
+	        ShowPanel(nextPanel);
+	        foreach (var next in waiting) _animatorQue.Enqueue(next);
 	        return;
 	    }
         SetActiveEnergyAndMoney(true);

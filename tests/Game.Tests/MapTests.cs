@@ -25,7 +25,11 @@ namespace Game.Tests
             s.Run("click DailyBonus/WithAd/Claim", "wait 1");
             Assert.Equal(3, PlayerPrefs.GetInt("RewindBoost"));
             s.Run("load NewMain", "wait 1");
-            Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.Pending, n => n.Id == 1);
+            // The reminder comes tomorrow, when the next bonus waits.
+            Assert.Equal(24, Assets.SimpleAndroidNotifications.NotificationManager.Pending.Single(n => n.Id == 1).Delay.TotalHours, 2);
+            // A day missed: the bonus still comes back.
+            s.WithPrefs("dateTimeDailyBonus=" + DateTime.Today.AddDays(-3).ToBinary()).Run("wait 1");
+            Assert.True(s.IsOpen("DailyBonus"));
         }
 
         [Fact]
@@ -185,6 +189,19 @@ namespace Game.Tests
             s.Run("click StoriesPanel/Close", "wait 1");
             Assert.False(ui.blurCamera.enabled);
             Assert.True(s.IsOpen("GamePanel"));
+        }
+
+        [Fact]
+        public void TheZeroEnergyShopTakesItsPlaceAheadOfThePanelsWaitingWhichThenOpenInTurn()
+        {
+            using var s = new Session().OnMap().WithPrefs("Energy=0");
+            s.Run("click Current", "wait 1", "click Settings", "click Stories", "click ZeroEnergy/Shop", "wait 1");
+            Assert.True(s.IsOpen("ShopEnergy"));
+            s.Run("click ShopEnergy/Close", "wait 1");
+            Assert.True(s.IsOpen("SettingsPanel"));
+            Assert.False(s.IsOpen("StoriesPanel"));
+            s.Run("click SettingsPanel/Close", "wait 1");
+            Assert.True(s.IsOpen("StoriesPanel"));
         }
     }
 }

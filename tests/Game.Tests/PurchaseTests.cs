@@ -161,6 +161,8 @@ namespace Game.Tests
         public void FriendsRequestsGiftsAndScoresComeFromTheLocalAccount()
         {
             using var s = new Session().OnMap();
+            // Bob has reached the last level, which has its own line.
+            LocalGraph.Scores["20002"] = Constants.Instance.totalNumberOfLevels;
             // An invite, with no data, ahead of the gift in the inbox.
             LocalGraph.Requests.Insert(0, new LocalGraph.Request { Id = "9_10000", From = "20002", To = LocalGraph.Me.Id, Message = "Come and play" });
             s.Run("click LoginPanel/Login", "wait 1");
@@ -171,6 +173,9 @@ namespace Game.Tests
             Assert.Equal(2, LocalGraph.Requests.Count(r => r.From == LocalGraph.Me.Id && r.Data == "gift"));
             int Avatars() => s.Player.Find("LevelContainer").GetComponentsInChildren<LevelLine>().Count(l => l.avaFBContainer.Any(a => a.activeSelf));
             Assert.Equal(2, Avatars());
+            var lines = s.Player.Find("LevelContainer").GetComponentsInChildren<LevelLine>();
+            Assert.Contains(lines[lines.Length - 1].avaFBContainer, a => a.activeSelf);
+            Assert.Contains(lines[3].avaFBContainer, a => a.activeSelf);
             // The sign-in is kept across starts.
             s.Player.Quit();
             s.Restart().Run("wait 1");
