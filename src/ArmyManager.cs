@@ -167,8 +167,9 @@ public class ArmyManager : MonoBehaviour {
             }
         }
         this.armyStat.Set(EnumTypeOfObject.Circle, circles);
-        // Circle is added even with a count of zero, unlike other types.
-        this.numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(EnumTypeOfObject.Circle, circles));
+        // Like the other types, Circle takes buttons only when there are some.
+        if(circles > 0)
+            this.numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(EnumTypeOfObject.Circle, circles));
         this._totalNumberOfArmy = total;
         return;
     }

@@ -168,6 +168,10 @@ public class ButtonInArmy : MonoBehaviour {
         LeanTouch.OnFingerUp -= new Action<LeanFinger>(this.OnFingerUp);
         LeanTouch.OnFingerDown -= new Action<LeanFinger>(this.OnFingerDown);
         LeanTouch.OnFingerDrag -= new Action<LeanFinger>(this.OnFingerDrag);
+        if (QuestManager.Instance != null) {
+            QuestManager.Instance.OnQuestChoose -= new OnQuestChoose(this.HideQuest);
+            QuestManager.Instance.OnQuestDone -= new OnQuestChoose(this.ShowQuest);
+        }
         return;
     }
 
@@ -207,7 +211,7 @@ public class ButtonInArmy : MonoBehaviour {
         LeanTouch.OnFingerUp += new Action<LeanFinger>(this.OnFingerUp);
         LeanTouch.OnFingerDown += new Action<LeanFinger>(this.OnFingerDown);
         LeanTouch.OnFingerDrag += new Action<LeanFinger>(this.OnFingerDrag);
-        // These two are added here but OnDisable does not remove them.
+        // These two are added here and removed in OnDisable.
         QuestManager.Instance.OnQuestChoose += new OnQuestChoose(this.HideQuest);
         QuestManager.Instance.OnQuestDone += new OnQuestChoose(this.ShowQuest);
         return;

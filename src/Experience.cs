@@ -122,6 +122,9 @@ public class Experience : MonoBehaviour {
 			sliderExp.maxValue=experiences[currentLevel].experienceToGet;
 			// Duration grows with the gain, e.g. 50 points at velocityOfText 100 takes 0.5 s.
 			var timer=((currentExp-fromVal)/velocityOfText);
+			// A count and a bar still running from an earlier gain give way to this one.
+			if (setTextToVal != null) StopCoroutine(setTextToVal);
+			sliderExp.DOKill();
 			setTextToVal=StartCoroutine(SetTextToVal(sliderValueExp,fromVal,currentExp,(int)sliderExp.maxValue,timer-0.2f));
 			// The level check waits for the animation, so several levels gained at once resolve
 			// one per pass through SetSliderValue.
@@ -154,6 +157,8 @@ public class Experience : MonoBehaviour {
 		// Saved right away, not only in OnDisable, so a crash after a level-up keeps it.
 		PlayerPrefs.SetInt(PP_CUREXP,currentExp);
 		PlayerPrefs.SetInt(PP_CURLEVEL,currentLevel);
+		// This level's gifts come before the snap checks for the next level-up.
+		ShowGift();
 		SetSliderValue(true);
 		GameAnalytics.NewDesignEvent("newLevelQuest"+(currentLevel+1),Constants.Instance.maxLevel);
 	}
@@ -175,7 +180,6 @@ public class Experience : MonoBehaviour {
 		// row.
 		if (currentExp>=experiences[currentLevel].experienceToGet) {
 			SetNewLevel();
-			ShowGift();
 		}
 	}
 
@@ -199,7 +203,8 @@ public class Experience : MonoBehaviour {
 	public Sprite energyMax;
 
 	/// <summary>
-	/// Runs after SetNewLevel, so the gifts come from the entry just completed, currentLevel-1.
+	/// Runs from SetNewLevel once the level has gone up, so the gifts come from the entry just
+	/// completed, currentLevel-1.
 	/// </summary>
 	private void ShowGift(){
 		levelNumber[0].text=(currentLevel+1).ToString();
@@ -207,21 +212,22 @@ public class Experience : MonoBehaviour {
 		GiftPanel.SetActive(true);
 		var cur=experiences[currentLevel-1];
 		int curTail=-1;
-		// gifts[0].number is the first tail index to try; the first slot below 30 not marked owned
-		// in PlayerPrefs is used.
-		for (int i=cur.gifts[0].number;i<30;i++) {
-			if (PlayerPrefs.GetInt("shopItem"+i)==0) {
-				curTail=i;
-				break;
+		// For a tail gift, gifts[0].number is the first tail index to try; the first slot below 30
+		// not marked owned in PlayerPrefs is used.
+		if (cur.gifts[0].type==typeOfGift.tail) {
+			for (int i=cur.gifts[0].number;i<30;i++) {
+				if (PlayerPrefs.GetInt("shopItem"+i)==0) {
+					curTail=i;
+					break;
+				}
 			}
+			// The change persists in the serialized array for the rest of the session.
+			cur.gifts[0].number=curTail;
 		}
-		// The slot is overwritten for every gift type, and the change also persists in the
-		// serialized array for the rest of the session.
-		cur.gifts[0].number=curTail;
 		// With every tail owned, the tail is replaced by a random rewind, eraser or freeze boost
-		// of 2 to 4 (the upper bound is exclusive).
+		// of 2 to 4 (the upper bounds are exclusive).
 		if (curTail==-1&&cur.gifts[0].type==typeOfGift.tail) {
-			cur.gifts[0].type=(typeOfGift)UnityEngine.Random.Range(0,3);
+			cur.gifts[0].type=(typeOfGift)UnityEngine.Random.Range(1,4);
 			cur.gifts[0].number=UnityEngine.Random.Range(2,5);
 		}
 		if (cur.gifts[0].type!=typeOfGift.tail) {

@@ -70,7 +70,7 @@ using GameAnalyticsSDK;
 			Experience.Instance.AddExp(EXP_FOR_QUEST);
 			curPanel.SetActive(false);
 			// Keeps the excess, e.g. 170 becomes 20, so extra collecting isn't lost.
-			totalButtonsNeededLastTime%=BUTTONS_TO_COLLECT;
+			totalButtonsNeededLastTime-=BUTTONS_TO_COLLECT;
 			PlayerPrefs.SetInt(PP_ButtonsNeededLastTime,totalButtonsNeededLastTime);
 			SetCollectMore();
 		}

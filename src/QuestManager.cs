@@ -346,6 +346,7 @@ public class QuestManager : MonoBehaviour
         newQuestsAvailable = true;
         // Zero elapsed time starts a fresh three-hour window.
         time = 0;
+        _windowStart = DateTime.Now;
     }
 
     /// <summary>
@@ -360,6 +361,7 @@ public class QuestManager : MonoBehaviour
             return;
         }
         time = QuestItem.ParseTime(PP_TIMESINCELASTENTER);
+        _windowStart = DateTime.Now.AddSeconds(-time);
         if (time > timeInHoursQuestAvailable * 3600f)
         {
             SetNewQuestsAvailable();
@@ -368,6 +370,8 @@ public class QuestManager : MonoBehaviour
     }
 
     public float time;
+    /// <summary>When the current window started, once CheckTime has read it; time is counted from it at the end.</summary>
+    DateTime _windowStart;
     /// <summary>
     /// Reads a DateTime stored by ToBinary as a decimal string and returns the local seconds
     /// elapsed since then. Returns 0 when the key is absent. A non-numeric value makes
@@ -391,6 +395,8 @@ public class QuestManager : MonoBehaviour
 
     private void OnDisable()
     {
+        // The time in the window includes this session.
+        if (_windowStart != default(DateTime)) time = (float)DateTime.Now.Subtract(_windowStart).TotalSeconds;
         // Adds this session's finished quests to the count already stored for the window, once the
         // second tutorial key exists.
         if (newQuestsAvailable || numberOfQuestsDone > 0)
@@ -436,6 +442,7 @@ public class QuestManager : MonoBehaviour
     /// </summary>
     private void OnApplicationFocus(bool hasFocus)
     {
+        if (_windowStart != default(DateTime)) time = (float)DateTime.Now.Subtract(_windowStart).TotalSeconds;
         if (PlayerPrefs.HasKey("pppushNotif") && !hasFocus)
         {
             float timeToNotify = 3 * 3600 - time;

@@ -88,9 +88,9 @@ public class SwypeCamera : MonoBehaviour {
         if(target.x > this.maxX) {
                 target.x = this.maxX;
         }
-        // Distance uses the unclamped x, so a target past a bound is reached sooner than speed
-        // implies. E.g. 10 units at speed 5 take 2 s.
-        float distance = Mathf.Abs(this.transform.position.x - x);
+        // Distance to the clamped target, so the move keeps its speed. E.g. 10 units at speed 5
+        // take 2 s.
+        float distance = Mathf.Abs(this.transform.position.x - target.x);
         float duration = distance / this.SwypeVelocityForQuest;
         this.transform.DOMoveX(target.x, duration, false).OnComplete(delegate ()  {
             this.swypeEnabled = true;
@@ -125,13 +125,12 @@ public class SwypeCamera : MonoBehaviour {
         float targetX = this.transform.position.x + (this.blendDelta*this.XanimationMult);
         float duration = this.timeAnimation;
         if(targetX < this.minX) {
-            // Duration is scaled by the overshoot ratio; with bounds of opposite sign or zero this
-            // can give a negative or infinite time.
-            duration = duration * (targetX / this.minX);
+            // Duration is scaled by the share of the glide left before the bound.
+            duration = duration * ((this.minX - this.transform.position.x) / (targetX - this.transform.position.x));
             targetX = this.minX;
         }
         if(targetX > this.maxX) {
-            duration = duration * (targetX / this.maxX);
+            duration = duration * ((this.maxX - this.transform.position.x) / (targetX - this.transform.position.x));
             targetX = this.maxX;
         }
         this.transform.DOMoveX(targetX, duration, false);

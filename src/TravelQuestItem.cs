@@ -362,6 +362,9 @@ public class TravelQuestItem : MonoBehaviour
 		// Costs 3 coins per full 10 minutes remaining, rounded down. 95 minutes left costs 9 * 3 =
 		// 27; under 10 minutes costs 0.
 		currentPrice = ((int)(x / 60) / 10) * 3;
+		// Overdue costs nothing.
+		if (currentPrice < 0)
+			currentPrice = 0;
 		if (travelQuestUI != null)
 		{
 			if (travelQuestUI.priceForQuest.IsActive())
@@ -506,6 +509,10 @@ public class TravelQuestItem : MonoBehaviour
 		if (!IronSource.Agent.isRewardedVideoAvailable())
 		{
 			travelQuestUI.AdButton.SetActive(false);
+		}
+		else
+		{
+			travelQuestUI.AdButton.SetActive(true);
 		}
 
 		travelQuestUI.Shop.gameObject.SetActive(true);

@@ -22,9 +22,9 @@ public class ZverObject : ObjectFindObject
 		_used = used;
 		if (_used)
 		{
-			SimulateLiving();
 			int k = UnityEngine.Random.Range(0, spawnPoints.Length);
 			container = spawnPoints[k];
+			SimulateLiving();
 		}
 		else
 		{

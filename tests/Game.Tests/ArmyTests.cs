@@ -96,16 +96,19 @@ namespace Game.Tests
         [Fact]
         public void QuittingInTheArmySavesTheQuestWindowAndItsReminder()
         {
-            using var s = InArmy();
+            var start = DateTime.Now.AddHours(-1);
+            using var s = InArmy("questManagerPP=" + start.ToBinary());
+            // The player stays a while: the window still began an hour before the visit.
+            System.Threading.Thread.Sleep(1500);
             s.Player.Quit();
-            Assert.Contains(System.IO.File.ReadAllLines(s.PrefsFile), l => l.StartsWith("questManagerPP="));
+            var saved = System.IO.File.ReadAllLines(s.PrefsFile).Single(l => l.StartsWith("questManagerPP=")).Split('=')[1];
+            Assert.InRange((DateTime.FromBinary(long.Parse(saved)) - start).TotalSeconds, -0.5, 0.5);
             Assert.Contains(Assets.SimpleAndroidNotifications.NotificationManager.Pending, n => n.Id == 4);
         }
 
-        [Fact]
-        public void HungryCitizensAreFedOneByOneAndTheExperienceTextEndsOnTheGain()
+        /// <summary>Takes the hungry citizens' quest and feeds them, for its 20 experience.</summary>
+        static void FeedTheHungry(Session s)
         {
-            using var s = InArmy("currentLevelOfExp=3");
             // The quests on offer are drawn anew at each visit.
             HungryQuest Feed() => QuestManager.Instance.quests.OfType<HungryQuest>().First();
             for (int i = 0; i < 20 && !(Feed().available && Feed().ButtonInArmy != null); i++) s.Run("click ToMap", "wait 1", "click Army", "wait 3");
@@ -115,8 +118,29 @@ namespace Game.Tests
             foreach (var hungry in feed.buttons.ToList()) Tap(s, hungry.buttonB);
             Assert.Equal("3/3", s.Text("QuestValue"));
             Dialogue(s);
+        }
+
+        [Fact]
+        public void HungryCitizensAreFedOneByOneAndTheExperienceTextEndsOnTheGain()
+        {
+            using var s = InArmy("currentLevelOfExp=3");
+            FeedTheHungry(s);
             s.Run("wait 2");
             Assert.Equal("20/130", s.Text("ExpValue"));
+        }
+
+        [Fact]
+        public void AGainOverTwoLevelsGivesEachLevelsGiftsAndABoostGiftKeepsItsAmount()
+        {
+            // Level 0 (10 to go) gives tail 0 and 1 rewind; level 1 (50) gives 2 rewinds and 2 erasers.
+            using var s = InArmy("currentLevelOfExp=0", "currentExp=45", "shopItem2=1");
+            int rewind = Constants.Instance.rewindBoost, eraser = Constants.Instance.eraserBoost;
+            FeedTheHungry(s);
+            s.Run("wait 3");
+            Assert.Equal(2, PlayerPrefs.GetInt("currentLevelOfExp"));
+            Assert.Equal(1, PlayerPrefs.GetInt("shopItem0"));
+            Assert.Equal(rewind + 3, Constants.Instance.rewindBoost);
+            Assert.Equal(eraser + 2, Constants.Instance.eraserBoost);
         }
 
         [Fact]
