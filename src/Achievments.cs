@@ -175,7 +175,11 @@ public class Achievments : Controller<TeldefenApp>
         _storyBatman = PlayerPrefs.GetInt(AchievmentEnum.storyBatman.ToString());
         _storyGhost = PlayerPrefs.GetInt(AchievmentEnum.storyGhost.ToString());
         _storyFirst35 = PlayerPrefs.GetInt(AchievmentEnum.storyFirst35.ToString());
+        _loaded = true;
     }
+
+    /// <summary>Set once Start has read the saved counters and flags, so only those are written back.</summary>
+    bool _loaded;
 
     public override void OnNotification(string p_event, UnityEngine.Object p_target, params object[] p_data)
     {
@@ -451,9 +455,15 @@ public class Achievments : Controller<TeldefenApp>
                 return;
             }
         }
-        // Counters and tier flags are saved only when this call granted nothing. A flag set above
-        // is written on a later call that grants nothing.
+        // Counters and tier flags are saved when this call granted nothing. A flag set above is
+        // written on a later call that grants nothing, or when the level closes.
         SaveStat();
+    }
+
+    void OnDisable()
+    {
+        if (_loaded)
+            SaveStat();
     }
 
     /// <summary>
@@ -531,7 +541,7 @@ public class Achievments : Controller<TeldefenApp>
         intentObject.Call<AndroidJavaObject>("putExtra", intentClassA.GetStatic<string>("EXTRA_STREAM"), uriObject);
         intentObject.Call<AndroidJavaObject>("putExtra", intentClassA.GetStatic<string>("EXTRA_TEXT"),
             "I got an achievment «" + name.text + "» in ButtonsUp! Play with me! https://play.google.com/store/apps/details?id=com.talrodor.buttonsup");
-        intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+        intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject curActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

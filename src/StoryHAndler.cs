@@ -59,15 +59,16 @@ public class StoryHAndler : MonoBehaviour
             GameObject g = Instantiate(storyPrefab, this.transform);
             g.transform.localScale = Vector3.one;
             stories.Add(g);
-            SetStory(g, currentMaxAchievment++);
+            // An achievement without a story is skipped for the next one.
+            while (!SetStory(g, currentMaxAchievment++) && currentMaxAchievment < achievments.Count) { }
         }
 
         maxItem = sizeOfPool - 1;
         currentItem = 0;
         minItem = 0;
-        // After the loop currentMaxAchievment was 4; it is set to 3, the index of the last filled
-        // item.
-        currentMaxAchievment = maxItem;
+        // After the loop currentMaxAchievment is one past the last filled achievement (4 when none
+        // was skipped); it is set back to that index.
+        currentMaxAchievment--;
     }
 
     private void SortAchievments()
@@ -131,7 +132,7 @@ public class StoryHAndler : MonoBehaviour
 
         // Near the right end with more achievements left: the leftmost object becomes the last one
         // and the scroll moves back one WIDTH so the view does not jump.
-        if (currentItem >= sizeOfPool - 1 && currentMaxAchievment < achievments.Count)
+        if (currentItem >= sizeOfPool - 1 && currentMaxAchievment < achievments.Count - 1)
         {
             Vector2 newPos = _rect.anchoredPosition;
             newPos.x += WIDTH;

@@ -54,7 +54,7 @@ public class StoryItem : MonoBehaviour
             button.SetActive(true);
             CommentPanel.SetActive(true);
             HashTags.gameObject.SetActive(true);
-            NameOfStory.text = data.Story.NameOfStory;
+            NameOfStory.text = I2.Loc.ScriptLocalization.Get(data.Story.NameOfStory);
             HashTags.text = data.Story.HashTags;
             Photo.sprite = data.Story.Photo;
             ava1.sprite = data.Story.ava1;
@@ -91,7 +91,7 @@ public class StoryItem : MonoBehaviour
         
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass2.GetStatic<string>("EXTRA_STREAM"), uriObject);
         intentObject.Call<AndroidJavaObject>("putExtra", intentClass2.GetStatic<string>("EXTRA_TEXT"), "I got an achievment «" + NameOfStory.text + "» in ButtonsUp! Play with me! https://play.google.com/store/apps/details?id=com.example.buttonsup");
-        intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+        intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject currentActivity = unity.GetStatic<AndroidJavaObject>("currentActivity");

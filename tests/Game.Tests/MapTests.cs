@@ -114,7 +114,8 @@ namespace Game.Tests
         [Fact]
         public void TheGalleryShowsUnlockedStoriesFirstAndShares()
         {
-            using var s = new Session().OnMap().WithPrefs("storyGhost=1", "achievemnts4=42");
+            // The unlocked win streak puts a story last in the list.
+            using var s = new Session().OnMap().WithPrefs("storyGhost=1", "pass10Levels=1", "achievemnts4=42");
             s.Run("click Stories", "wait 1");
             Assert.Equal("42", s.Text("TotalJumps"));
             var first = s.Player.Find("Gallery").GetComponentsInChildren<StoryItem>()[0];
@@ -124,6 +125,9 @@ namespace Game.Tests
             Assert.True(s.Logged("startActivity"));
             s.Run("click Intro");
             Assert.True(s.Logged("Handheld.PlayFullScreenMovie plus.mp4"));
+            // Swiped on past the last achievement, the gallery stops there.
+            for (int i = 0; i < 30; i++) s.Run("swipe -900 0", "wait 1");
+            s.NoExceptions();
         }
 
         [Fact]
