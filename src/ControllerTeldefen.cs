@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using thelab.mvc;
 
@@ -365,7 +366,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
             if (item.SelectNodes("CenterOfRotating").Count > 0) {
                 Rotate addComponent = finalObject.AddComponent<Rotate>();
                 addComponent.centerOfRotating = getVector3(item.SelectSingleNode("CenterOfRotating").InnerText);
-                addComponent.rotateVelocity = float.Parse(item.SelectSingleNode("RotateVelocity").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                addComponent.rotateVelocity = float.Parse(item.SelectSingleNode("RotateVelocity").InnerText, CultureInfo.InvariantCulture);
                 addComponent.rotateDir = int.Parse(item.SelectSingleNode("RotateDir").InnerText);
             }
 
@@ -397,7 +398,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
                 
                 sws.pathContainer = pathManager;
                 sws.pathMode = DG.Tweening.PathMode.Ignore;
-                sws.speed = float.Parse(item.SelectSingleNode("Speed").InnerText, System.Globalization.CultureInfo.InvariantCulture);
+                sws.speed = float.Parse(item.SelectSingleNode("Speed").InnerText, CultureInfo.InvariantCulture);
 
                 // An unrecognised loop value leaves splineMove's default loop type in place.
                 string loop = item.SelectSingleNode("Loop").InnerText;
@@ -461,9 +462,9 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
     /// </summary>
     public Vector3 getVector3(string rString) {
         string[] temp = rString.Substring(1, rString.Length - 2).Split(',');
-        float x = float.Parse(temp[0], System.Globalization.CultureInfo.InvariantCulture);
-        float y = float.Parse(temp[1], System.Globalization.CultureInfo.InvariantCulture);
-        float z = float.Parse(temp[2], System.Globalization.CultureInfo.InvariantCulture);
+        float x = float.Parse(temp[0], CultureInfo.InvariantCulture);
+        float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
+        float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
         Vector3 rValue = new Vector3(x, y, z);
         return rValue;
     }

@@ -209,19 +209,15 @@ public class UIMapScript : MonoBehaviour
 	public void HidePanelReplaceWithGame()
     {
 
-        // Drops the panel being closed. The next waiting panel is then passed back through
-        // ShowPanel at the queue's head, ahead of those still waiting.
+        // Drops the panel being closed. The next waiting panel, now at the queue's head, opens
+        // where it stands.
         if (_animatorQue.Count > 0)
         {
             _animatorQue.Dequeue();
         }
 	    if (_animatorQue.Count > 0)
 	    {
-	        var nextPanel = _animatorQue.Dequeue();
-	        var waiting = _animatorQue.ToArray();
-	        _animatorQue.Clear();
-	        ShowPanel(nextPanel);
-	        foreach (var next in waiting) _animatorQue.Enqueue(next);
+	        StartCoroutine(ShowPanelTime(_animatorQue.Peek()));
 	        return;
 	    }
         SetActiveEnergyAndMoney(true);

@@ -157,12 +157,14 @@ namespace Facebook.Unity
                     { "score", (long)p.Value },
                     { "user", new Dictionary<string, object> { { "id", p.Key }, { "name", LocalGraph.Find(p.Key)?.Name ?? "" } } } }).ToList() } };
             if (path == "me/apprequests")
-                return new Dictionary<string, object> { { "data", LocalGraph.Requests.Where(r => r.To == me.Id).Select(r => (object)new Dictionary<string, object> {
-                    { "id", r.Id }, { "message", r.Message },
-                    { "from", new Dictionary<string, object> { { "id", r.From }, { "name", LocalGraph.Find(r.From)?.Name ?? "" } } } }
+                return new Dictionary<string, object> { { "data", LocalGraph.Requests.Where(r => r.To == me.Id).Select(r =>
+                {
+                    var request = new Dictionary<string, object> { { "id", r.Id }, { "message", r.Message },
+                        { "from", new Dictionary<string, object> { { "id", r.From }, { "name", LocalGraph.Find(r.From)?.Name ?? "" } } } };
                     // A request sent without data, such as an invite, has no "data" field.
-                    .Concat(string.IsNullOrEmpty(r.Data) ? new Dictionary<string, object>() : new Dictionary<string, object> { { "data", r.Data } })
-                    .ToDictionary(p => p.Key, p => p.Value)).ToList() } };
+                    if (!string.IsNullOrEmpty(r.Data)) request["data"] = r.Data;
+                    return (object)request;
+                }).ToList() } };
             if (path == "me")
                 return new Dictionary<string, object> { { "id", me.Id }, { "name", me.Name }, { "gender", me.Gender } };
             return new Dictionary<string, object>();
