@@ -95,8 +95,7 @@ public class ControllerCircle : Controller<TeldefenApp>
 		{
 			// The integer Range excludes the upper bound, so the index is 0..2 and every palette
 			// needs at least three colors.
-			int Index = UnityEngine.Random.Range(0, 3);
-			SetColor(Index);
+			SetColor(UnityEngine.Random.Range(0, 3));
 			SetSpriteMood(0);
 		}
 		else

@@ -114,7 +114,7 @@ public class ControllerKnopka : Controller<TeldefenApp>
 				break;
 			case "start":
 				JumpHelperOff();
-				JumperHelperSetTutorMode();
+				JumpHelperSetTutorMode();
 				trail.Clear();
 				winSprite.SetActive(false);
 				if (isImmortal)
@@ -392,8 +392,6 @@ public class ControllerKnopka : Controller<TeldefenApp>
 		r.Normalize();
 	
 		
-		Vector2 tempVec = Vector2.up;
-		
 		// The -90 turns the sprite's up toward the outward radius: r = (1, 0) gives -90°.
 		float currentAngle = Mathf.Atan2(r.y,r.x) * Mathf.Rad2Deg - 90;
 	
@@ -419,11 +417,11 @@ public class ControllerKnopka : Controller<TeldefenApp>
 		SetImmortalStep(2);
 	}
 
-	public void SetImmortalStep(int immortalStep1)
+	public void SetImmortalStep(int step)
 	{
 		isImmortal = true;
 		Physics2D.IgnoreLayerCollision (9, 10, true); //ignoring laser and main character collider
-		immortalStep = immortalStep1;
+		immortalStep = step;
 		StartCoroutine(ImmortalAnimation());
 	}
 	
@@ -490,7 +488,7 @@ public class ControllerKnopka : Controller<TeldefenApp>
 	    
 		    // rotateVelocity is in degrees per second. Speed circles scale it by multiplier, but
 		    // TotalAngleOfDot counts the unscaled angle and skips the win spin.
-		    gameObject.transform.RotateAround(rotatePoint.position, new Vector3(0,0,1)*rotateDir, app.model.rotateVelocity*Time.deltaTime*multiplier);
+		    gameObject.transform.RotateAround(rotatePoint.position, Vector3.forward*rotateDir, app.model.rotateVelocity*Time.deltaTime*multiplier);
 		    if (!winRotating)
 		    {
 			    app.model.TotalAngleOfDot += app.model.rotateVelocity * Time.deltaTime;
@@ -558,7 +556,7 @@ public class ControllerKnopka : Controller<TeldefenApp>
 		jumpHelperActive = false;
 	}
 
-	private void JumperHelperSetTutorMode()
+	private void JumpHelperSetTutorMode()
 	{
 		if (Constants.Instance.maxLevel <= 6)
 		{

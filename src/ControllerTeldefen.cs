@@ -236,7 +236,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
         }
         app.model.currrentNumberOfLevel = levelHandler.TestMode ? levelHandler.LevelNumber : Constants.Instance.currentLevel;
 
-        app.model.currentLevelItems = ParseLevelAndInstantiniate(app.model.currrentNumberOfLevel);
+        app.model.currentLevelItems = ParseLevelAndInstantiate(app.model.currrentNumberOfLevel);
         
     }
 
@@ -295,7 +295,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
     /// Reads the level description and instantiates every item, inactive and parented under a new
     /// level root. Returns the items in file order.
     /// </summary>
-    private List<GameObject> ParseLevelAndInstantiniate(int levelNumber) {
+    private List<GameObject> ParseLevelAndInstantiate(int levelNumber) {
 
         // Integer division: with levelsBetweenBgs of 10, level 25 uses map 2.
         app.model.currentNumberOfMap = levelNumber / app.model.levelsBetweenBgs;
@@ -309,8 +309,7 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
 
         List<GameObject> createdItems = new List<GameObject>();
 
-        int typeOfLevel = levelNumber;
-        string lvlNumber = "/lvl" + typeOfLevel;
+        string lvlNumber = "/lvl" + levelNumber;
         string path = "NewLevels";
         // For level 5 this loads Resources path "NewLevels/lvl5".
         TextAsset xmlasset = (TextAsset)Resources.Load(path + lvlNumber);
@@ -320,15 +319,13 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
         xmldoc.XmlResolver = null;
         xmldoc.LoadXml(xmlasset.text);
 
-        string folderPath = "Assets/Resources/Items";
-
         XmlNodeList itemList = xmldoc.DocumentElement.SelectNodes("//Items/Item");
         foreach (XmlNode item in itemList) {
             string type = item.SelectSingleNode("Type").InnerText;
             EnumTypeOfObject typeInEnum = TypeOfObject.getType(type);
 
             GameObject finalObject = TypeOfObject.getObject(type);
-            finalObject = (GameObject)Instantiate(finalObject, finalObject.transform.position, finalObject.transform.rotation);
+            finalObject = Instantiate(finalObject, finalObject.transform.position, finalObject.transform.rotation);
 
             TypeOfObject itemType = finalObject.GetComponent<TypeOfObject>();
 
@@ -370,18 +367,14 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
                 addComponent.rotateDir = int.Parse(item.SelectSingleNode("RotateDir").InnerText);
             }
 
-            if (item.SelectNodes("Freeze").Count > 0) {
-                FreezeCircle freeze = finalObject.GetComponent<FreezeCircle>();
-            }
-
             if (item.SelectNodes("Waypoints").Count > 0) {
                 // Each Waypoints node must hold a child named Waypoint followed by its own index,
                 // e.g. the third node holds Waypoint2.
-                SWS.splineMove sws = finalObject.AddComponent<SWS.splineMove>() as SWS.splineMove;
+                SWS.splineMove sws = finalObject.AddComponent<SWS.splineMove>();
                 XmlNodeList waypoints = item.SelectNodes("Waypoints");
 
                 GameObject pathManagerGo = new GameObject();
-                SWS.PathManager pathManager = pathManagerGo.AddComponent<SWS.PathManager>() as SWS.PathManager;
+                SWS.PathManager pathManager = pathManagerGo.AddComponent<SWS.PathManager>();
                 pathManagerGo.name = "pathManager";
                 Transform[] transforms = new Transform[waypoints.Count];
 
@@ -465,7 +458,6 @@ public class ControllerTeldefen : Controller<TeldefenApp> {
         float x = float.Parse(temp[0], CultureInfo.InvariantCulture);
         float y = float.Parse(temp[1], CultureInfo.InvariantCulture);
         float z = float.Parse(temp[2], CultureInfo.InvariantCulture);
-        Vector3 rValue = new Vector3(x, y, z);
-        return rValue;
+        return new Vector3(x, y, z);
     }
 }

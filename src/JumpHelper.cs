@@ -56,8 +56,8 @@ public class JumpHelper : MonoBehaviour {
     public void SimulateTrajectory(Vector2 direction) {
         line.positionCount = 0;
 
-        float x = this.transform.position.x;
-        float y = this.transform.position.y;
+        float x = transform.position.x;
+        float y = transform.position.y;
         oldX = x;
         oldY = y;
 

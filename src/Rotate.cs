@@ -23,7 +23,7 @@ public class Rotate : Controller<TeldefenApp>
         if (app.model.Pause)
             return;
 
-            this.gameObject.transform.RotateAround(centerOfRotating, new Vector3(0, 0, 1) * rotateDir, rotateVelocity * Time.deltaTime);
+            gameObject.transform.RotateAround(centerOfRotating, Vector3.forward * rotateDir, rotateVelocity * Time.deltaTime);
     }
 
     public void Stop()
