@@ -35,6 +35,6 @@ public class FreezeCircle : View<TeldefenApp> {
     void Animate(Color color) {
         animatingSprite.color = color;
         animatingSprite.gameObject.transform.localScale = Vector3.one;
-        Sequence seq = DOTween.Sequence().Append(animatingSprite.gameObject.transform.DOScale(Vector3.one * 60, 0.3f)).Append(animatingSprite.DOFade(0, 0.1f));
+        DOTween.Sequence().Append(animatingSprite.gameObject.transform.DOScale(Vector3.one * 60, 0.3f)).Append(animatingSprite.DOFade(0, 0.1f));
     }
 }

@@ -34,7 +34,7 @@ public class Ghost : View<TeldefenApp> {
 
     void Fade() {
         // "ghost" is sent only after the fade completes.
-        Sequence seq = DOTween.Sequence().Append(sprite.DOFade(0, app.model.GhostFade)).AppendCallback(delegate { Notify("ghost"); }).SetId("ghost");
+        DOTween.Sequence().Append(sprite.DOFade(0, app.model.GhostFade)).AppendCallback(delegate { Notify("ghost"); }).SetId("ghost");
     }
 
 }

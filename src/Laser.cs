@@ -118,7 +118,7 @@ public class laser : Controller<TeldefenApp>
                 angle *= -1;
             }
 
-            angle = (float)(Mathf.Rad2Deg * Mathf.Atan(angle));
+            angle = Mathf.Rad2Deg * Mathf.Atan(angle);
 
             var pos = gameObject.transform.eulerAngles;
             // Only the z rotation changes; the x and y Euler angles are kept.
@@ -166,7 +166,7 @@ public class laser : Controller<TeldefenApp>
             angle *= -1;
         }
 
-        angle = (float)(Mathf.Rad2Deg * Mathf.Atan(angle));
+        angle = Mathf.Rad2Deg * Mathf.Atan(angle);
 
         // Rotate adds to the collider's current rotation rather than setting it.
         collider.transform.Rotate(0, 0, angle);

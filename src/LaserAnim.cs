@@ -9,32 +9,24 @@ public class LaserAnim : MonoBehaviour {
     private Vector3 _scale;
     private SpriteRenderer _sprite;
 
-    public LaserAnim() {
-        return;
-    }
-
-    // Methods
     private void Init() {
-        this._scale = this.gameObject.transform.localScale;
-        SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-        this._sprite = spriteRenderer;
-        return;
+        _scale = gameObject.transform.localScale;
+        _sprite = GetComponent<SpriteRenderer>();
     }
 
     private void OnEnable() {
         // A zero saved scale means Init has not run yet, so the first enable captures the scene
         // scale and the renderer once.
-        if(this._scale == Vector3.zero) {
-                this.Init();
+        if(_scale == Vector3.zero) {
+                Init();
         }
-        this.gameObject.transform.localScale = this._scale * 0.1f;
-        Color color = this._sprite.color;
+        gameObject.transform.localScale = _scale * 0.1f;
+        Color color = _sprite.color;
         color.a = 0f;
-        this._sprite.color = color;
+        _sprite.color = color;
         // Fade back to zero is appended after the 0.3 s shrink, so it lands when the scale reaches
         // zero.
-        DG.Tweening.Sequence sequence = DOTween.Sequence().Append(this.gameObject.transform.DOScale(Vector3.zero, 0.3f)).Insert(0f, this._sprite.DOFade(1f, 0.1f)).Append(this._sprite.DOFade(0f, 0f));
-        return;
+        DOTween.Sequence().Append(gameObject.transform.DOScale(Vector3.zero, 0.3f)).Insert(0f, _sprite.DOFade(1f, 0.1f)).Append(_sprite.DOFade(0f, 0f));
     }
 
 }

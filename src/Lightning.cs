@@ -27,7 +27,7 @@ public class Lightning : MonoBehaviour {
  /// with a point exactly on target.
  /// </summary>
  IEnumerator AnimateLightning (GameObject target) {
-    while (isZapping != false) {
+    while (isZapping) {
       Vector3 lastPoint = transform.position;
       int i = 1;
       lineRend.SetPosition(0, transform.position);
@@ -58,12 +58,12 @@ public class Lightning : MonoBehaviour {
   }
 
   /// <summary>
-  /// Adds up to ±0.5 × devation on each axis, then renormalizes, so only the direction changes.
+  /// Adds up to ±0.5 × deviation on each axis, then renormalizes, so only the direction changes.
   /// </summary>
-  Vector3 Randomize (Vector3 newVector, float devation) {
+  Vector3 Randomize (Vector3 newVector, float deviation) {
     newVector += new Vector3(
       Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f), Random.Range(-0.5f, 0.5f)
-    ) * devation;
+    ) * deviation;
     newVector.Normalize();
     return newVector;
   }

@@ -19,7 +19,7 @@ public class Reflector : MonoBehaviour
 		{
 			case "ball":
 				// On a ball hit, grows to 0.3 in 0.1 s, then returns to 0.2 over 0.3 s.
-				var seq = DOTween.Sequence().
+				DOTween.Sequence().
 					Append(transform.DOScale(1.5f*_scale, 0.1f)).
 					Append(transform.DOScale(1f*_scale, 0.3f));
 				
