@@ -14,12 +14,12 @@ public class ModelTeldefen : Model<TeldefenApp>
     public GameObject currentCircle;
     public GameObject firstCircle;
 
-    [HeaderAttribute("Time Level Parameters")]
+    [Header("Time Level Parameters")]
    
     public float timeAnimationBomb;
     public float timeOfDeadScreen;
 
-    [HeaderAttribute("Ball Parameters")]
+    [Header("Ball Parameters")]
     
     public float ForceOfJump = 30f;
 
@@ -51,19 +51,19 @@ public class ModelTeldefen : Model<TeldefenApp>
     public int NumberOfSuperJumps;
 
 
-    [HeaderAttribute("Circle Colors")]
+    [Header("Circle Colors")]
     public Sprite normalEyeSprite;
 
-    [HeaderAttribute("Circle Colors")]
+    [Header("Circle Colors")]
     public Sprite holdJumpEyeSprite;
 
-    [HeaderAttribute("Circle Colors")]
+    [Header("Circle Colors")]
     public Sprite normalMouthSprite;
 
-    [HeaderAttribute("Circle Colors")]
+    [Header("Circle Colors")]
     public Sprite holdMouthSprite;
 
-    [HeaderAttribute("Circle Colors")]
+    [Header("Circle Colors")]
     public Sprite jumpMouthSprite;
 
     public int numberOfSeconMap;
@@ -83,7 +83,7 @@ public class ModelTeldefen : Model<TeldefenApp>
     public ColorOfMap[] colorsOfMapIn;
     public ColorOfMap[] colorsOfMapOut;
 
-    [HeaderAttribute("Constants")]
+    [Header("Constants")]
     
     public float SpeedOfBombWithMagnet;
     public float GhostFade;
@@ -91,10 +91,10 @@ public class ModelTeldefen : Model<TeldefenApp>
     public float NUMBER_OF_ROTATES_TO_GET_2STAR;
     public float NUMBER_OF_ROTATES_TO_GET_3STAR;
 
-    [HeaderAttribute("Localization")]
+    [Header("Localization")]
 
     public CONST_STRING_MANAGER RUS;
-    [HeaderAttribute("Localization")]
+    [Header("Localization")]
     public CONST_STRING_MANAGER ENG;
     public CONST_STRING_MANAGER LOCAL;
    
