@@ -38,7 +38,7 @@ public class Bomb : Controller<TeldefenApp>
                 _light.Zap();
                 break;
 
-            case Events.BOMB_JUMP:
+            case Events.JUMPUP:
                 if (magnetOn)
                 {
                     magnetOn = false;

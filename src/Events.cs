@@ -123,8 +123,7 @@ public class Events
     /// <summary>
     /// Use this for slowing TIME, BoostSlow
     /// </summary>
-    public const string SLOWSTART = "slowStart";
-    public const string SLOW_START = SLOWSTART;
+    public const string SLOW_START = "slowStart";
     
     /// <summary>
     /// Use this for disabling BOOST SLOW
@@ -146,11 +145,6 @@ public class Events
     /// </summary>
     public const string MAGNET = "magnet";
 
-    /// <summary>
-    /// The ball's jump off the magnet (the jump up); Bomb stops the magnet's pull and its lightning on it
-    /// </summary>
-    public const string BOMB_JUMP = JUMPUP;
-    
     
     /// <summary>
     /// MusicManager has no case for this, so it is silent.
