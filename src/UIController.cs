@@ -90,11 +90,11 @@ public class UIController : Controller<TeldefenApp>
     /// The head of the queue is the popup on screen; later entries wait until
     /// HidePanelReplaceWithGame opens them.
     /// </summary>
-    private Queue<Animator> _animatorQue;
+    private Queue<Animator> _animatorQueue;
 
     void Awake()
     {
-        _animatorQue = new Queue<Animator>();
+        _animatorQueue = new Queue<Animator>();
         eraserBoostInfo = GetComponent<EraserBoostInfo>();
         rewindBoostInfo = GetComponent<RewindBoostInfo>();
         slowBoostInfo = GetComponent<SlowBoostInfo>();
@@ -300,18 +300,18 @@ public class UIController : Controller<TeldefenApp>
     {
 
         // A shop replaces the waiting popup at the queue head instead of queuing behind it.
-        if (_animatorQue.Count > 0)
+        if (_animatorQueue.Count > 0)
         {
             if (animator == ShopMoneyAnimator || animator == ShopEnergyPanelAnimator)
             {
-                _animatorQue.Dequeue();
+                _animatorQueue.Dequeue();
             }
         }
 
-        _animatorQue.Enqueue(animator);
+        _animatorQueue.Enqueue(animator);
 
         // Another popup is already showing; this one opens when that one is hidden.
-        if (_animatorQue.Count > 1)
+        if (_animatorQueue.Count > 1)
             return;
 
         Camera.main.depth = -3;
@@ -326,7 +326,7 @@ public class UIController : Controller<TeldefenApp>
         StartCoroutine(ShowPanelTime(animator));
     }
 
-    bool hided;
+    bool hiding;
     /// <summary>
     /// Drops the closed popup, skips any GamePanel entries and opens the next waiting popup. Only
     /// when the queue is empty does it return to the game and recheck zero energy.
@@ -336,26 +336,26 @@ public class UIController : Controller<TeldefenApp>
         StartCoroutine(HidePanel());
         Animator animForNextOpening = null;
 
-        if (_animatorQue.Count > 0)
+        if (_animatorQueue.Count > 0)
         {
-            animForNextOpening = _animatorQue.Dequeue();
+            animForNextOpening = _animatorQueue.Dequeue();
         }
 
-        if (_animatorQue.Count > 0)
+        if (_animatorQueue.Count > 0)
         {
-            animForNextOpening = _animatorQue.Dequeue();
-            while (_animatorQue.Count > 0 && animForNextOpening == GamePanelAnimator)
+            animForNextOpening = _animatorQueue.Dequeue();
+            while (_animatorQueue.Count > 0 && animForNextOpening == GamePanelAnimator)
             {
-                animForNextOpening = _animatorQue.Dequeue();
+                animForNextOpening = _animatorQueue.Dequeue();
             }
 
             if (animForNextOpening != GamePanelAnimator)
             {
                 // The next popup opens at the queue's head, ahead of those still waiting.
-                var waiting = _animatorQue.ToArray();
-                _animatorQue.Clear();
+                var waiting = _animatorQueue.ToArray();
+                _animatorQueue.Clear();
                 ShowPanel(animForNextOpening);
-                foreach (var next in waiting) _animatorQue.Enqueue(next);
+                foreach (var next in waiting) _animatorQueue.Enqueue(next);
                 return;
             }
         }
@@ -375,11 +375,11 @@ public class UIController : Controller<TeldefenApp>
     {
         app.controller.UnPause();
         // Waits for any earlier HidePanel to finish so two calls never run their fades at once.
-        while (hided)
+        while (hiding)
         {
             yield return null;
         }
-        hided = true;
+        hiding = true;
         // Places the panel just under the last child of the parent, keeping that last child on
         // top.
         GamePanelAnimator.transform.SetSiblingIndex(GamePanelAnimator.transform.parent.childCount - 2);
@@ -387,13 +387,13 @@ public class UIController : Controller<TeldefenApp>
         blackImg.DOFade(0, 1.5f);
         yield return new WaitForSeconds(0.7f);
         // A popup opened from the queue meanwhile keeps the blur, the darkening and the slow held.
-        if (_animatorQue.Count == 0)
+        if (_animatorQueue.Count == 0)
         {
             FadeBlur(false, null);
             blackImg.enabled = false;
             Notify("slowEn");
         }
-        hided = false;
+        hiding = false;
         yield return null;
     }
 
@@ -582,7 +582,7 @@ public class UIController : Controller<TeldefenApp>
     /// </summary>
     public void ShowEnergyZeroPopUp()
     {
-        _animatorQue.Clear();
+        _animatorQueue.Clear();
         app.controller.Pause();
         numberOfZeroShown++;
         if(numberOfZeroShown > 1)
@@ -606,7 +606,7 @@ public class UIController : Controller<TeldefenApp>
 
     public void ShowEnergyShopInZeroEnergy()
     {
-        _animatorQue.Clear();
+        _animatorQueue.Clear();
         ShowPanel(ShopEnergyPanelAnimator);
     }
 
@@ -630,7 +630,7 @@ public class UIController : Controller<TeldefenApp>
 
     public void GoToMenu()
     {
-        AsyncOperation loadingScene = SceneManager.LoadSceneAsync("Map");
+        SceneManager.LoadSceneAsync("Map");
         loadingScreen.SetActive(true);
     }
 
@@ -641,7 +641,7 @@ public class UIController : Controller<TeldefenApp>
         }
         else
         {
-            AsyncOperation loadingScene = SceneManager.LoadSceneAsync("Army");
+            SceneManager.LoadSceneAsync("Army");
             loadingScreen.SetActive(true);
         }
     }
@@ -680,7 +680,7 @@ public class UIController : Controller<TeldefenApp>
                 {
                     blur.blurSpread = Mathf.Lerp(0, 0.5f, time / T);
                 }
-                yield return new WaitForEndOfFrame(); ;
+                yield return new WaitForEndOfFrame();
             }
 
 
