@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
+using UnityEngine.Serialization;
 
 /// <summary>
 /// Rewind boost controller: snapshots level state on each jump and, when the boost is spent, puts
@@ -31,8 +32,10 @@ public class RewindBoostInfo : Controller<TeldefenApp>
     public bool wasRewinded;
     public int groundCircleCount = 0;
     private GameObject currentCircle;
-    public CameraFilterPack_TV_VHS_Rewind VHCr;
-    public CameraFilterPack_VHS_Tracking VHCt;
+    [FormerlySerializedAs("VHCr")]
+    public CameraFilterPack_TV_VHS_Rewind vhsRewind;
+    [FormerlySerializedAs("VHCt")]
+    public CameraFilterPack_VHS_Tracking vhsTracking;
     private bool isRewindedGround;
     private bool _resetPath;
 
@@ -249,7 +252,7 @@ public class RewindBoostInfo : Controller<TeldefenApp>
     /// </summary>
     private void Rewind()
     {
-        DG.Tweening.DOTween.Kill("ghost");
+        DOTween.Kill("ghost");
         for (int i = 0; i < circles.Count; i++)
         {
             circles[i].SetActive(false);
@@ -288,13 +291,11 @@ public class RewindBoostInfo : Controller<TeldefenApp>
         GameObject currentCircle = circles[circles.Count - 1];
         currentCircle.SetActive(true);
         currentCircle.GetComponent<CircleCollider2D>().enabled = false;
-        Vector2 _dotPos = positionOfDot;
-
-        EnumTypeOfObject cent = app.model.currentCircle.GetComponent<TypeOfObject>().type;
+        EnumTypeOfObject currentType = app.model.currentCircle.GetComponent<TypeOfObject>().type;
 
         // A toggle-type circle under the dot gets one toggle notification; otherwise a toggle is
         // sent only when the saved state differs from the current one.
-        if (cent == EnumTypeOfObject.ButtonLaser)
+        if (currentType == EnumTypeOfObject.ButtonLaser)
         {
             _lastStep.isLaserOff = !app.model.isLaserOff;
 
@@ -307,9 +308,9 @@ public class RewindBoostInfo : Controller<TeldefenApp>
             _lastStep.isLaserOff = app.model.isLaserOff;
         }
 
-        Debug.Log(cent + "type");
+        Debug.Log(currentType + "type");
 
-        if (cent == EnumTypeOfObject.Freeze)
+        if (currentType == EnumTypeOfObject.Freeze)
         {
             _lastStep.isFreeze = !app.model.isFreeze;
             Notify("freeze");
@@ -320,7 +321,7 @@ public class RewindBoostInfo : Controller<TeldefenApp>
             _lastStep.isFreeze = app.model.isFreeze;
         }
 
-        if (cent == EnumTypeOfObject.Gravitron)
+        if (currentType == EnumTypeOfObject.Gravitron)
         {
             _lastStep.isGravityUpsideDown = !app.model.isGravityUpsideDown;
             _lastStep.isGravityUpsideDown = app.model.isGravityUpsideDown;
@@ -341,7 +342,7 @@ public class RewindBoostInfo : Controller<TeldefenApp>
         }
 
         
-        RewindStart(currentCircle, _dotPos);
+        RewindStart(currentCircle, positionOfDot);
 
     }
 
@@ -367,7 +368,7 @@ public class RewindBoostInfo : Controller<TeldefenApp>
     private void SetTemporaryPath(SplineInfo s)
     {
         s.spline.Stop();
-        s.spline.transform.position = (s.curPos);
+        s.spline.transform.position = s.curPos;
 
         TweenParams tp = new TweenParams();
         tp.SetSpeedBased();
@@ -381,7 +382,7 @@ public class RewindBoostInfo : Controller<TeldefenApp>
             s.spline.StartMove();
         });
 
-        Tweener tweener = s.spline.transform.DOMove(s.spline.pathContainer.waypoints[s.nextSplinePoint % s.spline.pathContainer.waypoints.Length].position, s.spline.speed).SetAs(tp);
+        s.spline.transform.DOMove(s.spline.pathContainer.waypoints[s.nextSplinePoint % s.spline.pathContainer.waypoints.Length].position, s.spline.speed).SetAs(tp);
 
     }
 
@@ -391,11 +392,11 @@ public class RewindBoostInfo : Controller<TeldefenApp>
     /// </summary>
     IEnumerator AnimateCameraEffect()
     {
-        VHCt.enabled = true;
+        vhsTracking.enabled = true;
         yield return new WaitForSeconds(0.3f);
         Rewind();
         yield return new WaitForSeconds(0.1f);
-        VHCt.enabled = false;
+        vhsTracking.enabled = false;
     }
 
     public class SplineInfo

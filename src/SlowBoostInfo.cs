@@ -13,7 +13,7 @@ public class SlowBoostInfo : Controller<TeldefenApp>
     /// Once a slow comes from a rewind, ground events no longer reset the slow; only start, lost or
     /// win do.
     /// </summary>
-    private bool rewindKostil;
+    private bool slowedByRewind;
 
     public ParticleSystem snowFlakesParticle;
 
@@ -31,7 +31,7 @@ public class SlowBoostInfo : Controller<TeldefenApp>
                 break;
 
             case "ground":
-                if (!rewindKostil)
+                if (!slowedByRewind)
                     Reset();
                 break;
             case "lost":
@@ -52,7 +52,7 @@ public class SlowBoostInfo : Controller<TeldefenApp>
                 break;
             case "slowBoostClicked":
                 slowing = true;
-                rewindKostil = true;
+                slowedByRewind = true;
                 Time.timeScale = 0.4f;
                 app.controller.ui.SlowBoost.SetActive(false);
                 Notify("slowStart");

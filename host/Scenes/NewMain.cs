@@ -135,8 +135,8 @@ namespace Host
             rewindInfo.Plus = Ui("Plus", rewindButton, false);
             slow.Plus = Ui("Plus", ui.SlowBoost.transform, false);
             eraser.Plus = Ui("Plus", ui.EraserBoost.transform, false);
-            rewindInfo.VHCr = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
-            rewindInfo.VHCt = cam.GetComponent<CameraFilterPack_VHS_Tracking>();
+            rewindInfo.vhsRewind = cam.GetComponent<CameraFilterPack_TV_VHS_Rewind>();
+            rewindInfo.vhsTracking = cam.GetComponent<CameraFilterPack_VHS_Tracking>();
             ui.EnergyAndMoneyTopPanel = Panel("EnergyAndMoneyTopPanel", uiGo.transform, true);
 
             Fill(ui);
