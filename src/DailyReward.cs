@@ -77,14 +77,14 @@ public class DailyReward : Controller<TeldefenApp>
         // Random.value picks the type by cumulative probability in the order energy, slow, rewind;
         // with 0.3, 0.3 and 0.4, a roll of 0.5 gives slow.
         var randomType = Random.value;
-        var numberOfTrues = 0;
+        var quantity = 0;
         if (randomType < probabilityDropEnergy)
         {
             icon.sprite = energy;
             iconAd.sprite = energy;
             _type = 0;
             quantityText.text = quantityEnergy.ToString();
-            numberOfTrues = quantityEnergy;
+            quantity = quantityEnergy;
         }
         else if (randomType < probabilityDropEnergy + probabilityDropSlow)
         {
@@ -92,7 +92,7 @@ public class DailyReward : Controller<TeldefenApp>
             iconAd.sprite = boostSlow;
             quantityText.text = quantitySlow.ToString();
             _type = 1;
-            numberOfTrues = quantitySlow;
+            quantity = quantitySlow;
         }
         else if (randomType < probabilityDropEnergy + probabilityDropRewind + probabilityDropSlow)
         {
@@ -100,11 +100,11 @@ public class DailyReward : Controller<TeldefenApp>
             iconAd.sprite = boostRewind;
             quantityText.text = quantityRewind.ToString();
             _type = 2;
-            numberOfTrues = quantityRewind;
+            quantity = quantityRewind;
         }        
-        quantityTextAd.text = numberOfTrues.ToString();
+        quantityTextAd.text = quantity.ToString();
         // The reward is granted as soon as the panel is filled, not on a button press.
-        GetReward(numberOfTrues);
+        GetReward(quantity);
     }
 
 

@@ -180,14 +180,12 @@ public class EraserBoostInfo : Controller<TeldefenApp> {
                         for (int i = 0; i < go.transform.childCount; i++) {
                             GameObject child = go.transform.GetChild(i).gameObject;
                             Sequence seq = DOTween.Sequence();
-                            Vector3 vector = child.transform.rotation.eulerAngles;
                             seq.Append(child.transform.DOPunchRotation(Vector3.forward*15, 0.1f, 5, 1))
                                 .Append(child.transform.DOPunchRotation(Vector3.forward * -15, 0.1f, 5, 1));
                         }
                     }
                     else {
                         Sequence seq = DOTween.Sequence();
-                        Vector3 vector = go.transform.rotation.eulerAngles;
                         seq.Append(go.transform.DOPunchRotation(Vector3.forward * 15, 0.1f, 5, 1))
                                 .Append(go.transform.DOPunchRotation(Vector3.forward * -15, 0.1f, 5, 1));
                     }

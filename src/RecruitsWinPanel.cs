@@ -105,10 +105,10 @@ public class RecruitsWinPanel : MonoBehaviour
         foreach(var c in model.currentLevelItems)
         {
             var type = c.GetComponent<TypeOfObject>();
-            // Bombs, lasers, reflectors and type 0 are skipped. The number of other items must not
+            // Bombs, lasers, reflectors and the ball are skipped. The number of other items must not
             // exceed warriors.Length.
             if(type.type != EnumTypeOfObject.Bomb && type.type != EnumTypeOfObject.Laser
-                && type.type != EnumTypeOfObject.Reflector && type.type != 0)
+                && type.type != EnumTypeOfObject.Reflector && type.type != EnumTypeOfObject.Knopka)
             {
                 InstWarrior(type);
                 _currentW++;
@@ -157,14 +157,13 @@ public class RecruitsWinPanel : MonoBehaviour
         else
         {
             numberOfTypes[(int)t.type]++;
-            // headSprites starts at enum value 5, so type 5 uses headSprites[0]. Non-circle
-            // warrior types need a value of at least 5.
-            warriors[_currentW].sprite = headSprites[(int) t.type-5];
+            // headSprites starts at Freeze, so Freeze uses headSprites[0]. Non-circle warrior
+            // types need a value of at least Freeze's.
+            warriors[_currentW].sprite = headSprites[(int) t.type - (int) EnumTypeOfObject.Freeze];
             w.SetActive(false);
-            var color = warriors[_currentW].color;
             // Always white. Only the alpha differs between new (1) and already-played (0.1)
             // levels.
-            color = Color.white;
+            var color = Color.white;
             if (_isUsed)
             {
                 color.a = 0.1f;                
@@ -191,7 +190,6 @@ public class RecruitsWinPanel : MonoBehaviour
 
     {
         yield return new WaitForSeconds(1.1f);
-        var count =  model.currentLevelItems.Count;
         for(int i =0; i < _currentW; i++)
         {
             
@@ -216,7 +214,7 @@ public class RecruitsWinPanel : MonoBehaviour
         PlayerPrefs.SetInt(EnumTypeOfObject.Ghost.ToString(), numberOfTypes[(int) EnumTypeOfObject.Ghost]);
         PlayerPrefs.SetInt(EnumTypeOfObject.ButtonLaser.ToString(), numberOfTypes[(int) EnumTypeOfObject.ButtonLaser]);
         
-        var length = model.colorsOfMapIn.Length;;
+        var length = model.colorsOfMapIn.Length;
         for (int i = 0; i < length; i++)
         {
             for (int j = 0; j < 3; j++)

@@ -279,7 +279,7 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
                 // For example, on level 7 it takes at least 3 ground hits.
                 if (!_rewindUnlocked && _numberOfLost > 0)
                 {
-                    if (levelN >= 4 && levelN < 6)
+                    if (levelN >= REWIND_TUTOR_SHOW && levelN < 6)
                     {
                         if (_groundCounter > 1)
                         {
@@ -382,7 +382,7 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
             case "ground":
                 if (!_rewindUnlocked)
                 {
-                    if (levelN >= 4)
+                    if (levelN >= REWIND_TUTOR_SHOW)
                     {
                         // Only counts while rewind is locked and from level 4 on. These are the
                         // counts the "start" branch compares against.
@@ -544,8 +544,6 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
 
     private bool _wasClickedBoost;
 
-    private static Dictionary<string, int> vs;
-
     public void BoostBubbleClicked()
     {
         _wasClickedBoost = true;
@@ -561,7 +559,7 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
     /// the texts on bubble clicks. It then waits for the booster button itself to be pressed. The
     /// type is 1 for rewind, 2 for slow or 3 for eraser.
     /// </summary>
-    private IEnumerator ShowBoostText(string[] str, int type)
+    private IEnumerator ShowBoostText(string[] texts, int type)
     {
         bubbleS.SetActive(false);
         bubbleR.SetActive(false);
@@ -577,8 +575,6 @@ public class TutorialNorm : thelab.mvc.Controller<TeldefenApp>
 
         bubbleNextButton.SetActive(true);
         SetBubbleBoost(type);
-
-        var texts = str;
 
         ResetText();
         boostClicked = false;
