@@ -24,8 +24,8 @@ public class LevelLine : MonoBehaviour {
 	/// avaFB.
 	/// </summary>
 	public void SetAvaFB(Sprite s, int n){
-		this.avaFBContainer [n].SetActive (true);
-		this.avaFB [n].sprite = s;
+		avaFBContainer [n].SetActive (true);
+		avaFB [n].sprite = s;
 	}
 	public void Init(int firstLvlN, int lastLvlN, int numberOfLine, bool isBoss=false) {	
         if (Constants.Instance.numberOfStarsOnLevel == null)        
@@ -43,13 +43,13 @@ public class LevelLine : MonoBehaviour {
 
 			// Levels already passed show the star circle in child 0 and hide the locked child 1.
 			if (Constants.Instance.lastPlayedLevel > i) {                
-				GameObject vol = child.transform.GetChild (0).gameObject;
+				GameObject passed = child.transform.GetChild (0).gameObject;
 				child.transform.GetChild(1).gameObject.SetActive(false);
-				var lvlCircle = vol.GetComponent<LvlCircle> ();
+				var lvlCircle = passed.GetComponent<LvlCircle> ();
 				lvlCircle.Init (i);
 				lvlCircle.numberOfLine = numberOfLine;
 				int goToLvl = i;
-				var button = vol.GetComponent<Button>();
+				var button = passed.GetComponent<Button>();
 				button.onClick.AddListener (() => loadLevel (goToLvl, button));
 			}
 			else if (Constants.Instance.lastPlayedLevel == i || i == 1 ) {				
@@ -82,14 +82,13 @@ public class LevelLine : MonoBehaviour {
 
 			}else {
 				child.transform.GetChild(0).gameObject.SetActive(false);
-				var vol = child.transform.GetChild(1).gameObject;
 			}
 		}
 
 		// Hides every leftover child starting at index lastLvlN - firstLvlN.
-		for  ( int curretChild = lastLvlN-firstLvlN; curretChild < numberOfChild; ++curretChild )
+		for  ( int currentChild = lastLvlN-firstLvlN; currentChild < numberOfChild; ++currentChild )
 		{
-			var child = LvlContainer.transform.GetChild(curretChild).gameObject;	
+			var child = LvlContainer.transform.GetChild(currentChild).gameObject;	
 			child.SetActive(false);
 		}
 	}
@@ -124,6 +123,6 @@ public class LevelLine : MonoBehaviour {
     void LoadLevel()
     {
         UIMapScript.Instance.loadingScreen.SetActive(true);
-        AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("NewMain");
+        SceneManager.LoadSceneAsync("NewMain");
     }
 }

@@ -38,7 +38,7 @@ public class LoadAsyncMap : MonoBehaviour {
 	public static LoadAsyncMap Instance {
 		get {
 			if (_instance == null) {
-				_instance = GameObject.FindObjectOfType (typeof(LoadAsyncMap)) as LoadAsyncMap;
+				_instance = FindObjectOfType<LoadAsyncMap>();
 			}
 			return _instance;
 		}
@@ -123,11 +123,11 @@ public class LoadAsyncMap : MonoBehaviour {
 			Sprite sp = Sprite.Create (pic, new Rect (0f, 0f, pic.width, pic.height), new Vector2());
 			_curIndexOfAva++;
 			int n = (maxlvl - 1) / 2;
-			int offsetnyn = 0;
+			int offset = 0;
 			if(n % 2 == 1){
-				offsetnyn = 1;
+				offset = 1;
 			}
-			levelLines [n].SetAvaFB (sp, offsetnyn);
+			levelLines [n].SetAvaFB (sp, offset);
 		}
 	}
 	private bool _init;
@@ -153,10 +153,10 @@ public class LoadAsyncMap : MonoBehaviour {
 		GameObject glayer3 = map.transform.GetChild (1).gameObject;
 		GameObject glayer4 = map.transform.GetChild (0).gameObject;
 
-		RectTransform rlayer1 = (GameObject.Instantiate (glayer1, layer1Container) as GameObject).GetComponent<RectTransform>();
-		RectTransform rlayer2 = (GameObject.Instantiate (glayer2, layer2Container) as GameObject).GetComponent<RectTransform>();
-		RectTransform rlayer3 = (GameObject.Instantiate (glayer3, layer3Container) as GameObject).GetComponent<RectTransform>();
-		RectTransform rlayer4 = (GameObject.Instantiate (glayer4, layer4Container) as GameObject).GetComponent<RectTransform>();
+		RectTransform rlayer1 = Instantiate (glayer1, layer1Container).GetComponent<RectTransform>();
+		RectTransform rlayer2 = Instantiate (glayer2, layer2Container).GetComponent<RectTransform>();
+		RectTransform rlayer3 = Instantiate (glayer3, layer3Container).GetComponent<RectTransform>();
+		RectTransform rlayer4 = Instantiate (glayer4, layer4Container).GetComponent<RectTransform>();
 
         // A previous section is moved to the front of each container so it draws before the
         // existing section.
@@ -198,9 +198,6 @@ public class LoadAsyncMap : MonoBehaviour {
 			levelLines = new List<LevelLine>();
 			_init = true;
 			_currentMap = 0;
-
-			// Integer division, so the result is a whole number before it is stored as a float.
-			float p = Constants.Instance.maxLevel / 50 ;
 
 			numberOfMaps = 8;
 			int totalLvl = Constants.Instance.totalNumberOfLevels;
@@ -358,13 +355,11 @@ public class LoadAsyncMap : MonoBehaviour {
 
 	private float GetNextPosPlusDelta(float current, float currentPlus1){
 		// Midpoint between two positions, moved 500 units back.
-		float a = ((currentPlus1 - current) / 2) + current - 500;
-		return a;
+		return ((currentPlus1 - current) / 2) + current - 500;
 	}
 
 	private float GetPrevPosPlusDelta(float current, float currentMinus1){
-		float a = ((current - (current - currentMinus1)) / 2) + 500;
-		return a;
+		return ((current - (current - currentMinus1)) / 2) + 500;
 	}
 
 	public void GoToAva(){
@@ -648,7 +643,7 @@ public class LoadAsyncMap : MonoBehaviour {
 	}
 
 	private float timeFingerDown;
-	private const float timeToDetecTap = 0.16f;
+	private const float timeToDetectTap = 0.16f;
 	private bool fingerDown;
 
 	public void OnFingerDrag(Lean.LeanFinger finger){
@@ -671,7 +666,7 @@ public class LoadAsyncMap : MonoBehaviour {
 				timeFingerDown += Time.deltaTime;
 				// A press counts as a drag only after being held beyond 0.16s; shorter touches
 				// stay taps and don't stop running tweens.
-				if (timeFingerDown > timeToDetecTap) {
+				if (timeFingerDown > timeToDetectTap) {
 					FingerDown ();
 					fingerDown = true;
 				}

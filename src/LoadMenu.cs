@@ -28,7 +28,7 @@ public class LoadMenu : MonoBehaviour {
 		else
 			scene = "NewMain";
 
-		AsyncOperation async = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(scene);
+		SceneManager.LoadSceneAsync(scene);
 		loadingScreen.SetActive (true);
 	}
 }

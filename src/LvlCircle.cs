@@ -22,13 +22,13 @@ public class LvlCircle : MonoBehaviour {
         // The current level only stores its position and never shows stars.
         if (Constants.Instance.lastPlayedLevel == lvlNumber)
         {
-            Constants.Instance.MapCurrentLvlPos = this.transform;
+            Constants.Instance.MapCurrentLvlPos = transform;
         }
         else
         {
             if (Constants.Instance.lastEnteredLevel == lvlNumber)
             {
-                Constants.Instance.MapLastLvlPos = this.transform;
+                Constants.Instance.MapLastLvlPos = transform;
             }
             int numberOfStars = Constants.Instance.GetStarsOnLevel(lvlNumber);
             // Lights the first n stars for n from 1 to 3; any other count leaves all stars

@@ -72,7 +72,6 @@ public class Map : MonoBehaviour {
 		if (countOfLvl % (levelLinePrefab.transform.GetChild(1).childCount) > 0)
 			mapLinesCount += 1;
 
-		int currentLvl = 1;
 		for (int i = 0; i < mapLinesCount; ++i) {
 			// Random.Range with ints excludes the upper bound, so only 0 or 1 come out here.
 			int PrefabN = UnityEngine.Random.Range (0, 2);
@@ -87,12 +86,6 @@ public class Map : MonoBehaviour {
 			}
 			GameObject lvlline = Instantiate(g, levelContainer.transform);
 			lvlline.transform.localScale = Vector3.one;
-
-			int lvlOnLine = levelLinePrefab.transform.GetChild(1).childCount;
-
-			if (i == (mapLinesCount - 1) && countOfLvl % (levelLinePrefab.transform.GetChild (1).childCount) > 0)
-				lvlOnLine = countOfLvl % (levelLinePrefab.transform.GetChild(1).childCount);
-
 		}
 
         // Init of the level circles must have set MapCurrentLvlPos before this line runs.
@@ -218,14 +211,13 @@ public class Map : MonoBehaviour {
             delta = -layer1[0].anchoredPosition.x;
 
 		delta *= SwipingSpeed;
-		float d = delta;
 
-        currentGlobalPos += d;
+        currentGlobalPos += delta;
 
-		MoveRectWithX (layer1, d * layer1M);
-		MoveRectWithX (layer2, d * layer2M);
-		MoveRectWithX (layer3, d * layer3M);
-		MoveRectWithX (layer4, d * layer4M);
+		MoveRectWithX (layer1, delta * layer1M);
+		MoveRectWithX (layer2, delta * layer2M);
+		MoveRectWithX (layer3, delta * layer3M);
+		MoveRectWithX (layer4, delta * layer4M);
 
         // The first time layer4 scrolls past map2Pos, the second map part is loaded once and
         // offset to the current scroll.
@@ -249,7 +241,7 @@ public class Map : MonoBehaviour {
         }
 
         Vector3 pos = Levels.anchoredPosition;
-        pos.x += d * LevelsM;
+        pos.x += delta * LevelsM;
         Levels.anchoredPosition = pos;
 
     }
@@ -285,16 +277,14 @@ public class Map : MonoBehaviour {
             
             MapBG.DOAnchorPosX(MapBG.anchoredPosition.x + blendDelta, time);
 
-            float dx = blendDelta;
+            currentGlobalPos += blendDelta;
 
-            currentGlobalPos += dx;
+            DoAnchPos(layer1, blendDelta * layer1M, time);
+            DoAnchPos(layer2, blendDelta * layer2M, time);
+            DoAnchPos(layer3, blendDelta * layer3M, time);
+            DoAnchPos(layer4, blendDelta * layer4M, time);
 
-            DoAnchPos(layer1, dx * layer1M, time);
-            DoAnchPos(layer2, dx * layer2M, time);
-            DoAnchPos(layer3, dx * layer3M, time);
-            DoAnchPos(layer4, dx * layer4M, time);
-
-            Levels.DOAnchorPosX(Levels.anchoredPosition.x + dx * LevelsM, time);
+            Levels.DOAnchorPosX(Levels.anchoredPosition.x + blendDelta * LevelsM, time);
 
             bool right = false;
             if (blendDelta < 0)

@@ -23,7 +23,7 @@ public class MapFaceAnimation : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(Random.Range(5f, 15f));
-            var seq = DOTween.Sequence().
+            DOTween.Sequence().
               Append(eye2.transform.DOScaleY(0, 0.08f)).
               Insert(0.2f, eye2.transform.DOScaleY(1, 0.2f));
 
@@ -40,8 +40,8 @@ public class MapFaceAnimation : MonoBehaviour
         while (true)
         {
             yield return new WaitForSeconds(Random.Range(2f, 10f));
-            var seq = DOTween.Sequence().
-                Append(mouth.transform.DOPunchRotation(Vector3.forward*20, 1f, 5, 1f)); ;
+            DOTween.Sequence().
+                Append(mouth.transform.DOPunchRotation(Vector3.forward*20, 1f, 5, 1f));
         }
     }
 

@@ -53,7 +53,7 @@ public class UIMapScript : MonoBehaviour
     /// The head of this queue is the panel on screen. Panels queued behind it wait until
     /// HidePanelReplaceWithGame removes the head.
     /// </summary>
-    private Queue<Animator> _animatorQue;
+    private Queue<Animator> _animatorQueue;
     
     
 
@@ -83,7 +83,7 @@ public class UIMapScript : MonoBehaviour
         {
             _instance = this;
         }
-        _animatorQue = new Queue<Animator>();
+        _animatorQueue = new Queue<Animator>();
     }
 
     // Use this for initialization
@@ -178,9 +178,9 @@ public class UIMapScript : MonoBehaviour
     public void ShowPanel(Animator animator)
     {
 		// The panel is always queued. It opens now only if nothing else is on screen.
-		_animatorQue.Enqueue(animator);
+		_animatorQueue.Enqueue(animator);
 
-        if (_animatorQue.Count > 1)
+        if (_animatorQueue.Count > 1)
         {
             return;
         }
@@ -194,15 +194,15 @@ public class UIMapScript : MonoBehaviour
     /// </summary>
     public void ShowPanelWithHideCurrent(Animator animator)
     {
-        if (_animatorQue.Count > 0)
+        if (_animatorQueue.Count > 0)
         {
-            _animatorQue.Dequeue();
+            _animatorQueue.Dequeue();
         }
         // The panel takes the head's place, ahead of those still waiting.
-        var waiting = _animatorQue.ToArray();
-        _animatorQue.Clear();
-        _animatorQue.Enqueue(animator);
-        foreach (var next in waiting) _animatorQue.Enqueue(next);
+        var waiting = _animatorQueue.ToArray();
+        _animatorQueue.Clear();
+        _animatorQueue.Enqueue(animator);
+        foreach (var next in waiting) _animatorQueue.Enqueue(next);
         StartCoroutine(ShowPanelTime(animator));
     }
 
@@ -211,13 +211,13 @@ public class UIMapScript : MonoBehaviour
 
         // Drops the panel being closed. The next waiting panel, now at the queue's head, opens
         // where it stands.
-        if (_animatorQue.Count > 0)
+        if (_animatorQueue.Count > 0)
         {
-            _animatorQue.Dequeue();
+            _animatorQueue.Dequeue();
         }
-	    if (_animatorQue.Count > 0)
+	    if (_animatorQueue.Count > 0)
 	    {
-	        StartCoroutine(ShowPanelTime(_animatorQue.Peek()));
+	        StartCoroutine(ShowPanelTime(_animatorQueue.Peek()));
 	        return;
 	    }
         SetActiveEnergyAndMoney(true);
@@ -457,7 +457,7 @@ public class UIMapScript : MonoBehaviour
 
     public void LoadArmy()
     {
-        AsyncOperation async = SceneManager.LoadSceneAsync("!Army/Army");
+        SceneManager.LoadSceneAsync("!Army/Army");
         // The loading screen stays up while the scene loads in the background.
         loadingScreen.SetActive(true);
     }
