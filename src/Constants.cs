@@ -126,7 +126,7 @@ public class Constants : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("dateTimeConstants"))
         {
-            DateTime CurrentTime = System.DateTime.Now;
+            DateTime CurrentTime = DateTime.Now;
 
             long temp = Convert.ToInt64(PlayerPrefs.GetString("dateTimeConstants"));
             DateTime oldDate = DateTime.FromBinary(temp);
@@ -149,7 +149,7 @@ public class Constants : MonoBehaviour
                 inGameSecondsTotal = inGameSeconds;
             }
 
-            secondsToGetEnergy = inGameSecondsTotal * 1f;
+            secondsToGetEnergy = inGameSecondsTotal;
         }
 
         StartCoroutine(EnergyTimer());
@@ -182,7 +182,7 @@ public class Constants : MonoBehaviour
     {
         // A part refill counts whole: 12 missing energy gives 3 refills, 5400 s; 5 or fewer missing
         // is one refill, 1800 s, too little for the 3600 s cutoff.
-        float energyToGain = (MaxEnergy - energy + Constants.NumberOfEnergiesPerTime - 1) / Constants.NumberOfEnergiesPerTime * Constants.NumberOfTimePerEnergy * 60f;
+        float energyToGain = (MaxEnergy - energy + NumberOfEnergiesPerTime - 1) / NumberOfEnergiesPerTime * NumberOfTimePerEnergy * 60f;
         if (PlayerPrefs.HasKey(PP_PUSHNOTIF) && energyToGain >= 3600)
         {
             // Id 2 is cancelled before sending, so there is only ever one energy notice.
@@ -190,7 +190,7 @@ public class Constants : MonoBehaviour
             NotificationManager.SendCustom(new NotificationParams
             {
                 Id = 2,
-                Delay = System.TimeSpan.FromSeconds(energyToGain),
+                Delay = TimeSpan.FromSeconds(energyToGain),
                 LargeIcon = "app_icon",
                 Title = "The energy is recovered ",
                 Message = "Spoody is ready to jump for the new Buttons again!",

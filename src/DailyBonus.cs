@@ -82,7 +82,7 @@ public class DailyBonus : MonoBehaviour {
         dailyNumber = PlayerPrefs.GetInt(DAILYNUMBER);
         // After day 5 the count wraps, giving 1,2,3,4,5,1,…; a missing key reads 0 and starts at
         // day 1.
-        if (dailyNumber == 5)
+        if (dailyNumber == maxDailyNumber)
             dailyNumber = 0;
         dailyNumber++;
         PlayerPrefs.SetInt(DAILYNUMBER, dailyNumber);

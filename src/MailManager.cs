@@ -156,15 +156,15 @@ public class MailManager : MonoBehaviour
         {
             timeLeft = 0;
         }
-        System.TimeSpan t = TimeSpan.FromSeconds(timeLeft);
+        TimeSpan t = TimeSpan.FromSeconds(timeLeft);
         int hour = t.Hours;
         int min = t.Minutes;
-        string strH = (hour).ToString();
+        string strH = hour.ToString();
         if (hour < 10)
         {
             strH = "0" + strH;
         }
-        string strM = (min).ToString();
+        string strM = min.ToString();
         if (min < 10)
         {
             strM = "0" + strM;
@@ -219,7 +219,6 @@ public class MailManager : MonoBehaviour
         // Removes all stored gift requests, whichever slot is claimed.
         FindObjectOfType<FacebookManager>().DeleteRequests();
         getEnergyBut[k].enabled = false;
-        Sequence sc =
         DOTween.Sequence().Append(buttonGetMail[k].transform.DOScaleY(1.2f, 0.2f)).Append(buttonGetMail[k].transform.DOScaleY(0f, 0.7f)).OnComplete(
            () =>
            {
@@ -229,7 +228,7 @@ public class MailManager : MonoBehaviour
                    timerPanel.SetActive(true);
                    // The claim time is saved only once both slots are empty, in DateTime.ToBinary
                    // form.
-                   PlayerPrefs.SetString(PP_MAILENERGY, System.DateTime.Now.ToBinary().ToString());
+                   PlayerPrefs.SetString(PP_MAILENERGY, DateTime.Now.ToBinary().ToString());
                }
            });
         particleSys.Play();
