@@ -18,7 +18,6 @@ public class AnimateButtonPressed : MonoBehaviour, IPointerDownHandler, IPointer
 
     void Start()
     {
-        var b = GetComponent<Button>();
         if (_animatedTarget == null)
             _animatedTarget = GetComponent<RectTransform>();
         // A shadow assigned in the inspector is kept; otherwise the one on this object is used.

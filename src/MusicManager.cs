@@ -109,7 +109,7 @@ public class MusicManager : Controller<TeldefenApp>
         Mute(isMusicOn);
     }
     /// <summary>
-    /// The case strings must equal the NotificationConst values that senders use.
+    /// The case strings must equal the Events values that senders use.
     /// </summary>
     public override void OnNotification(string p_event, Object p_target, params object[] p_data)
     {
