@@ -46,74 +46,69 @@ public class ArmyManager : MonoBehaviour {
     public List<ButtonInArmy>        buttons;
     private List<KeyValuePair<EnumTypeOfObject, int>> numberOfButtonsOfTypes;
 
-    public ArmyManager() {
-        return;
-    }
-
     private void Start() {
-        this.numberOfButtonsOfTypes = new List<KeyValuePair<EnumTypeOfObject, int>>();
-        this.buttons = new List<ButtonInArmy>();
-        this.GetAllArmy();
-        int count = this._totalNumberOfArmy;
+        numberOfButtonsOfTypes = new List<KeyValuePair<EnumTypeOfObject, int>>();
+        buttons = new List<ButtonInArmy>();
+        GetAllArmy();
+        int count = _totalNumberOfArmy;
         // At most 150 buttons are made however large the stored army is.
         count = (count > 150) ? 150 : count;
         float x = 0f;
         float y = 0f;
         float z = 0f;
         for(int i = 0; i < count; i++) {
-            x = UnityEngine.Random.Range(this.minX, this.maxX);
-            y = UnityEngine.Random.Range(this.minY, this.maxY);
+            x = UnityEngine.Random.Range(minX, maxX);
+            y = UnityEngine.Random.Range(minY, maxY);
             // Each button sits 0.01 further toward the camera so later ones draw in front.
             z = z - 0.01f;
-            this.SetButton(new Vector3(x, y, z));
+            SetButton(new Vector3(x, y, z));
         }
         QuestManager.Instance.Init();
-        this.SetArmySlider();
-        this.questCollectButtons.Init();
-        return;
+        SetArmySlider();
+        questCollectButtons.Init();
     }
 
     private void SetButton(Vector3 xy) {
-        GameObject buttonObject = UnityEngine.Object.Instantiate<GameObject>(this.prefabButton, this.armyContainer);
+        GameObject buttonObject = Instantiate(prefabButton, armyContainer);
         buttonObject.transform.position = xy;
-        int typesCount = this.numberOfButtonsOfTypes.Count;
+        int typesCount = numberOfButtonsOfTypes.Count;
         // A type is picked with equal chance among types with any left, not weighted by count;
         // emptied types are removed. Empty lists throw.
         int typeIndex = UnityEngine.Random.Range(0, typesCount);
-        EnumTypeOfObject type = this.numberOfButtonsOfTypes[typeIndex].Key;
-        int left = this.numberOfButtonsOfTypes[typeIndex].Value;
+        EnumTypeOfObject type = numberOfButtonsOfTypes[typeIndex].Key;
+        int left = numberOfButtonsOfTypes[typeIndex].Value;
         left = left - 1;
-        this.numberOfButtonsOfTypes[typeIndex] = new KeyValuePair<EnumTypeOfObject, int>(type, left);
-        if(this.numberOfButtonsOfTypes[typeIndex].Value <= 0) {
-            this.numberOfButtonsOfTypes.RemoveAt(typeIndex);
+        numberOfButtonsOfTypes[typeIndex] = new KeyValuePair<EnumTypeOfObject, int>(type, left);
+        if(numberOfButtonsOfTypes[typeIndex].Value <= 0) {
+            numberOfButtonsOfTypes.RemoveAt(typeIndex);
         }
         Sprite sprite = null;
         Color insideColor = Color.black;
         Color outsideColor = Color.black;
         if(type == EnumTypeOfObject.Freeze) {
-            sprite = this.fr;
+            sprite = fr;
         } else if(type == EnumTypeOfObject.SpeedCircle) {
-            sprite = this.sp;
+            sprite = sp;
         } else if(type == EnumTypeOfObject.SuperCircle) {
-            sprite = this.su;
+            sprite = su;
         } else if(type == EnumTypeOfObject.Magnet) {
-            sprite = this.ma;
+            sprite = ma;
         } else if(type == EnumTypeOfObject.Gravitron) {
-            sprite = this.gr;
+            sprite = gr;
         } else if(type == EnumTypeOfObject.Ghost) {
-            sprite = this.gh;
+            sprite = gh;
         } else if(type == EnumTypeOfObject.ButtonLaser) {
-            sprite = this.bu;
+            sprite = bu;
         } else {
             bool found = false;
             // Circle colours are used in map, then colour order, so the first non-empty slot is
             // spent first.
             for(int map = 0; map < 9; map++) {
                 for(int colorIndex = 0; colorIndex < 3; colorIndex++) {
-                    if(this.circleColors[map][colorIndex] > 0) {
-                        this.circleColors[map][colorIndex] = this.circleColors[map][colorIndex] - 1;
-                        outsideColor = this.colorsOfMapOut[map].colors[colorIndex];
-                        insideColor = this.colorsOfMapIn[map].colors[colorIndex];
+                    if(circleColors[map][colorIndex] > 0) {
+                        circleColors[map][colorIndex] = circleColors[map][colorIndex] - 1;
+                        outsideColor = colorsOfMapOut[map].colors[colorIndex];
+                        insideColor = colorsOfMapIn[map].colors[colorIndex];
                         found = true;
                         break;
                     }
@@ -124,58 +119,55 @@ public class ArmyManager : MonoBehaviour {
             }
         }
         ButtonInArmy armyButton = buttonObject.GetComponent<ButtonInArmy>();
-        this.buttons.Add(armyButton);
-        armyButton.maxX = this.maxX;
-        armyButton.maxY = this.maxY;
-        armyButton.minX = this.minX;
-        armyButton.minY = this.minY;
+        buttons.Add(armyButton);
+        armyButton.maxX = maxX;
+        armyButton.maxY = maxY;
+        armyButton.minX = minX;
+        armyButton.minY = minY;
         if(sprite != null) {
             armyButton.InitWithSprite(sprite);
         } else {
             armyButton.InitWithColor(insideColor, outsideColor);
         }
-        return;
     }
 
     private int SetArmyStat(EnumTypeOfObject type) {
         // The type name is the stored key; a missing key reads as 0.
-        this.numberOfTypes[(int)type] = PlayerPrefs.GetInt(type.ToString());
-        if(this.numberOfTypes[(int)type] > 0) {
-            this.numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(type, this.numberOfTypes[(int)type]));
+        numberOfTypes[(int)type] = PlayerPrefs.GetInt(type.ToString());
+        if(numberOfTypes[(int)type] > 0) {
+            numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(type, numberOfTypes[(int)type]));
         }
-        this.armyStat.Set(type, this.numberOfTypes[(int)type]);
-        return this.numberOfTypes[(int)type];
+        armyStat.Set(type, numberOfTypes[(int)type]);
+        return numberOfTypes[(int)type];
     }
 
     private void GetAllArmy() {
         int total = 0;
         // Assumes the enum values run 0 to count minus one, so each can index this array.
-        this.numberOfTypes = new int[Enum.GetNames(typeof(EnumTypeOfObject)).Length];
-        for(int typeIndex = 0; typeIndex < this.numberOfTypes.Length; typeIndex++) {
-            total = total + this.SetArmyStat((EnumTypeOfObject)typeIndex);
+        numberOfTypes = new int[Enum.GetNames(typeof(EnumTypeOfObject)).Length];
+        for(int typeIndex = 0; typeIndex < numberOfTypes.Length; typeIndex++) {
+            total = total + SetArmyStat((EnumTypeOfObject)typeIndex);
         }
         int mapsCount = 9;
-        this.circleColors = new int[mapsCount][];
+        circleColors = new int[mapsCount][];
         int circles = 0;
         for(int map = 0; map < mapsCount; map++) {
-            this.circleColors[map] = new int[3];
+            circleColors[map] = new int[3];
             for(int colorIndex = 0; colorIndex < 3; colorIndex++) {
                 // Keys are Circle plus map and colour digits, e.g. map 2, colour 1 gives Circle21.
-                this.circleColors[map][colorIndex] = PlayerPrefs.GetInt(EnumTypeOfObject.Circle.ToString() + map.ToString() + colorIndex.ToString());
-                total = total + this.circleColors[map][colorIndex];
-                circles = circles + this.circleColors[map][colorIndex];
+                circleColors[map][colorIndex] = PlayerPrefs.GetInt(EnumTypeOfObject.Circle.ToString() + map.ToString() + colorIndex.ToString());
+                total = total + circleColors[map][colorIndex];
+                circles = circles + circleColors[map][colorIndex];
             }
         }
-        this.armyStat.Set(EnumTypeOfObject.Circle, circles);
+        armyStat.Set(EnumTypeOfObject.Circle, circles);
         // Like the other types, Circle takes buttons only when there are some.
         if(circles > 0)
-            this.numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(EnumTypeOfObject.Circle, circles));
-        this._totalNumberOfArmy = total;
-        return;
+            numberOfButtonsOfTypes.Add(new KeyValuePair<EnumTypeOfObject, int>(EnumTypeOfObject.Circle, circles));
+        _totalNumberOfArmy = total;
     }
 
     private void SetArmySlider() {
-        return;
     }
 
     private IEnumerator BossLoad() {
@@ -186,23 +178,18 @@ public class ArmyManager : MonoBehaviour {
     }
 
     public void GoToMenu() {
-        AsyncOperation operation = SceneManager.LoadSceneAsync("Map");
-        this.loadingScreen.SetActive(true);
-        return;
+        SceneManager.LoadSceneAsync("Map");
+        loadingScreen.SetActive(true);
     }
 
     public void ShowLoadingScreen() {
-        this.loadingScreen.SetActive(true);
-        return;
+        loadingScreen.SetActive(true);
     }
 
     [Serializable]
     public class ColorOfMap {
         public Color[] colors;
 
-        public ColorOfMap() {
-            return;
-        }
     }
 
 }

@@ -11,37 +11,29 @@ public class BirdObject : ObjectFindObject {
     public Transform _transform;
     private bool animating;
 
-    public BirdObject() {
-        return;
-    }
-
     private void Start() {
-        int spawnIndex = UnityEngine.Random.Range(0, this.spawnPoints.Length);
-        this._transform.position = this.spawnPoints[spawnIndex].position;
-        return;
+        int spawnIndex = UnityEngine.Random.Range(0, spawnPoints.Length);
+        _transform.position = spawnPoints[spawnIndex].position;
     }
 
     public override void Init(bool used) {
-        return;
     }
 
     public override void SetClicked() {
-        this.AnimationJump();
-        this.button.enabled = false;
-        return;
+        AnimationJump();
+        button.enabled = false;
     }
 
     public void AnimationJump() {
         // Guards overlapping clicks until the jump sequence completes.
-        if(this.animating) {
+        if(animating) {
             return;
         }
-        this.animating = true;
-        DG.Tweening.Sequence jumpSequence = DOTween.Sequence().Append(this._transform.DOJump(this._transform.position, 1.5f, 1, 0.8f, false)).Insert(0, this._transform.DORotate(Vector3.forward * 360f, 0.7f, RotateMode.FastBeyond360)).SetEase(Ease.InSine);
+        animating = true;
+        DG.Tweening.Sequence jumpSequence = DOTween.Sequence().Append(_transform.DOJump(_transform.position, 1.5f, 1, 0.8f, false)).Insert(0, _transform.DORotate(Vector3.forward * 360f, 0.7f, RotateMode.FastBeyond360)).SetEase(Ease.InSine);
         jumpSequence.OnComplete(delegate ()  {
-            this.animating = false;
+            animating = false;
         });
-        return;
     }
 
 }

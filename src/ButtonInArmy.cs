@@ -48,23 +48,17 @@ public class ButtonInArmy : MonoBehaviour {
     [HideInInspector]
     public bool         isHungry;
 
-    public ButtonInArmy() {
-        return;
-    }
-
     private void Awake() {
-        this.outS = base.GetComponent<SpriteRenderer>();
+        outS = GetComponent<SpriteRenderer>();
         // The first child must carry the inner SpriteRenderer and the button field must hold a
         // Button, or the colour and click setup fail.
-        SpriteRenderer inside = base.transform.GetChild(0).GetComponent<SpriteRenderer>();
-        this.inS = inside;
-        this.buttonB = this.button.GetComponent<Button>();
-        return;
+        SpriteRenderer inside = transform.GetChild(0).GetComponent<SpriteRenderer>();
+        inS = inside;
+        buttonB = button.GetComponent<Button>();
     }
 
     private void Init() {
-        this.StartCoroutine(this.Spawn());
-        return;
+        StartCoroutine(Spawn());
     }
 
     /// <summary>
@@ -72,179 +66,162 @@ public class ButtonInArmy : MonoBehaviour {
     /// its position to itself hits no decor.
     /// </summary>
     private IEnumerator Spawn() {
-        Vector3 pos = this.transform.position;
+        Vector3 pos = transform.position;
         float deltaX = -1f;
         if(UnityEngine.Random.value > 0.5f) {
                 deltaX = deltaX * -1f;
         }
-        while(this.HaveCollision(this.transform.position)) {
+        while(HaveCollision(transform.position)) {
             pos.x = pos.x + deltaX;
-            this.transform.position = pos;
+            transform.position = pos;
         }
         // Waits one frame after the shift before fixing depth and starting the idle cycle.
         yield return null;
-        this.SetZAccordingToY();
-        this.Simulate();
+        SetZAccordingToY();
+        Simulate();
     }
 
     private void ShowQuest() {
         // Only buttons that still own an unopened quest reappear when the quest manager reports a
         // quest done.
-        if(this.active) {
-                this.bubble.SetActive(true);
-            this.button.SetActive(true);
+        if(active) {
+                bubble.SetActive(true);
+            button.SetActive(true);
         }
-        return;
     }
 
     private void HideQuest() {
-        this.bubble.SetActive(false);
-        this.button.SetActive(false);
-        return;
+        bubble.SetActive(false);
+        button.SetActive(false);
     }
 
     public void InitAsHungry(Sprite s) {
-		this.isHungry = true;
-        this.bubbleIcon.sprite = s;
-        this.bubbleIcon.transform.localScale = Vector3.one;
+		isHungry = true;
+        bubbleIcon.sprite = s;
+        bubbleIcon.transform.localScale = Vector3.one;
         // Hungry buttons stop all motion and keep the bubble up with no clickable button.
-        this.KillSim();
-        this.dontMove = true;
-        this.bubble.SetActive(true);
-        return;
+        KillSim();
+        dontMove = true;
+        bubble.SetActive(true);
     }
 
     public void InitQuest(QuestItem q) {
-		this.active = true;
-        q.ButtonInArmy = base.transform;
+		active = true;
+        q.ButtonInArmy = transform;
         // Each call adds another listener; clicking freezes the button, opens the quest and hides
         // the bubble until ShowQuest is allowed again.
-        this.buttonB.onClick.AddListener(delegate ()  {
-            this.KillSim();
-            this.dontMove = true;
+        buttonB.onClick.AddListener(delegate ()  {
+            KillSim();
+            dontMove = true;
             q.ShowQuest();
-            this.bubble.SetActive(false);
-            this.button.SetActive(false);
-            this.active = false;
+            bubble.SetActive(false);
+            button.SetActive(false);
+            active = false;
         });
-        this.ShowQuest();
-        return;
+        ShowQuest();
     }
 
     public void InitQuest(TravelQuestItem q) {
-		this.active = true;
-        q.ButtonInArmy = base.transform;
+		active = true;
+        q.ButtonInArmy = transform;
         // Travel quest buttons are frozen at once, unlike normal quest buttons, which keep hopping
         // until clicked.
-        this.dontMove = true;
-        this.buttonB.onClick.AddListener(delegate ()  {
-            this.KillSim();
-            this.dontMove = true;
+        dontMove = true;
+        buttonB.onClick.AddListener(delegate ()  {
+            KillSim();
+            dontMove = true;
             q.ShowQuest();
-            this.bubble.SetActive(false);
-            this.button.SetActive(false);
-            this.active = false;
+            bubble.SetActive(false);
+            button.SetActive(false);
+            active = false;
         });
-        this.ShowQuest();
-        return;
+        ShowQuest();
     }
 
     public void InitWithColor(Color  insideC,  Color outsideC) {
-        this.inS.color = insideC;
-        this.outS.color = outsideC;
-        this.Init();
-        return;
+        inS.color = insideC;
+        outS.color = outsideC;
+        Init();
     }
 
     public void InitWithSprite(Sprite s) {
-        this.inS.gameObject.SetActive(false);
-        this.outS.sprite = s;
-        this.Init();
-        return;
+        inS.gameObject.SetActive(false);
+        outS.sprite = s;
+        Init();
     }
 
     protected virtual void OnDisable() {
-        LeanTouch.OnFingerSet -= new Action<LeanFinger>(this.OnFingerSet);
-        LeanTouch.OnFingerUp -= new Action<LeanFinger>(this.OnFingerUp);
-        LeanTouch.OnFingerDown -= new Action<LeanFinger>(this.OnFingerDown);
-        LeanTouch.OnFingerDrag -= new Action<LeanFinger>(this.OnFingerDrag);
+        LeanTouch.OnFingerSet -= OnFingerSet;
+        LeanTouch.OnFingerUp -= OnFingerUp;
+        LeanTouch.OnFingerDown -= OnFingerDown;
+        LeanTouch.OnFingerDrag -= OnFingerDrag;
         if (QuestManager.Instance != null) {
-            QuestManager.Instance.OnQuestChoose -= new OnQuestChoose(this.HideQuest);
-            QuestManager.Instance.OnQuestDone -= new OnQuestChoose(this.ShowQuest);
+            QuestManager.Instance.OnQuestChoose -= HideQuest;
+            QuestManager.Instance.OnQuestDone -= ShowQuest;
         }
-        return;
     }
 
     public void OnFingerDrag(LeanFinger finger) {
-        return;
     }
 
     public void OnFingerDown(LeanFinger finger) {
-        return;
     }
 
     public void OnFingerSet(LeanFinger finger) {
-        return;
     }
 
     public void OnFingerUp(LeanFinger finger) {
-        return;
     }
 
-    // Methods
     private void Move(Vector3 pos) {
-        pos = new Vector3(pos.x, pos.y, this.transform.position.z);
+        pos = new Vector3(pos.x, pos.y, transform.position.z);
         // A blocked target leaves the position and the time counter unchanged.
-        if(this.HaveCollision(pos)) {
+        if(HaveCollision(pos)) {
             return;
         }
         // Lerp runs on x and y only, so z becomes zero; time over totalTime goes from 0 to 1
         // across the move.
-        this.transform.position = Vector2.Lerp(this.startPos, pos, this.time / this.totalTime);
-        this.transform.Rotate(Vector3.forward * this.rotateVelocity);
-        this.time = this.time + Time.deltaTime;
-        return;
+        transform.position = Vector2.Lerp(startPos, pos, time / totalTime);
+        transform.Rotate(Vector3.forward * rotateVelocity);
+        time = time + Time.deltaTime;
     }
 
     protected virtual void OnEnable() {
-        LeanTouch.OnFingerSet += new Action<LeanFinger>(this.OnFingerSet);
-        LeanTouch.OnFingerUp += new Action<LeanFinger>(this.OnFingerUp);
-        LeanTouch.OnFingerDown += new Action<LeanFinger>(this.OnFingerDown);
-        LeanTouch.OnFingerDrag += new Action<LeanFinger>(this.OnFingerDrag);
+        LeanTouch.OnFingerSet += OnFingerSet;
+        LeanTouch.OnFingerUp += OnFingerUp;
+        LeanTouch.OnFingerDown += OnFingerDown;
+        LeanTouch.OnFingerDrag += OnFingerDrag;
         // These two are added here and removed in OnDisable.
-        QuestManager.Instance.OnQuestChoose += new OnQuestChoose(this.HideQuest);
-        QuestManager.Instance.OnQuestDone += new OnQuestChoose(this.ShowQuest);
-        return;
+        QuestManager.Instance.OnQuestChoose += HideQuest;
+        QuestManager.Instance.OnQuestDone += ShowQuest;
     }
 
     private void KillSim() {
-        this._simulating = false;
+        _simulating = false;
         // Stopping by name only reaches coroutines started by name, which is why SimulateJump is
         // started with a string.
-        this.StopCoroutine("SimulateJump");
-        this.transform.DOKill(false);
-        return;
+        StopCoroutine("SimulateJump");
+        transform.DOKill(false);
     }
 
     private void Simulate() {
-        if(this.dontMove) {
+        if(dontMove) {
             return;
         }
         // Each tick has a 20% chance to act: half of those do a salto or flip, half jump to a
         // random spot; otherwise it waits 0.5 to 4 s and retries.
-        if(!this.move && UnityEngine.Random.value > 0.8f) {
-            this.KillSim();
+        if(!move && UnityEngine.Random.value > 0.8f) {
+            KillSim();
             if(UnityEngine.Random.value > 0.5f) {
-                this.StartCoroutine(this.SimulateFun());
+                StartCoroutine(SimulateFun());
                 return;
             }
-            Vector3 randomPos = this.GetRandomPos();
-            this._simulating = true;
-            this.StartCoroutine("SimulateJump", randomPos);
+            Vector3 randomPos = GetRandomPos();
+            _simulating = true;
+            StartCoroutine("SimulateJump", randomPos);
         } else {
-            this.StartCoroutine(this.WaitForSimulation());
+            StartCoroutine(WaitForSimulation());
         }
-        return;
     }
 
     private Vector3 GetRandomPos() {
@@ -258,116 +235,114 @@ public class ButtonInArmy : MonoBehaviour {
         if(UnityEngine.Random.value > 0.5f) {
                 offsetY = offsetY * -1f;
         }
-        Vector3 randomPos = new Vector2(this.transform.position.x + offsetX, this.transform.position.y + offsetY);
-        if(randomPos.x > this.maxX) {
-                randomPos.x = this.maxX;
+        Vector3 randomPos = new Vector2(transform.position.x + offsetX, transform.position.y + offsetY);
+        if(randomPos.x > maxX) {
+                randomPos.x = maxX;
         }
-        if(randomPos.x < this.minX) {
-                randomPos.x = this.minX;
+        if(randomPos.x < minX) {
+                randomPos.x = minX;
         }
-        if(randomPos.y < this.minY) {
-                randomPos.y = this.minY;
+        if(randomPos.y < minY) {
+                randomPos.y = minY;
         }
-        if(randomPos.y > this.maxY) {
-                randomPos.y = this.maxY;
+        if(randomPos.y > maxY) {
+                randomPos.y = maxY;
         }
         // This sets depth for the current position, not for the returned one.
-        this.SetZAccordingToY();
+        SetZAccordingToY();
         return randomPos;
     }
 
     private IEnumerator WaitForSimulation() {
-        while(this.move) {
+        while(move) {
             yield return null;
         }
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 4f));
-        this.Simulate();
+        Simulate();
     }
 
     private IEnumerator SimulateFun() {
         if(UnityEngine.Random.value > 0.5f) {
-            yield return this.AnimationSalto();
+            yield return AnimationSalto();
         } else {
-            yield return this.AnimationFlip();
+            yield return AnimationFlip();
         }
-		this.StartCoroutine(this.WaitForSimulation());
+		StartCoroutine(WaitForSimulation());
     }
 
     private IEnumerator AnimationSalto() {
-        Vector3 maxYPos = this.transform.position;
-        maxYPos.y += this.jumpPower*2;
+        Vector3 maxYPos = transform.position;
+        maxYPos.y += jumpPower*2;
         // The salto is skipped when decor lies within twice the jump height above.
-        if(this.HaveCollision(maxYPos)) {
+        if(HaveCollision(maxYPos)) {
             yield break;
         }
-        Sequence sequence = DOTween.Sequence().Append(this.transform.DOJump(this.transform.position, this.jumpPower*2, 1, 0.8f, false)).Insert(0, this.transform.DORotate(Vector3.forward * 360f, 0.7f, RotateMode.FastBeyond360)).SetEase(Ease.InSine);
+        DOTween.Sequence().Append(transform.DOJump(transform.position, jumpPower*2, 1, 0.8f, false)).Insert(0, transform.DORotate(Vector3.forward * 360f, 0.7f, RotateMode.FastBeyond360)).SetEase(Ease.InSine);
         yield return new WaitForSeconds(0.8f);
     }
 
     private IEnumerator AnimationFlip() {
-        Sequence sequence = DOTween.Sequence().Insert(0, this.transform.DORotate(Vector3.up * 360f, 2f, RotateMode.FastBeyond360)).SetEase(Ease.InOutBack);
+        DOTween.Sequence().Insert(0, transform.DORotate(Vector3.up * 360f, 2f, RotateMode.FastBeyond360)).SetEase(Ease.InOutBack);
         yield return new WaitForSeconds(2f);
     }
 
     private IEnumerator SimulateJump(Vector3 pos) {
         // Keeps picking new targets until one has a clear line; the loop ends early if the
         // simulation is killed.
-        while(this._simulating && this.HaveCollision(pos)) {
-            pos = this.GetRandomPos();
+        while(_simulating && HaveCollision(pos)) {
+            pos = GetRandomPos();
             yield return null;
         }
-        pos = new Vector3(pos.x, pos.y, this.transform.position.z);
-        this.startPos = this.transform.position;
-        float distance = Vector2.Distance(this.startPos, pos);
+        pos = new Vector3(pos.x, pos.y, transform.position.z);
+        startPos = transform.position;
+        float distance = Vector2.Distance(startPos, pos);
         // Duration grows with distance, e.g. 2 units at a jumpVelocity of 4 take 0.5 s; hops are
         // whole jumpDistance steps, so a move shorter than jumpDistance makes zero hops.
-        this.totalTime = distance / this.jumpVelocity;
-        int jumps = ((int)(distance / this.jumpDistance));
-        Sequence jumpSequence = DOTween.Sequence().Append(this.transform.DOJump(pos, this.jumpPower, jumps, this.totalTime, false)).SetEase(Ease.Linear);
+        totalTime = distance / jumpVelocity;
+        int jumps = (int)(distance / jumpDistance);
+        Sequence jumpSequence = DOTween.Sequence().Append(transform.DOJump(pos, jumpPower, jumps, totalTime, false)).SetEase(Ease.Linear);
         // Z follows y every tween frame so lower buttons draw in front.
         jumpSequence.OnUpdate(delegate ()  {
-            this.SetZAccordingToY();
+            SetZAccordingToY();
         });
         float elapsed = 0f;
         // The wait follows the tween length but ends early if move is set.
-        while(elapsed <= this.totalTime && !this.move) {
+        while(elapsed <= totalTime && !move) {
             elapsed = elapsed + Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
-        this.SetZAccordingToY();
-        if(this.move) {
-            DOTween.Kill(this.transform.position, false);
+        SetZAccordingToY();
+        if(move) {
+            DOTween.Kill(transform.position, false);
         }
-        this.StartCoroutine(this.WaitForSimulation());
+        StartCoroutine(WaitForSimulation());
     }
 
     private bool HaveCollision(Vector3 pos) {
-        Vector3 position = this.transform.position;
-        if(Physics2D.Linecast(position, pos, this.layerMaskDecor).collider != null) {
+        Vector3 position = transform.position;
+        if(Physics2D.Linecast(position, pos, layerMaskDecor).collider != null) {
             return true;
         }
         return false;
     }
 
     public void Travel(int dir) {
-        this.KillSim();
-        this.dontMove = true;
-        Vector3 vector3 = new Vector3(20f * dir, 0f, this.transform.position.z);
-        float distance = Vector2.Distance(this.transform.position, vector3);
-        this.totalTime = distance / this.jumpVelocity;
+        KillSim();
+        dontMove = true;
+        Vector3 vector3 = new Vector3(20f * dir, 0f, transform.position.z);
+        float distance = Vector2.Distance(transform.position, vector3);
+        totalTime = distance / jumpVelocity;
         // One hop is added so even a short travel bounces at least once; the target is 20 units
         // left or right on the line y equals zero.
-        int jumps = ((int)(distance / this.jumpDistance)) + 1;
-        this.transform.DOJump(vector3, this.jumpPower, jumps, this.totalTime, false);
-        return;
+        int jumps = (int)(distance / jumpDistance) + 1;
+        transform.DOJump(vector3, jumpPower, jumps, totalTime, false);
     }
 
     private void SetZAccordingToY() {
-        Vector3 position = this.transform.position;
+        Vector3 position = transform.position;
         // Z equals y, so depth order follows screen height.
         position.z = position.y;
-        this.transform.position = position;
-        return;
+        transform.position = position;
     }
 
 }

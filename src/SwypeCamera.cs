@@ -16,132 +16,114 @@ public class SwypeCamera : MonoBehaviour {
     public float SwypeVelocityForQuest;
     private float blendDelta;
     public bool swyping;
-    private bool swypeEnabled;
-
-    public SwypeCamera() {
-        this.swypeEnabled = true;
-        return;
-    }
+    private bool swypeEnabled = true;
 
     public void OnFingerDrag(LeanFinger finger) {
-        if(this.swypeEnabled) {
-            this.Swype(finger.SwipeDelta.x);
+        if(swypeEnabled) {
+            Swype(finger.SwipeDelta.x);
         }
-        return;
     }
 
     public void OnFingerUp(LeanFinger finger) {
-        if(this.swypeEnabled) {
-            this.FingerUp();
+        if(swypeEnabled) {
+            FingerUp();
         }
-        return;
     }
 
     public void OnFingerDown(LeanFinger finger) {
-        if(this.swypeEnabled) {
-            this.FingerDown();
+        if(swypeEnabled) {
+            FingerDown();
         }
-        return;
     }
 
     protected virtual void OnEnable() {
-        LeanTouch.OnFingerDrag += new Action<LeanFinger>(this.OnFingerDrag);
-        LeanTouch.OnFingerUp += new Action<LeanFinger>(this.OnFingerUp);
-        LeanTouch.OnFingerDown += new Action<LeanFinger>(this.OnFingerDown);
-        return;
+        LeanTouch.OnFingerDrag += OnFingerDrag;
+        LeanTouch.OnFingerUp += OnFingerUp;
+        LeanTouch.OnFingerDown += OnFingerDown;
     }
 
     protected virtual void OnDisable() {
-        LeanTouch.OnFingerDrag -= new Action<LeanFinger>(this.OnFingerDrag);
-        LeanTouch.OnFingerUp -= new Action<LeanFinger>(this.OnFingerUp);
-        LeanTouch.OnFingerDown -= new Action<LeanFinger>(this.OnFingerDown);
-        return;
+        LeanTouch.OnFingerDrag -= OnFingerDrag;
+        LeanTouch.OnFingerUp -= OnFingerUp;
+        LeanTouch.OnFingerDown -= OnFingerDown;
     }
 
-    // Methods
     private void Swype(float deltaX) {
-        Vector3 position = this.transform.position;
+        Vector3 position = transform.position;
         // The swipe delta is scaled and clamped to minX and maxX; the last delta is kept for the
         // release glide.
-        position.x = position.x + (deltaX*this.Xmultiplayer);
-        if(position.x < this.minX) {
-                position.x = this.minX;
+        position.x = position.x + (deltaX*Xmultiplayer);
+        if(position.x < minX) {
+                position.x = minX;
         }
-        if(position.x > this.maxX) {
-                position.x = this.maxX;
+        if(position.x > maxX) {
+                position.x = maxX;
         }
-        this.transform.position = position;
-        this.blendDelta = deltaX;
-        return;
+        transform.position = position;
+        blendDelta = deltaX;
     }
 
     public void SwypeToX(float x) {
         // Swipes stay off until the tween completes; if it is killed first, swyping stays true and
         // swipes stay off.
-        this.swypeEnabled = false;
-        this.swyping = true;
-        Vector3 target = this.transform.position;
+        swypeEnabled = false;
+        swyping = true;
+        Vector3 target = transform.position;
         target.x = x;
-        if(target.x < this.minX) {
-                target.x = this.minX;
+        if(target.x < minX) {
+                target.x = minX;
         }
-        if(target.x > this.maxX) {
-                target.x = this.maxX;
+        if(target.x > maxX) {
+                target.x = maxX;
         }
         // Distance to the clamped target, so the move keeps its speed. E.g. 10 units at speed 5
         // take 2 s.
-        float distance = Mathf.Abs(this.transform.position.x - target.x);
-        float duration = distance / this.SwypeVelocityForQuest;
-        this.transform.DOMoveX(target.x, duration, false).OnComplete(delegate ()  {
-            this.swypeEnabled = true;
-            this.swyping = false;
-            return;
+        float distance = Mathf.Abs(transform.position.x - target.x);
+        float duration = distance / SwypeVelocityForQuest;
+        transform.DOMoveX(target.x, duration, false).OnComplete(delegate ()  {
+            swypeEnabled = true;
+            swyping = false;
         });
-        return;
     }
 
     public void SwypeToX(float x, float time) {
-        this.swypeEnabled = false;
-        this.swyping = true;
-        Vector3 target = this.transform.position;
+        swypeEnabled = false;
+        swyping = true;
+        Vector3 target = transform.position;
         target.x = x;
-        if(target.x < this.minX) {
-                target.x = this.minX;
+        if(target.x < minX) {
+                target.x = minX;
         }
-        if(target.x > this.maxX) {
-                target.x = this.maxX;
+        if(target.x > maxX) {
+                target.x = maxX;
         }
-        this.transform.DOMoveX(target.x, time, false).OnComplete(delegate ()  {
-            this.swypeEnabled = true;
-            this.swyping = false;
-            return;
+        transform.DOMoveX(target.x, time, false).OnComplete(delegate ()  {
+            swypeEnabled = true;
+            swyping = false;
         });
-        return;
     }
 
     private void FingerUp() {
         // Glide distance is the last frame's delta times XanimationMult; a finger lifted without
         // moving leaves zero.
-        float targetX = this.transform.position.x + (this.blendDelta*this.XanimationMult);
-        float duration = this.timeAnimation;
-        if(targetX < this.minX) {
+        float targetX = transform.position.x + (blendDelta*XanimationMult);
+        float duration = timeAnimation;
+        if(targetX < minX) {
             // Duration is scaled by the share of the glide left before the bound.
-            duration = duration * ((this.minX - this.transform.position.x) / (targetX - this.transform.position.x));
-            targetX = this.minX;
+            duration = duration * ((minX - transform.position.x) / (targetX - transform.position.x));
+            targetX = minX;
         }
-        if(targetX > this.maxX) {
-            duration = duration * ((this.maxX - this.transform.position.x) / (targetX - this.transform.position.x));
-            targetX = this.maxX;
+        if(targetX > maxX) {
+            duration = duration * ((maxX - transform.position.x) / (targetX - transform.position.x));
+            targetX = maxX;
         }
-        this.transform.DOMoveX(targetX, duration, false);
-        return;
+        transform.DOMoveX(targetX, duration, false);
     }
 
     private void FingerDown() {
         // A new touch stops any glide or scripted move still running.
-        this.transform.DOKill(false);
-        this.blendDelta = 0f;
-        return;
+        transform.DOKill(false);
+        blendDelta = 0f;
     }
 
 }
