@@ -17,7 +17,7 @@ public class ClickerManager : MonoBehaviour
     public Slider sliderHP;
 
     /// <summary>
-    /// RegenarateBoss adds 1 every 0.5 s, so the player must tap faster than 2 times a second to
+    /// RegenerateBoss adds 1 every 0.5 s, so the player must tap faster than 2 times a second to
     /// win.
     /// </summary>
     private const int numberOfTaps = 38;
@@ -28,7 +28,7 @@ public class ClickerManager : MonoBehaviour
     {
         sliderHP.maxValue = numberOfTaps;
         sliderHP.value = numberOfTaps;
-        StartCoroutine(RegenarateBoss());
+        StartCoroutine(RegenerateBoss());
     }
 
     // Update is called once per frame
@@ -50,7 +50,7 @@ public class ClickerManager : MonoBehaviour
         }
     }
 
-    IEnumerator RegenarateBoss()
+    IEnumerator RegenerateBoss()
     {
         while (clickerIsActive)
         {

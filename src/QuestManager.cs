@@ -106,9 +106,9 @@ public class QuestManager : MonoBehaviour
         q.GetQuest();
         q.Init();
 
-        ButtonInArmy hod = armyManager.buttons[UnityEngine.Random.Range(0, armyManager.buttons.Count)];
-        armyManager.buttons.Remove(hod);
-        hod.InitQuest(q);
+        ButtonInArmy host = armyManager.buttons[UnityEngine.Random.Range(0, armyManager.buttons.Count)];
+        armyManager.buttons.Remove(host);
+        host.InitQuest(q);
 
         for (int i = 0; i < q.numberOfButtonsNeeded; i++)
         {
@@ -161,14 +161,14 @@ public class QuestManager : MonoBehaviour
 
         if (newQuestsAvailable)
         {
-            numberOfQuestsAvailable = 3;
+            numberOfQuestsAvailable = numberOfQuestsAvailableForTime;
             PlayerPrefs.SetInt(PP_QUESTSAVAILABLE, 0);
         }
         else
         {
             // Example: stored 0 gives 3 quests, 1 gives 2, and 2 gives 1, which the check below
             // turns into 0.
-            numberOfQuestsAvailable = 3 - PlayerPrefs.GetInt(PP_QUESTSAVAILABLE);
+            numberOfQuestsAvailable = numberOfQuestsAvailableForTime - PlayerPrefs.GetInt(PP_QUESTSAVAILABLE);
             if (numberOfQuestsAvailable <= 1)
             {
                 numberOfQuestsAvailable = 0;
@@ -206,9 +206,9 @@ public class QuestManager : MonoBehaviour
                     break;
                 }
 
-                ButtonInArmy hod = armyManager.buttons[UnityEngine.Random.Range(0, armyManager.buttons.Count)];
-                armyManager.buttons.Remove(hod);
-                hod.InitQuest(q);
+                ButtonInArmy host = armyManager.buttons[UnityEngine.Random.Range(0, armyManager.buttons.Count)];
+                armyManager.buttons.Remove(host);
+                host.InitQuest(q);
             }
 
             // Helpers are reserved whether or not the quest was available.
@@ -307,8 +307,8 @@ public class QuestManager : MonoBehaviour
         icon.sprite = s;
         icon.SetNativeSize();
         var r = icon.GetComponent<RectTransform>();
-        float aspecr = r.rect.width / r.rect.height;
-        r.sizeDelta = new Vector2(180 * aspecr, 180);
+        float aspect = r.rect.width / r.rect.height;
+        r.sizeDelta = new Vector2(180 * aspect, 180);
     }
 
     public void SetSliderValue(int value)
@@ -417,7 +417,7 @@ public class QuestManager : MonoBehaviour
 
             // The reminder fires when the window ends: time 9000 gives 1800 s. Under 10 minutes no
             // reminder is sent. Id 4 is cancelled first so only one reminder is pending.
-            float timeToNotify = 3 * 3600 - time;
+            float timeToNotify = timeInHoursQuestAvailable * 3600 - time;
             if (timeToNotify >= 10 * 60)
             {
                 Assets.SimpleAndroidNotifications.NotificationManager.Cancel(4);
@@ -445,7 +445,7 @@ public class QuestManager : MonoBehaviour
         if (_windowStart != default(DateTime)) time = (float)DateTime.Now.Subtract(_windowStart).TotalSeconds;
         if (PlayerPrefs.HasKey("pppushNotif") && !hasFocus)
         {
-            float timeToNotify = 3 * 3600 - time;
+            float timeToNotify = timeInHoursQuestAvailable * 3600 - time;
             if (timeToNotify >= 10 * 60)
             {
                 Assets.SimpleAndroidNotifications.NotificationManager.Cancel(4);

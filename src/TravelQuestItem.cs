@@ -280,8 +280,8 @@ public class TravelQuestItem : MonoBehaviour
 		iconTravel.sprite = s;
 		iconTravel.SetNativeSize();
 		var r = iconTravel.GetComponent<RectTransform>();
-		float aspecr = r.rect.width / r.rect.height;
-		r.sizeDelta = new Vector2(180 * aspecr, 180);
+		float aspect = r.rect.width / r.rect.height;
+		r.sizeDelta = new Vector2(180 * aspect, 180);
 	}
 
 	/// <summary>
@@ -361,7 +361,7 @@ public class TravelQuestItem : MonoBehaviour
 		float x = sliderTravel.maxValue - time;
 		// Costs 3 coins per full 10 minutes remaining, rounded down. 95 minutes left costs 9 * 3 =
 		// 27; under 10 minutes costs 0.
-		currentPrice = ((int)(x / 60) / 10) * 3;
+		currentPrice = ((int)(x / 60) / 10) * Constants.PriceFor10MinSpeedUpQuest;
 		// Overdue costs nothing.
 		if (currentPrice < 0)
 			currentPrice = 0;
@@ -428,7 +428,7 @@ public class TravelQuestItem : MonoBehaviour
 	{
 		// Each ad skips 20 minutes (1200 s). The panel closes only once that passes the full
 		// duration.
-		time += 20 * 60;
+		time += Constants.MinutesToSpeedUpQuestForAd * 60;
 		if (time > q.TimeInHoursToTravel * 3600)
 		{
 			HideSpeedPanel();
@@ -484,7 +484,7 @@ public class TravelQuestItem : MonoBehaviour
 			Resources.UnloadUnusedAssets();
 		}
 
-		travelQuestUI.timeForAd.text = 20 + "min";
+		travelQuestUI.timeForAd.text = Constants.MinutesToSpeedUpQuestForAd + "min";
 		travelQuestUI.SpeedUpPanel.SetActive(true);
 		travelQuestUI.moneyInfo.SetActive(true);
 

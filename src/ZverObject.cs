@@ -44,7 +44,7 @@ public class ZverObject : ObjectFindObject
 		}
 		else
 		{
-			DG.Tweening.Sequence m_Sequence = DG.Tweening.DOTween.Sequence();
+			Sequence m_Sequence = DOTween.Sequence();
 			m_Sequence.AppendInterval(Random.Range(0.1f, 3)).Append(container.DOJump(container.position, 2, 1, 1, false)).AppendInterval(Random.Range(0.1f, 3)).OnComplete(()=>SimulateLiving());
 		}
 	}
@@ -60,8 +60,8 @@ public class ZverObject : ObjectFindObject
 	{
 		// Clearing _used and killing the container's tweens stops the hop loop from restarting.
 		_used = false;
-		DG.Tweening.DOTween.Kill(container);
-		DG.Tweening.Sequence m_Sequence = DG.Tweening.DOTween.Sequence();
+		DOTween.Kill(container);
+		Sequence m_Sequence = DOTween.Sequence();
 		m_Sequence.Append(transform.DOScale(1.2f, 0.25f)).Append(transform.DOScale(0, 0.7f)).OnComplete(() => { SetDead(); });
 		particle.Play();
 		button.enabled = false;
