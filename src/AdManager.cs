@@ -142,7 +142,7 @@ public class AdManager : MonoBehaviour
         IronSource.Agent.showRewardedVideo(type);
     }
 
-    public void ShowBunner()
+    public void ShowInterstitial()
     {
         IronSource.Agent.showInterstitial();
     }
@@ -166,7 +166,7 @@ public class AdManager : MonoBehaviour
         // is paid at once.
         if (_interstitialLoaded)
         {
-            StartCoroutine(ShowBunnerAfterVideo());
+            StartCoroutine(ShowInterstitialAfterVideo());
         }
         else
         {
@@ -177,7 +177,7 @@ public class AdManager : MonoBehaviour
     /// <summary>
     /// The half-second wait gives the video time to close before the interstitial opens.
     /// </summary>
-    IEnumerator ShowBunnerAfterVideo()
+    IEnumerator ShowInterstitialAfterVideo()
     {
         IronSource.Agent.loadInterstitial();
 

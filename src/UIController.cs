@@ -193,7 +193,7 @@ public class UIController : Controller<TeldefenApp>
     }
 
     /// <summary>
-    /// Shows the banner only if no purchase has been recorded, past level 13, and when level+1
+    /// Shows the interstitial only if no purchase has been recorded, past level 13, and when level+1
     /// divides by showAdEveryNLevels (with N=5: levels 14, 19, 24).
     /// </summary>
     private void ShowAdEveryNLevels()
@@ -202,7 +202,7 @@ public class UIController : Controller<TeldefenApp>
             && app.model.currrentNumberOfLevel > 13
             && ((app.model.currrentNumberOfLevel + 1) % AdManager.Instance.showAdEveryNLevels) == 0)
         {
-            AdManager.Instance.ShowBunner();
+            AdManager.Instance.ShowInterstitial();
         }
     }
 
