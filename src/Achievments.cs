@@ -528,7 +528,7 @@ public class Achievments : Controller<TeldefenApp>
         byte[] dataToSave = tex.EncodeToPNG();
         // The file name has one-second resolution, so two shares within the same second write to
         // the same file.
-        string destination = Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
+        string destination = Path.Combine(Application.persistentDataPath, DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
         File.WriteAllBytes(destination, dataToSave);
 
         AndroidJavaClass intentClassA = new AndroidJavaClass("android.content.Intent");

@@ -47,7 +47,7 @@ public class StoryHAndler : MonoBehaviour
         TimeSpan ts = TimeSpan.FromSeconds(Constants.Instance.totalTimeInGame);
         totalTime.text = string.Format("{0:D1}d {1:D2}h {2:D2}m", ts.Days, ts.Hours, ts.Minutes);
 
-        totalJumps.text = PlayerPrefs.GetInt("achievemnts4").ToString();
+        totalJumps.text = PlayerPrefs.GetInt(Achievments._jumpsString).ToString();
 
         // Unlocked achievements come first, then locked ones, each in enum order.
         achievments = new List<AchievmentEnum>();
@@ -56,7 +56,7 @@ public class StoryHAndler : MonoBehaviour
 
         for (int i = 0; i < sizeOfPool; i++)
         {
-            GameObject g = Instantiate(storyPrefab, this.transform);
+            GameObject g = Instantiate(storyPrefab, transform);
             g.transform.localScale = Vector3.one;
             stories.Add(g);
             // An achievement without a story is skipped for the next one.
@@ -183,14 +183,14 @@ public class StoryHAndler : MonoBehaviour
 
     public void OnFingerUp(LeanFinger finger)
     {
-        fingerUp = (true);
+        fingerUp = true;
         StartCoroutine("Check");
     }
 
     public void OnFingerDown(LeanFinger finger)
     {
         StopCoroutine("Check");
-        fingerUp = (false);
+        fingerUp = false;
     }
 
     protected virtual void OnEnable()

@@ -75,22 +75,22 @@ public class StoryItem : MonoBehaviour
     private void ShareAndroid()
     {
         // Reading pixels requires the sprite texture to be readable.
-        Texture2D tex2d = this.Photo.sprite.texture;
-        byte[] bytes2 = tex2d.EncodeToPNG();
+        Texture2D tex2d = Photo.sprite.texture;
+        byte[] bytes = tex2d.EncodeToPNG();
         // Timestamped name avoids overwriting an earlier share image.
         string path = System.IO.Path.Combine(Application.persistentDataPath, System.DateTime.Now.ToString("yyyy-MM-dd-HHmmss") + ".png");
-        System.IO.File.WriteAllBytes(path, bytes2);
+        System.IO.File.WriteAllBytes(path, bytes);
 
-        AndroidJavaClass intentClass2 = new AndroidJavaClass("android.content.Intent");
+        AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
 
         AndroidJavaObject intentObject = new AndroidJavaObject("android.content.Intent");
-        intentObject.Call<AndroidJavaObject>("setAction", intentClass2.GetStatic<string>("ACTION_SEND"));
+        intentObject.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_SEND"));
 
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + path);
         
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass2.GetStatic<string>("EXTRA_STREAM"), uriObject);
-        intentObject.Call<AndroidJavaObject>("putExtra", intentClass2.GetStatic<string>("EXTRA_TEXT"), "I got an achievment «" + NameOfStory.text + "» in ButtonsUp! Play with me! https://play.google.com/store/apps/details?id=com.example.buttonsup");
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
+        intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"), "I got an achievment «" + NameOfStory.text + "» in ButtonsUp! Play with me! https://play.google.com/store/apps/details?id=com.example.buttonsup");
         intentObject.Call<AndroidJavaObject>("setType", "image/png");
 
         AndroidJavaClass unity = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
