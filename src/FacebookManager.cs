@@ -115,7 +115,7 @@ public class FacebookManager : MonoBehaviour
             }
             mail.LogIn();
             checkForGift();
-            GameAnalytics.SetFacebookId(Facebook.Unity.AccessToken.CurrentAccessToken.UserId);
+            GameAnalytics.SetFacebookId(AccessToken.CurrentAccessToken.UserId);
             FB.API("me?fields=name,email,gender,birthday", HttpMethod.GET, UserDatacallback);
         }
         else
@@ -186,8 +186,7 @@ public class FacebookManager : MonoBehaviour
     {
         if (result.Error != null) return;
         var dict = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-        List<object> scoreList = new List<object>();
-        scoreList = (List<object>)(dict["data"]);
+        var scoreList = (List<object>)dict["data"];
         var count = scoreList.Count;
 
         for (int i = 0; i < count; i++)
@@ -221,8 +220,7 @@ public class FacebookManager : MonoBehaviour
         if (result.Error == null)
         {
             var dict = Facebook.MiniJSON.Json.Deserialize(result.RawResult) as Dictionary<string, object>;
-            List<object> giftList = new List<object>();
-            giftList = (List<object>)(dict["data"]);
+            var giftList = (List<object>)dict["data"];
             var count = giftList.Count;
 
             for (int i = 0; i < count; i++)
@@ -251,15 +249,15 @@ public class FacebookManager : MonoBehaviour
         // Loads the public square profile picture. LoadImageIntoTexture resizes the 128x128
         // texture to the downloaded image.
         WWW url = new WWW("https://graph.facebook.com/" + id + "/picture?type=square");
-        Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.RGBA32, false);
+        Texture2D texture = new Texture2D(128, 128, TextureFormat.RGBA32, false);
         yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(texture);
         url.Dispose();
-        Debug.Log(textFb2 + "textureFB");
+        Debug.Log(texture + "textureFB");
 
-        if (textFb2 != null)
+        if (texture != null)
         {
-            mapManager.SetAva(textFb2, score);
+            mapManager.SetAva(texture, score);
         }
     }
 
@@ -267,19 +265,19 @@ public class FacebookManager : MonoBehaviour
     {
 
         WWW url = new WWW("https://graph.facebook.com/" + id + "/picture?type=square");
-        Texture2D textFb2 = new Texture2D(128, 128, TextureFormat.RGBA32, false);
+        Texture2D texture = new Texture2D(128, 128, TextureFormat.RGBA32, false);
         yield return url;
-        url.LoadImageIntoTexture(textFb2);
+        url.LoadImageIntoTexture(texture);
         url.Dispose();
-        Debug.Log(textFb2 + "textureFB");
+        Debug.Log(texture + "textureFB");
 
-        if (textFb2 != null)
+        if (texture != null)
         {
             if (mail == null)
             {
                 mail = FindObjectOfType<MailManager>();
             }
-            mail.SetGiftWithFBUser(n, textFb2);
+            mail.SetGiftWithFBUser(n, texture);
 
         }
     }

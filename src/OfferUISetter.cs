@@ -66,7 +66,7 @@ public class OfferUISetter : MonoBehaviour
         decimal oldPriceValue = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[0]) / 0.2m;
         if (oldPriceValue != 0)
         {
-            this.oldPrice.text = oldPriceValue.ToString();
+            oldPrice.text = oldPriceValue.ToString();
         }
 
     }
@@ -89,7 +89,7 @@ public class OfferUISetter : MonoBehaviour
         decimal oldPriceValue = Purchaser.Instance.GetItemPriceDecimal(Purchaser.offerIDs[1]) / 0.2m;
         if (oldPriceValue != 0)
         {
-            this.oldPrice.text = oldPriceValue.ToString();
+            oldPrice.text = oldPriceValue.ToString();
         }
     }
 
